@@ -1,0 +1,99 @@
+using System;
+using WELVINIA;
+using Welneza;
+
+namespace WELVINIAClass
+{
+    /// <summary>
+    /// Script method upload(local, remote) on an FtpSite object.
+    /// </summary>
+    public class WELVINIAMethodFtpUpload : XMLSIMethod
+    {
+        XMLSIClass _Parent;
+        /// <summary>
+        /// 方法的上一级对象
+        /// </summary>
+        public XMLSIClass Parent
+        {
+            get
+            {
+                return this._Parent;
+            }
+            set
+            {
+                this._Parent = value;
+            }
+        }
+        /// <summary>
+        /// 方法返回的对象类型
+        /// </summary>
+        public XMLSIClass Return
+        {
+            get
+            {
+                return this._Parent;
+            }
+        }
+        /// <summary>
+        /// 方法的名称
+        /// </summary>
+        public string Name
+        {
+            get
+            {
+                return "upload";
+            }
+        }
+        /// <summary>
+        /// 方法的所有参数名
+        /// </summary>
+        public string[] Parameters
+        {
+            get
+            {
+                return new string[2] { "local", "remote" };
+            }
+        }
+        /// <summary>
+        /// 方法的具体实现
+        /// </summary>
+        /// <param name="shell"></param>
+        /// <param name="node"></param>
+        /// <returns></returns>
+        public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
+        {
+            object obj;
+            if (!node.TryGetRef(shell, out obj))
+            {
+                return WELVINIAReturn.Failed;
+            }
+            if (!(obj is FtpSite))
+            {
+                return shell.ThrowRef(node, WELVINIAErrorType.MethodError);
+            }
+            string local;
+            // local is argument 0 and remote is argument 1. Both must be present, or the call ends
+            // with Failed before any transfer.
+            if (!node.TryGetAttribute(shell, 0, out local))
+                return WELVINIAReturn.Failed;
+            string remote;
+            if (!node.TryGetAttribute(shell, 1, out remote))
+                return WELVINIAReturn.Failed;
+            FtpSite ftp = obj as FtpSite;
+            // Transfer errors do not stop the script. The value is null on success and the
+            // exception message otherwise, and Execute reports Success either way, so scripts must
+            // test the value.
+            try
+            {
+                ftp.Upload(local, remote);
+                node.SetReturnValue(shell, null);
+            }
+            catch (Exception ex)
+            {
+                node.SetReturnValue(shell,ex.Message);
+            }
+            
+            return WELVINIAReturn.Success;
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Net.Sockets;
+using System.Windows.Forms;
+
+using WELVINIA;
+
+namespace Welneza
+{
+    public class MessageServer
+    {
+        private TcpListener _listener;
+
+        public MessageServer(TcpListener listener)
+        {
+            _listener = listener;
+        }
+
+        public void Start()
+        {
+            while (true)
+            {
+                try
+                {
+                    if (_listener.Pending())
+                    {
+                        TcpClient client = _listener.AcceptTcpClient();
+                        NetworkStream ns = client.GetStream();
+
+                        if (ns.CanRead && ns.DataAvailable)
+                        {
+                            StringBuilder sb = new StringBuilder();
+
+                            byte[] bytes = new byte[1024];
+                            int count = 0;
+
+                            do
+                            {
+                                count = ns.Read(bytes, 0, bytes.Length);
+                                sb.Append(Encoding.UTF8.GetString(bytes, 0, count));
+                            }
+                            while (ns.DataAvailable);
+
+                            string text = sb.ToString();
+
+                            if (text.StartsWith("#open:"))
+                            {
+                                Program.MainWindow.Invoke(new MainForm.CallOutput(Program.MainWindow.OpenWindow), new object[] { text.Substring(6) });
+                            }
+                            else
+                            {
+                                Program.MainWindow.Invoke(new MainForm.CallOutput(Program.MainWindow.Output), new object[] { text });
+                            }
+                        }
+                    }
+                    else
+                    {
+                        Thread.Sleep(50);
+                    }
+                }
+                catch
+                {
+                    
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace WELVINIA
+{
+    public enum WELVINIAReturn
+    {
+        Continue,
+        Break,
+        Return,
+        Next,
+        End,
+        Jump,
+        Error
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections;
+
+namespace WELVINIA
+{
+	public interface XMLSIControl
+	{
+		string[] Parameters { get; }
+
+		object Execute(WELVINIAShell shell, Hashtable Parameters);
+	}
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Web.Script.Serialization;
+
+using WELVINIA;
+
+namespace WELVINIAClass
+{
+	/// <summary>
+	/// Script method "count": returns the number of elements in the referenced list.
+	/// </summary>
+	public class WELVINIAMethodArrayCount : XMLSIMethod
+	{
+		/// <summary>
+		/// メソッドが所属しているクラスを設定する
+		/// </summary>
+		/// <value>所属しているクラス</value>
+		public XMLSIClass Parent { get { return _Parent; } set { _Parent = value; } } private XMLSIClass _Parent;
+
+		/// <summary>
+		/// メソッドの戻り型を取得する
+		/// </summary>
+		/// <value>メソッドの戻り型</value>
+		public XMLSIClass Return { get { return WELVINIAScript.Number; } }
+
+		/// <summary>
+		/// メソッド名を取得する
+		/// </summary>
+		/// <value>メソッド名</value>
+		public string Name { get { return "count"; } }
+
+		/// <summary>
+		/// メソッドの引数名のリストを取得する
+		/// </summary>
+		/// <value>メソッドの引数名のリスト</value>
+		public string[] Parameters { get { return null; } }
+
+		/// <summary>
+		/// メソッドの実行
+		/// </summary>
+		/// <param name="shell">処理系</param>
+		/// <param name="node">構文ノード</param>
+		/// <returns>処理結果</returns>
+		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
+		{
+			// 値取得
+			object refA;
+			// If the target does not resolve, Error is returned. A target that is not a list
+			// raises a class error instead of giving a count.
+			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
+
+			// メソッドの実行
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+
+			// 処理
+			ArrayList list = (ArrayList)refA;
+			// An empty list gives 0, and null entries count like any other element.
+			node.SetReturnValue(shell, list.Count);
+
+			return WELVINIAReturn.Normal;
+		}
+	}
+}

@@ -1,0 +1,72 @@
+using System.Collections;
+using System.Web.Script.Serialization;
+
+using WELVINIA;
+
+namespace WELVINIAClass
+{
+	/// <summary>
+	/// Script method "merge": appends every element of another list to the end of the target list,
+	/// in order.
+	/// </summary>
+	public class WELVINIAMethodArrayMerge : XMLSIMethod
+	{
+		/// <summary>
+		/// メソッドが所属しているクラスを設定する
+		/// </summary>
+		/// <value>所属しているクラス</value>
+		public XMLSIClass Parent { get { return _Parent; } set { _Parent = value; } } private XMLSIClass _Parent;
+
+		/// <summary>
+		/// メソッドの戻り型を取得する
+		/// </summary>
+		/// <value>メソッドの戻り型</value>
+		public XMLSIClass Return { get { return WELVINIAScript.Null; } }
+
+		/// <summary>
+		/// メソッド名を取得する
+		/// </summary>
+		/// <value>メソッド名</value>
+		public string Name { get { return "merge"; } }
+
+		/// <summary>
+		/// メソッドの引数名のリストを取得する
+		/// </summary>
+		/// <value>メソッドの引数名のリスト</value>
+		public string[] Parameters { get { return new string[] { "value" }; } }
+
+		/// <summary>
+		/// メソッドの実行
+		/// </summary>
+		/// <param name="shell">処理系</param>
+		/// <param name="node">構文ノード</param>
+		/// <returns>処理結果</returns>
+		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
+		{
+			// 値取得
+			object refA;
+			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
+
+			// メソッドの実行
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+			ArrayList array = (ArrayList)refA;
+
+			// 引数の取得
+			object valueB;
+			if(!node.TryGetAttribute(shell, 0, out valueB)) { return WELVINIAReturn.Error; }
+
+			// メソッドの実行
+			if(!(valueB is ArrayList)) { return shell.ThrowError(node, WELVINIAErrorType.Class, 0); }
+			ArrayList other = (ArrayList)valueB;
+
+			// 処理
+			for(int i = 0; i < other.Count; i++)
+			{
+				// Elements are added as references, so objects end up shared by both lists.
+				array.Add(other[i]);
+			}
+
+			return WELVINIAReturn.Normal;
+		}
+	}
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Web.Script.Serialization;
+
+using WELVINIA;
+
+namespace WELVINIAClass
+{
+	/// <summary>
+	/// Script method "reverse": reverses the element order in place and returns nothing.
+	/// </summary>
+	public class WELVINIAMethodArrayReverse : XMLSIMethod
+	{
+		/// <summary>
+		/// メソッドが所属しているクラスを設定する
+		/// </summary>
+		/// <value>所属しているクラス</value>
+		public XMLSIClass Parent { get { return _Parent; } set { _Parent = value; } } private XMLSIClass _Parent;
+
+		/// <summary>
+		/// メソッドの戻り型を取得する
+		/// </summary>
+		/// <value>メソッドの戻り型</value>
+		public XMLSIClass Return { get { return WELVINIAScript.Null; } }
+
+		/// <summary>
+		/// メソッド名を取得する
+		/// </summary>
+		/// <value>メソッド名</value>
+		public string Name { get { return "reverse"; } }
+
+		/// <summary>
+		/// メソッドの引数名のリストを取得する
+		/// </summary>
+		/// <value>メソッドの引数名のリスト</value>
+		public string[] Parameters { get { return null; } }
+
+		/// <summary>
+		/// メソッドの実行
+		/// </summary>
+		/// <param name="shell">処理系</param>
+		/// <param name="node">構文ノード</param>
+		/// <returns>処理結果</returns>
+		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
+		{
+			// 値取得
+			object refA;
+			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
+
+			// メソッドの実行
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+
+			// 処理
+			ArrayList list = (ArrayList)refA;
+			// Every holder of this list sees the change. For example, [1, 2, 3] becomes [3, 2, 1].
+			// Empty and one-element lists stay the same.
+			list.Reverse();
+
+			return WELVINIAReturn.Normal;
+		}
+	}
+}

@@ -1,0 +1,71 @@
+using System.Collections;
+using WELVINIA;
+
+namespace WELVINIAClass
+{
+    public class WELVINIAMethodCsvAddMap : XMLSIMethod
+    {
+        private XMLSIClass _Parent;
+        public XMLSIClass Parent
+        {
+            get
+            {
+                return _Parent;
+            }
+            set
+            {
+                _Parent = value;
+            }
+        }
+
+        public XMLSIClass Return
+        {
+            get { return WELVINIAScript.Null; }
+        }
+
+        public string Name
+        {
+            get { return "addMap"; }
+        }
+
+        public string[] Parameters
+        {
+            get { return new string[] { "index", "data" }; }
+        }
+
+
+
+        public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
+        {
+            object parent;
+            if(!node.TryGetRef(shell, out parent))
+            {
+                return WELVINIAReturn.Return;
+            }
+
+            if (!(parent is WELVINIACsv))
+            {
+                return shell.ThrowRef(node, WELVINIAErrorType.TypeInvalid);
+            }
+
+            object value;
+            if (!node.TryGetAttribute(shell, 0, out value))
+            {
+                return WELVINIAReturn.Return;
+            }
+
+            WELVINIACsv csv = parent as WELVINIACsv;
+            if (value is Hashtable)
+            {
+                Hashtable values = value as Hashtable;
+                csv.Add(values);
+            }
+            else
+            {
+                return shell.ThrowError(node, WELVINIAErrorType.TypeInvalid, 0);
+            }
+
+            return WELVINIAReturn.Normal;
+        }
+    }
+}

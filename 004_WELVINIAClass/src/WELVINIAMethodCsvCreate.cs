@@ -1,0 +1,63 @@
+using WELVINIA;
+
+namespace WELVINIAClass
+{
+    public class WELVINIAMethodCsvCreate : XMLSIMethod
+    {
+        private XMLSIClass _Parent;
+        public XMLSIClass Parent
+        {
+            get
+            {
+                return _Parent;
+            }
+            set
+            {
+                _Parent = value;
+            }
+        }
+
+        public XMLSIClass Return
+        {
+            get { return _Parent; }
+        }
+
+        public string Name
+        {
+            get { return "create"; }
+        }
+
+        public string[] Parameters
+        {
+            get { return new string[] { "text" }; }
+        }
+
+
+
+        public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
+        {
+            object parent;
+            if(!node.TryGetRef(shell, out parent))
+            {
+                return WELVINIAReturn.Return;
+            }
+
+            if (!(parent is WELVINIACsv))
+            {
+                return shell.ThrowRef(node, WELVINIAErrorType.TypeInvalid);
+            }
+
+            string text;
+            if (!node.TryGetAttribute(shell, 0, out text))
+            {
+                return WELVINIAReturn.Return;
+            }
+
+
+            WELVINIACsv csv = parent as WELVINIACsv;
+            csv.Create(text);
+
+            return WELVINIAReturn.Normal;
+        }
+    }
+}

@@ -1,0 +1,83 @@
+using System;
+using System.Text;
+using WELVINIA;
+
+namespace WELVINIAClass
+{
+    public class WELVINIAMethodCsvSave : XMLSIMethod
+    {
+        private XMLSIClass _Parent;
+        public XMLSIClass Parent
+        {
+            get
+            {
+                return _Parent;
+            }
+            set
+            {
+                _Parent = value;
+            }
+        }
+
+        public XMLSIClass Return
+        {
+            get { return _Parent; }
+        }
+
+        public string Name
+        {
+            get { return "save"; }
+        }
+
+        public string[] Parameters
+        {
+            get { return new string[] { "fileName", "*encode" }; }
+        }
+
+
+
+
+
+        public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
+        {
+            object parent;
+            if(!node.TryGetRef(shell, out parent))
+            {
+                return WELVINIAReturn.Return;
+            }
+
+            if (!(parent is WELVINIACsv))
+            {
+                return shell.ThrowRef(node, WELVINIAErrorType.TypeInvalid);
+            }
+
+            string fileName;
+            if(!node.TryGetAttribute(shell, 0, out fileName))
+            {
+                return WELVINIAReturn.Return;
+            }
+
+            Encoding encode = null;
+            if(node.ContainsAttribute(1))
+            {
+                string type;
+                if(!node.TryGetAttribute(shell, 1, out type))
+                {
+                    return WELVINIAReturn.Return;
+                }
+                encode = Encoding.GetEncoding(type);
+            }
+
+            try
+            {
+                WELVINIACsv csv = parent as WELVINIACsv;
+                csv.SaveFile(fileName, encode);
+            }
+            catch (Exception e)
+            {
+                return shell.ThrowError(node, WELVINIAErrorType.Common, e.Message);
+            }
+            return WELVINIAReturn.Normal;
+        }
+    }
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using WELVINIA;
+namespace WELVINIAClass
+{
+    public class WELVINIAMethodQueryVerify : XMLSIMethod
+    {
+        #region XMLSIMethod 成员
+        private WELVINIA.XMLSIClass _Parent;
+        public XMLSIClass Parent
+        {
+            get
+            {
+                return _Parent;
+            }
+            set
+            {
+                _Parent = value;
+            }
+        }
+
+
+        public XMLSIClass Return
+        {
+            get { return _Parent; }
+        }
+
+        public string Name
+        {
+            get { return "verify"; }
+        }
+
+        public string[] Parameters
+        {
+            get { return null; }
+        }
+
+        public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
+        {
+            object value;
+            if (!node.TryGetRef(shell, out value))
+            {
+                return WELVINIAReturn.ERROR;
+            }
+
+            if (!(value is WELVINIAMethodQuery))
+            {
+                return shell.ThrowRef(node, WELVINIA.WELVINIAErrorType.TYPE_ERROR);
+            }
+            WELVINIAMethodQuery method = (WELVINIAMethodQuery)value;
+            WELVINIAErrorType err = WELVINIAErrorType.NORMAL;
+            if (node.ContainsAttribute(0))
+            {
+                for (int i = 0; i < node.Attribute.Count; i++)
+                {
+                    string name;
+                    if (!node.TryGetAttribute(shell, i, out name))
+                    {
+                        return WELVINIAReturn.ERROR;
+                    }
+                    WELVINIAField field = method.Parameters[name];
+                    if (field != null)
+                    {
+                        err = field.Verify();
+                        if (err != WELVINIAErrorType.NORMAL)
+                        {
+                            break;
+                        }
+                    }
+                }
+            }
+            else
+            {
+                foreach (KeyValuePair<string, WELVINIAField> pair in method.Parameters)
+                {
+                    WELVINIAField field = pair.Value;
+                    err = field.Verify();
+                    if (err != WELVINIAErrorType.NORMAL)
+                    {
+                        break;
+                    }
+
+                }
+            }
+
+            node.SetReturnValue(shell, err.ToString());
+
+            return WELVINIA.WELVINIAReturn.EXEC;
+        }
+
+        #endregion
+    }
+}

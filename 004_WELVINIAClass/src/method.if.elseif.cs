@@ -1,0 +1,119 @@
+using WELVINIA;
+
+namespace WELVINIAClass
+{
+	/// <summary>
+	/// Else-if branch: runs its body only when the compare attribute is exactly 1. Values such as
+	/// 0, 2 or 0.5 all skip the body and return OK.
+	/// </summary>
+	public class WELVINIAMethodElseifDefault : XMLSIMethod
+	{
+		private XMLSIClass _Parent;
+		public XMLSIClass Parent
+		{
+			get { return (this._Parent); }
+			set { this._Parent = value; }
+		}
+		public XMLSIClass Return
+		{
+			get { return WELVINIAScript.Number; }
+		}
+		public string Name
+		{
+			get { return (""); }
+		}
+		public string[] Parameters
+		{
+			get { return (new string[] { "compare" }); }
+		}
+		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
+		{
+			// Get Compare Value
+			double compare;
+			if (!node.TryGetAttribute(shell, 0, out compare))
+				return (WELVINIAReturn.ERROR);
+			// Run If True
+			if (compare == 1)
+			{
+				WELVINIAReturn run = WELVINIAScript.Run(shell, node);
+				// A body that completes with OK is reported as BREAK. ERROR or any other result is
+				// passed up unchanged.
+				if (run == WELVINIAReturn.OK) return (WELVINIAReturn.BREAK);
+				else return (run);
+			}
+			// Return
+			return (WELVINIAReturn.OK);
+		}
+	}
+
+	/// <summary>
+	/// Else branch: always runs its body and passes the result up as it is, without turning OK into
+	/// BREAK.
+	/// </summary>
+	public class WELVINIAMethodElseDefault : XMLSIMethod
+	{
+		private XMLSIClass _Parent;
+		public XMLSIClass Parent
+		{
+			get { return (this._Parent); }
+			set { this._Parent = value; }
+		}
+		public XMLSIClass Return
+		{
+			get { return WELVINIAScript.Null; }
+		}
+		public string Name
+		{
+			get { return (""); }
+		}
+		public string[] Parameters
+		{
+			get { return (null); }
+		}
+		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
+		{
+			return (WELVINIAScript.Run(shell, node));
+		}
+	}
+
+	/// <summary>
+	/// If branch: same rule as the else-if branch, so the compare value must be exactly 1.
+	/// </summary>
+	public class WELVINIAMethodIfDefault : XMLSIMethod
+	{
+		private XMLSIClass _Parent;
+		public XMLSIClass Parent
+		{
+			get { return (this._Parent); }
+			set { this._Parent = value; }
+		}
+		public XMLSIClass Return
+		{
+			get { return WELVINIAScript.Null; }
+		}
+		public string Name
+		{
+			get { return (""); }
+		}
+		public string[] Parameters
+		{
+			get { return (new string[] { "compare" }); }
+		}
+		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
+		{
+			// Get Compare Value
+			double compare;
+			if (!node.TryGetAttribute(shell, 0, out compare))
+				return (WELVINIAReturn.ERROR);
+			// Run If True
+			if (compare == 1)
+			{
+				WELVINIAReturn run = WELVINIAScript.Run(shell, node);
+				if (run == WELVINIAReturn.OK) return (WELVINIAReturn.BREAK);
+				else return (run);
+			}
+			// Return
+			return (WELVINIAReturn.OK);
+		}
+	}
+}
