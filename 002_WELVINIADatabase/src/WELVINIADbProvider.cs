@@ -26,9 +26,9 @@ namespace WELVINIADatabase
 
 			// The settings file is always read from "<app
 			// base>/<directoryName>data/connection.data", so directoryName must end with a slash
-			// (for example "site/" gives "site\data\connection.data"); "/" is turned into "\" to
-			// fit Windows paths.
-			string path = System.AppDomain.CurrentDomain.BaseDirectory + directoryName.Replace("/", "\\") + "data\\" + "connection.data";
+			// (for example "site/" gives "site/data/connection.data"); "/" is turned into the
+			// platform's separator.
+			string path = System.AppDomain.CurrentDomain.BaseDirectory + directoryName.Replace('/', Path.DirectorySeparatorChar) + "data" + Path.DirectorySeparatorChar + "connection.data";
 			
 			if (File.Exists(path))
 			{
@@ -97,7 +97,7 @@ namespace WELVINIADatabase
 										{
 											// Replace swaps every occurrence of the file name in
 											// the string, not only the one after Data Source.
-											connectionStrings = connectionStrings.Replace(dbname, System.AppDomain.CurrentDomain.BaseDirectory + directoryName.Replace("/", "\\") + "data\\" + dbname);
+											connectionStrings = connectionStrings.Replace(dbname, System.AppDomain.CurrentDomain.BaseDirectory + directoryName.Replace('/', Path.DirectorySeparatorChar) + "data" + Path.DirectorySeparatorChar + dbname);
 										}
 										else
 										{
