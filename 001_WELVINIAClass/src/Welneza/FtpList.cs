@@ -63,6 +63,7 @@ namespace Welneza
             FM.OnFileComplete = FileComplete;
             FM.OnAllFileComplete = AllComplete;
             FM.StatusChange = SetStatusText;
+            toolFtp.Items.Add("停止", null, toolStripButtonStop_Click);
             // Not top-level, so the form can be hosted inside another control.
             this.TopLevel = false;
         }
@@ -130,9 +131,9 @@ namespace Welneza
         {
             // A trailing backslash is required because delete, rename and create build paths as
             // LocalPath + name.
-            if (!path.EndsWith("\\"))
+            if (!path.EndsWith(Path.DirectorySeparatorChar.ToString()))
             {
-                path += "\\";
+                path += Path.DirectorySeparatorChar;
             }
             // The path and combo box are updated before reading the folder. If reading fails, the
             // list stays empty under the new path.
@@ -336,8 +337,8 @@ namespace Welneza
             string tmp = FM.LocalPath;
             // Example: "C:\Work\" becomes "C:\Work" and then "C:"; OpenLocal restores "C:\". From
             // "C:\" the index is -1, so nothing happens.
-            if (tmp.EndsWith("\\")) tmp = tmp.Substring(0, tmp.Length - 1);
-            int index = tmp.LastIndexOf("\\");
+            if (tmp.EndsWith(Path.DirectorySeparatorChar.ToString())) tmp = tmp.Substring(0, tmp.Length - 1);
+            int index = tmp.LastIndexOf(Path.DirectorySeparatorChar);
             if (index > 1)
             {
                 OpenLocal(tmp.Substring(0, index));
@@ -578,7 +579,7 @@ namespace Welneza
                     du.IsDir = true;
                     // Directory entries get trailing separators on both sides so the queue can
                     // treat them as folders.
-                    du.LocalPath = Path.Combine(FM.LocalPath, listFtp.SelectedItems[i].Text + "\\");
+                    du.LocalPath = Path.Combine(FM.LocalPath, listFtp.SelectedItems[i].Text + Path.DirectorySeparatorChar);
                     du.RemotePath = FM.RemotePath + listFtp.SelectedItems[i].Text + "/";
                     if (!IsInsideFolder(FM.LocalPath, du.LocalPath))
                     {
@@ -962,7 +963,7 @@ namespace Welneza
                     DownloadUpload du = new DownloadUpload();
                     du.IsDownload = false;
                     du.IsDir = true;
-                    du.LocalPath = Path.Combine(FM.LocalPath, listLocal.SelectedItems[i].Text + "\\");
+                    du.LocalPath = Path.Combine(FM.LocalPath, listLocal.SelectedItems[i].Text + Path.DirectorySeparatorChar);
                     du.RemotePath = FM.RemotePath + listLocal.SelectedItems[i].Text + "/";
                     FM.AddFile(du);
                 }
@@ -1232,7 +1233,7 @@ namespace Welneza
         private void menuFtpPreview_Click(object sender, EventArgs e)
         {
             //文件下载
-            string tempPath = Environment.GetEnvironmentVariable("TEMP");
+            string tempPath = Path.GetTempPath();
             if (listFtp.SelectedItems.Count > 0)
             {
                 DownloadUpload du = new DownloadUpload();

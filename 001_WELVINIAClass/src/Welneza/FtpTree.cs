@@ -42,6 +42,7 @@ namespace Welneza
             FM.OnFileComplete = new FtpFileComplete(TreeCompare);
             FM.OnAllFileComplete = new FtpAllFileComplete(AllComplete);
             FM.StatusChange = new FtpStatusChange(SetStatusText);
+            contextMenuStripTree.Items.Add("停止", null, buttonFtpStop_Click);
 
             lvwColumnSorter = new ListViewColumnSorter();
             this.listView1.ListViewItemSorter = lvwColumnSorter;
@@ -663,7 +664,7 @@ namespace Welneza
                 string remote = FM.FileSite.baseRemotePath + this.GetCurrentPath(treeViewFtp.SelectedNode.Parent) + treeViewFtp.SelectedNode.Text;
                 DownloadUpload du = new DownloadUpload();
                 du.RemotePath = remote;
-                string tempPath = System.Environment.GetEnvironmentVariable("TEMP");
+                string tempPath = Path.GetTempPath();
                 du.LocalPath = Path.Combine(tempPath, treeViewFtp.SelectedNode.Text);
                 // Preview downloads directly through FileSite rather than the queue, into %TEMP%
                 // under the file's own name, and then opens that copy.
@@ -763,7 +764,7 @@ namespace Welneza
                     string remote = FM.FileSite.baseRemotePath + this.GetCurrentPath(treeViewFtp.SelectedNode.Parent) + treeViewFtp.SelectedNode.Text;
                     DownloadUpload du = new DownloadUpload();
                     du.RemotePath = remote;
-                    string tempPath = System.Environment.GetEnvironmentVariable("TEMP");
+                    string tempPath = Path.GetTempPath();
                     du.LocalPath = Path.Combine(tempPath, treeViewFtp.SelectedNode.Text);
                     du.Tag = treeViewFtp.SelectedNode;
                     du.Type = DUType.Compare;
@@ -775,7 +776,7 @@ namespace Welneza
                     // Only direct file children are queued for comparison; subdirectory nodes are
                     // skipped.
                     treeViewFtp.SelectedNode.Expand();
-                    string tempPath = System.Environment.GetEnvironmentVariable("TEMP");
+                    string tempPath = Path.GetTempPath();
                     TreeNodeCollection tncol = treeViewFtp.SelectedNode.Nodes;
                     for (int i = 0; i < tncol.Count; i++)
                     {
@@ -1084,7 +1085,7 @@ namespace Welneza
                 DownloadUpload du = new DownloadUpload();
                 du.IsDownload = false;
                 du.IsDir = false;
-                string tempPath = System.Environment.GetEnvironmentVariable("TEMP");
+                string tempPath = Path.GetTempPath();
                 // Temp names come from the list position (0.temp, 1.temp, ...), so watched files
                 // with the same name in different folders do not share a temp copy. Every item is
                 // compared, selected or not.

@@ -1216,6 +1216,24 @@ namespace Welneza
         {
             SiteList = null;
             LoadFtp();
+            // The designer's four items stay; the upload item and one item per site follow them.
+            while (parent.Count > 4)
+            {
+                parent.RemoveAt(parent.Count - 1);
+            }
+            parent.Add(new ToolStripMenuItem("上传当前文件", null, toolStripButton1_Click_1));
+            parent.Add(new ToolStripSeparator());
+            foreach (Hashtable site in SiteList)
+            {
+                ToolStripMenuItem item = new ToolStripMenuItem(site["name"].ToString());
+                ToolStripMenuItem ftp = new ToolStripMenuItem("FTP", null, SiteFtp_Click);
+                ftp.Tag = site;
+                ToolStripMenuItem http = new ToolStripMenuItem(site["url"].ToString(), null, SiteHttp_Click);
+                http.Tag = site;
+                item.DropDownItems.Add(ftp);
+                item.DropDownItems.Add(http);
+                parent.Add(item);
+            }
         }
 
 
@@ -2028,7 +2046,7 @@ namespace Welneza
                     return;
                 }
                 args["openLocal"] = args["local"].ToString() + relative;
-                args["openRemote"] = args["remote"].ToString() + path;
+                args["openRemote"] = SiteRemote(args) + path;
                 args["address"] = urlAddress;
 
                 // For the page itself, an existing local copy goes straight to the edit menu
@@ -2083,7 +2101,7 @@ namespace Welneza
             {
                 string path = urlAddress.Substring(args["url"].ToString().Length);
                 args["openLocal"] = strFileName;
-                args["openRemote"] = args["remote"].ToString() + path;
+                args["openRemote"] = SiteRemote(args) + path;
                 args["address"] = urlAddress;
 
                 Thread myThread = new Thread(new ParameterizedThreadStart(StartUpload));
@@ -2188,7 +2206,6 @@ namespace Welneza
             }
 
             ToolStripMenuItem ls = new ToolStripMenuItem("先使用本地编辑");
-            cs.Items.Add(ts);
             tmp = new ToolStripMenuItem(url);
             tmp.Tag = url;
             tmp.Click += LocalEdit_Click;
@@ -2235,8 +2252,7 @@ namespace Welneza
         {
 
             // Loaded once and cached; LoadSite sets SiteList to null so the next call rereads
-            // ftp.xml. Each site element needs numeric passive, safe and mirror attributes,
-            // because Convert.ToInt32 throws on an empty string.
+            // ftp.xml. The passive attribute is kept under "pass", the key every reader uses.
             if (SiteList == null)
             {
                 SiteList = new ArrayList();
@@ -2252,9 +2268,10 @@ namespace Welneza
                     node["password"] = ((XmlElement)(child)).GetAttribute("password");
                     node["ip"] = ((XmlElement)(child)).GetAttribute("ip");
                     node["user"] = ((XmlElement)(child)).GetAttribute("user");
-                    node["passive"] = Convert.ToInt32(((XmlElement)(child)).GetAttribute("passive"));
-                    node["safe"] = Convert.ToInt32(((XmlElement)(child)).GetAttribute("safe"));
-                    node["mirror"] = Convert.ToInt32(((XmlElement)(child)).GetAttribute("mirror"));
+                    node["pass"] = ((XmlElement)(child)).GetAttribute("passive");
+                    node["safe"] = ((XmlElement)(child)).GetAttribute("safe");
+                    node["mirror"] = ((XmlElement)(child)).GetAttribute("mirror");
+                    node["id"] = ((XmlElement)(child)).GetAttribute("id");
                     node["local"] = ((XmlElement)(child)).GetAttribute("local");
                     node["remote"] = ((XmlElement)(child)).GetAttribute("remote");
                     node["url"] = ((XmlElement)(child)).GetAttribute("url");
@@ -2404,7 +2421,7 @@ namespace Welneza
             }
 
             string localPath = Convert.ToString(args["local"]);
-            string remotePath = Convert.ToString(args["remote"]);
+            string remotePath = remote;
 
             FtpCtrl ControlSite = new FtpCtrl();
             ControlSite.Create(url, ip, user, password, pass, localPath, remotePath, local, remote, mirror, Convert.ToString(args["id"]));
@@ -2440,6 +2457,15 @@ namespace Welneza
 
         }
         public delegate void CallMenu(string baseUrl, string fileName, string url);
+
+        /// <summary>
+        /// The site's remote folder, decrypted when the site has a key.
+        /// </summary>
+        private static string SiteRemote(Hashtable site)
+        {
+            string key = Convert.ToString(site["key"]);
+            return key == "" ? site["remote"].ToString() : WELVINIASecurity.DecryptDES(site["remote"].ToString(), key);
+        }
         private void MenuItemOpenFtp_Click(object sender, EventArgs e)
         {
             string urlAddress = this.toolStripComboBoxAddress.Text;
@@ -2476,7 +2502,7 @@ namespace Welneza
                     return;
                 }
                 site["openLocal"] = site["local"].ToString() + path.Replace("/", "\\");
-                site["openRemote"] = site["remote"] + path;
+                site["openRemote"] = SiteRemote(site) + path;
                 string name = site["name"].ToString();
                 // An FtpList tab whose text equals the site name is reused and pointed at the
                 // folder instead of opening another.
