@@ -107,6 +107,14 @@ namespace WELVINIADatabase
 		/// <summary>
 		/// DB2数据库接口
 		/// </summary>
-		DB2
+		DB2,
+		/// <summary>
+		/// Access (Jet) 数据库接口
+		/// </summary>
+		Access,
+		/// <summary>
+		/// SQLite数据库接口
+		/// </summary>
+		SQLite
 	}
 }

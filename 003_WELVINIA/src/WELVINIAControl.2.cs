@@ -45,7 +45,8 @@ namespace WELVINIA
     {
         Single,
         Subsites,
-        Mix
+        Mix,
+        Port
     }
 
     public enum WELVINIAFormatType

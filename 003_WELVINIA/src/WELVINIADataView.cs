@@ -315,7 +315,7 @@ namespace WELVINIA
 			}
 			// SQL Server refuses to drop a column bound to a default constraint, so a constraint
 			// whose name begins with DF is looked up and dropped first.
-			if (db.DbType == WELVINIADbType.MSSQL) {
+			if (db.DbType == WELVINIADbType.MSSql) {
 				object df = db.ExecuteScalar ("select b.name from syscolumns a,sysobjects b where a.id=object_id('" + app.ConvertName (Name) +
 				             "') and b.id=a.cdefault and a.name='" + field.Name + "' and b.name like 'DF%'");
 				if (df != null) {

@@ -130,7 +130,7 @@ namespace WELVINIA
             switch (Type)
             {
                 case WELVINIADataType.String:
-                    if (dbType == WELVINIADatabase.WELVINIADbType.MSSQL && (Extend & WELVINIAFieldExtend.Unicode) == WELVINIAFieldExtend.Unicode)
+                    if (dbType == WELVINIADatabase.WELVINIADbType.MSSql && (Extend & WELVINIAFieldExtend.Unicode) == WELVINIAFieldExtend.Unicode)
                     {
                         if (strValue == null) return "N''";
                         return "N'" + strValue.Replace("'", "''") + "'";
@@ -157,12 +157,12 @@ namespace WELVINIA
                         if (string.IsNullOrEmpty(Default)) return "null";
                         else if (Default == "now()")
                         {
-                            if (dbType == WELVINIADatabase.WELVINIADbType.OLEDB) return "#" + DateTime.Now.ToString() + "#";
+                            if (dbType == WELVINIADatabase.WELVINIADbType.OleDb) return "#" + DateTime.Now.ToString() + "#";
                             else return "'" + DateTime.Now.ToString() + "'";
                         }
                         else return Default;
                     }
-                    if (dbType == WELVINIADatabase.WELVINIADbType.OLEDB) return "#" + strValue.Replace("#", "").Replace("'", "''") + "#";
+                    if (dbType == WELVINIADatabase.WELVINIADbType.OleDb) return "#" + strValue.Replace("#", "").Replace("'", "''") + "#";
                     return "'" + strValue.Replace("'", "''") + "'";
                 case WELVINIADataType.Object:
                     return strValue;
