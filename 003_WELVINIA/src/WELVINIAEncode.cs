@@ -270,7 +270,7 @@ namespace WELVINIA
 								{
 									if (argValue.EndsWith(".welvinia"))
 									{
-										extension.Append(argValue.Substring(0, argValue.Length - 5));
+										extension.Append(argValue.Substring(0, argValue.Length - 9));
 										// bWelvinia picks the suffix appended at the end, so the page
 										// type survives the round trip through DecodeUrl.
 										bWelvinia = true;
@@ -310,7 +310,7 @@ namespace WELVINIA
 						{
 							if (argValue.EndsWith(".welvinia"))
 							{
-								extension.Append(argValue.Substring(0, argValue.Length - 5));
+								extension.Append(argValue.Substring(0, argValue.Length - 9));
 								bWelvinia = true;
 							}
 							else

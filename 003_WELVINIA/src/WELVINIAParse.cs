@@ -1012,6 +1012,11 @@ namespace WELVINIA
         {
             List<WELVINIANode> l = parent.Chlidren;
             WELVINIANode c = l[0];
+            // 只有一个操作数时没有运算符，操作数本身就是结果
+            if (l.Count == 1)
+            {
+                return c.Chlidren != null ? MathNode(c) : c;
+            }
 
             WELVINIANode pNode = new WELVINIANode();
             // The root starts with the operator after the first operand, which is the operator

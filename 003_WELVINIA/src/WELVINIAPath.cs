@@ -97,7 +97,7 @@ namespace WELVINIA
                 {
                     pos += 4;
                 }
-                Query["welvinia"] = WELVINIAHelper.ConvertRelativeUrl(basePath, welviniaUrl.Substring(0, welviniaUrl.Length - 5));
+                Query["welvinia"] = WELVINIAHelper.ConvertRelativeUrl(basePath, welviniaUrl.Substring(0, welviniaUrl.Length - (fileType == 1 ? 9 : 5)));
 
                 int ix0 = tempURL.Length;
 
@@ -157,7 +157,7 @@ namespace WELVINIA
                 {
                     fileType = 2;
                 }
-                Query["welvinia"] = WELVINIAHelper.ConvertRelativeUrl(basePath, tempURL.Substring(0, tempURL.Length - 5));
+                Query["welvinia"] = WELVINIAHelper.ConvertRelativeUrl(basePath, tempURL.Substring(0, tempURL.Length - (fileType == 1 ? 9 : 5)));
             }
         }
 
