@@ -5,7 +5,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using NUniversalCharDet;
 
 
 namespace WELVINIAClass
@@ -68,9 +67,9 @@ namespace WELVINIAClass
             }
             catch (Exception e)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.FileIO, e.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.IO, e.Message);
             }
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -121,7 +120,7 @@ namespace WELVINIAClass
             // Convert.ToInt32 turns the bool into 1 or 0 for the Number return. File.Exists
             // returns false rather than throwing for an empty, invalid or inaccessible path.
             node.SetReturnValue(shell, Convert.ToInt32(File.Exists(path)));
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -186,9 +185,9 @@ namespace WELVINIAClass
             }
             catch (Exception e)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.FileIO, e.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.IO, e.Message);
             }
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -246,7 +245,7 @@ namespace WELVINIAClass
             if (Directory.Exists(path))
                 Directory.Delete(path, Convert.ToBoolean(recursive));
 
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -305,7 +304,7 @@ namespace WELVINIAClass
             }
             catch { }
             node.SetReturnValue(shell, ret);
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -356,7 +355,7 @@ namespace WELVINIAClass
 
             // Gives 1 when the directory exists and 0 otherwise, including for an invalid path.
             node.SetReturnValue(shell, Convert.ToInt32(Directory.Exists(path)));
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -412,7 +411,7 @@ namespace WELVINIAClass
             // The copy is done by WELVINIAHelper.CopyDirectory, and the call returns Ok with a Null
             // result once the helper returns.
             WELVINIAHelper.CopyDirectory(path, target);
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 

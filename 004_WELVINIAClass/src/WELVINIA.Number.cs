@@ -53,7 +53,7 @@ namespace WELVINIAClass
             string format = "{0:" + pattern + "}";
             node.SetReturnValue(shell, string.Format(format, value));
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -100,7 +100,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, value);
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -153,7 +153,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, Math.Max(first, second));
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -205,7 +205,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, Math.Min(first, second));
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -267,7 +267,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, value);
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -323,7 +323,7 @@ namespace WELVINIAClass
                 node.SetReturnValue(shell, random.Next());
             }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
 
         private int GetRandomSeed()
@@ -385,7 +385,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, Math.Round(value, digits));
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 

@@ -23,7 +23,7 @@ namespace WELVINIAClass
 
         public WELVINIAClassType Type
         {
-            get { return WELVINIAClassType.Public; }
+            get { return WELVINIAClassType.Method; }
         }
 
         public Dictionary<string, XMLSIMethod> Methods
@@ -385,7 +385,7 @@ namespace WELVINIAClass
 
             if (method.Db == null)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.DbIdentifier, dbName);
+                return shell.ThrowError(node, WELVINIAErrorType.Database, dbName);
             }
 
             // The data view is looked up by connection name and table, so the same table name can
@@ -394,7 +394,7 @@ namespace WELVINIAClass
 
             if (method.DbView == null)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.DbIdentifier, dbName + "." + table);
+                return shell.ThrowError(node, WELVINIAErrorType.Database, dbName + "." + table);
             }
 
             // Exposes the converted table name as parameter "*table" so SQL text can reference it.
@@ -415,7 +415,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, method);
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -473,7 +473,7 @@ namespace WELVINIAClass
 
             if (!(obj is WELVINIAMethodQuery))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.NotSupported);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             WELVINIAMethodQuery method = obj as WELVINIAMethodQuery;
@@ -537,90 +537,17 @@ namespace WELVINIAClass
                 // query runs only if Run reports Normal; any other result leaves no return value
                 // and the method still returns Normal.
                 WELVINIAReturn ret = format.Run(shell, node, method.Db.DbType, method.Parameters, out result);
-                if (ret == WELVINIAReturn.Normal)
+                if (ret == WELVINIAReturn.Continue)
                 {
                     node.SetReturnValue(shell, method.Db.DataSet(result).Tables[0]);
                 }
             }
             catch (Exception ex)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.SqlStatement, ex.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.Database, ex.Message);
             }
 
-            return WELVINIAReturn.Normal;
-        }
-    }
-
-    #endregion
-
-    #region WELVINIAMethodQueryDataTable
-
-    /// <summary>
-    /// query.dataTable: runs raw SQL text after placeholder substitution and returns the first
-    /// result table.
-    /// </summary>
-    public class WELVINIAMethodQueryDataTable : XMLSIMethod
-    {
-        private XMLSIClass _Parent;
-
-        public XMLSIClass Parent
-        {
-            get { return _Parent; }
-            set { _Parent = value; }
-        }
-
-        public XMLSIClass Return
-        {
-            get { return WELVINIAScript.Var; }
-        }
-
-        public string Name
-        {
-            get { return "dataTable"; }
-        }
-
-        public string[] Parameters
-        {
-            get { return new string[] { "sql" }; }
-        }
-
-        public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
-        {
-            object obj;
-            if (!node.TryGetRef(shell, out obj))
-            {
-                return WELVINIAReturn.Error;
-            }
-
-            if (!(obj is WELVINIAMethodQuery))
-            {
-                return shell.ThrowRef(node, WELVINIAErrorType.NotSupported);
-            }
-
-            WELVINIAMethodQuery method = obj as WELVINIAMethodQuery;
-
-            string sql;
-            if (!node.TryGetAttribute(shell, 0, out sql))
-            {
-                return WELVINIAReturn.Error;
-            }
-
-            WELVINIATextFormat format = new WELVINIATextFormat(sql);
-
-            try
-            {
-                WELVINIAReturn ret = format.Run(shell, node, method.Db.DbType, method.Parameters, out sql);
-                if (ret == WELVINIAReturn.Normal)
-                {
-                    node.SetReturnValue(shell, method.Db.DataSet(sql).Tables[0]);
-                }
-            }
-            catch (Exception ex)
-            {
-                return shell.ThrowError(node, WELVINIAErrorType.SqlStatement, ex.Message);
-            }
-
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -675,7 +602,7 @@ namespace WELVINIAClass
 
             if (!(obj is WELVINIAMethodQuery))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.NotSupported);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             WELVINIAMethodQuery method = obj as WELVINIAMethodQuery;
@@ -723,17 +650,17 @@ namespace WELVINIAClass
             {
                 string result;
                 WELVINIAReturn ret = format.Run(shell, node, method.Db.DbType, method.Parameters, out result);
-                if (ret == WELVINIAReturn.Normal)
+                if (ret == WELVINIAReturn.Continue)
                 {
                     node.SetReturnValue(shell, method.Db.DataMap(result));
                 }
             }
             catch (Exception ex)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.SqlStatement, ex.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.Database, ex.Message);
             }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -788,7 +715,7 @@ namespace WELVINIAClass
 
             if (!(obj is WELVINIAMethodQuery))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.NotSupported);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             WELVINIAMethodQuery method = obj as WELVINIAMethodQuery;
@@ -804,17 +731,17 @@ namespace WELVINIAClass
             try
             {
                 WELVINIAReturn ret = format.Run(shell, node, method.Db.DbType, method.Parameters, out sql);
-                if (ret == WELVINIAReturn.Normal)
+                if (ret == WELVINIAReturn.Continue)
                 {
                     node.SetReturnValue(shell, method.Db.DataMap(sql));
                 }
             }
             catch (Exception ex)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.SqlStatement, ex.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.Database, ex.Message);
             }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -869,7 +796,7 @@ namespace WELVINIAClass
 
             if (!(obj is WELVINIAMethodQuery))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.NotSupported);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             WELVINIAMethodQuery method = obj as WELVINIAMethodQuery;
@@ -896,7 +823,7 @@ namespace WELVINIAClass
             WELVINIAField field;
             if (!method.Parameters.TryGetValue(method.DbView.Identity, out field))
             {
-                return shell.ThrowError(node, WELVINIAErrorType.DbIdentifier, method.DbView.Identity);
+                return shell.ThrowError(node, WELVINIAErrorType.Database, method.DbView.Identity);
             }
 
             try
@@ -909,9 +836,9 @@ namespace WELVINIAClass
             }
             catch (Exception ex)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.SqlStatement, ex.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.Database, ex.Message);
             }
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -958,7 +885,7 @@ namespace WELVINIAClass
 
             if (!(obj is WELVINIAMethodQuery))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.NotSupported);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             WELVINIAMethodQuery method = obj as WELVINIAMethodQuery;
@@ -1006,17 +933,17 @@ namespace WELVINIAClass
             {
                 // The formatted SQL replaces the sql variable before it is executed.
                 WELVINIAReturn ret = format.Run(shell, node, method.Db.DbType, method.Parameters, out sql);
-                if (ret == WELVINIAReturn.Normal)
+                if (ret == WELVINIAReturn.Continue)
                 {
                     node.SetReturnValue(shell, method.Db.ExecuteScalar(sql));
                 }
             }
             catch (Exception ex)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.SqlStatement, ex.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.Database, ex.Message);
             }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 

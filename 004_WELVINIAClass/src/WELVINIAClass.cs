@@ -624,12 +624,12 @@ namespace WELVINIAClass
 
                 WELVINIAFunction function;
                 if (!environ.Method.TryGetValue(node.Value, out function))
-                    return shell.ThrowError(node, WELVINIAErrorType.NullReference, node.Value);
+                    return shell.ThrowError(node, WELVINIAErrorType.Define, node.Value);
 
                 // A Constant function runs inside the caller's shell with only the environment
                 // swapped, so its parameters land in the caller's variables and no result is read
                 // back. Other functions get a fresh shell of their own.
-                if (function.Type == WELVINIAFunctionType.Constant)
+                if (function.Type == WELVINIAFunctionType.Sub)
                 {
                     // The loaded environment's parent is the one that was current when it was
                     // loaded, and that parent is put back after the run.
@@ -684,7 +684,7 @@ namespace WELVINIAClass
             }
             else
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.NullReference);
+                return shell.ThrowRef(node, WELVINIAErrorType.Define);
             }
 
             return WELVINIAReturn.Continue;
@@ -1111,7 +1111,7 @@ namespace WELVINIAClass
                         break;
                     // Repeat skips this item. Nothing is appended to the output and the loop moves
                     // on to the next index.
-                    case WELVINIAReturn.Repeat:
+                    case WELVINIAReturn.Next:
                         break;
                     case WELVINIAReturn.Continue:
                         // Only items whose body finished with Continue are written, each appended

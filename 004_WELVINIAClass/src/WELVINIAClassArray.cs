@@ -7,7 +7,7 @@ namespace WELVINIAClass
     {
         // Interface
         public String Name { get { return "array"; } }
-        public WELVINIA.WELVINIAClassType Type { get { return WELVINIA.WELVINIAClassType.Object; } }
+        public WELVINIA.WELVINIAClassType Type { get { return WELVINIA.WELVINIAClassType.Method; } }
         public Dictionary<String, WELVINIA.XMLSIMethod> Methods { get { return _Methods; } }
         /// <summary>
         /// Capacity 18 matches the eighteen methods the constructor registers; adding more only

@@ -16,7 +16,7 @@ namespace WELVINIAClass
 
         public WELVINIAClassType Type
         {
-            get { return WELVINIAClassType.Normal; }
+            get { return WELVINIAClassType.Method; }
         }
 
         /// <summary>

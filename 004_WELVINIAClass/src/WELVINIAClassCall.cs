@@ -21,7 +21,7 @@ namespace WELVINIAClass
         }
 
         public string Name { get { return "call"; } }
-        public WELVINIAClassType Type { get { return WELVINIAClassType.Static; } }
+        public WELVINIAClassType Type { get { return WELVINIAClassType.Method; } }
         public Dictionary<string, XMLSIMethod> Methods => _Methods;
 
         public XMLSIMethod GetMethod(string method)

@@ -10,7 +10,7 @@ namespace WELVINIAClass
   public class WELVINIAClassCatch : XMLSIClass
   {
     public string Name { get { return "catch"; } }
-    public WELVINIAClassType Type { get { return WELVINIAClassType.Component; } }
+    public WELVINIAClassType Type { get { return WELVINIAClassType.Method; } }
     public Dictionary<string, XMLSIMethod> Methods { get { return _Methods; } }
     private Dictionary<string, XMLSIMethod> _Methods = new Dictionary<string, XMLSIMethod>(1);
 

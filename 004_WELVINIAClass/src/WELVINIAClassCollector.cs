@@ -23,7 +23,7 @@ namespace WELVINIAClass
         }
         public WELVINIAClassType Type
         {
-            get { return WELVINIAClassType.Static; }
+            get { return WELVINIAClassType.Method; }
         }
         public Dictionary<string, XMLSIMethod> Methods
         {
@@ -357,23 +357,23 @@ namespace WELVINIAClass
         {
             string head;
             if (!node.TryGetAttribute(shell, 0, out head))
-                return WELVINIAReturn.Throw;
+                return WELVINIAReturn.Error;
             string content;
             if (!node.TryGetAttribute(shell, 1, out content))
-                return WELVINIAReturn.Throw;
+                return WELVINIAReturn.Error;
             // The default download directory is the mapped "files/" folder under the site root,
             // used only when argument 2 is absent.
             string download = WELVINIAHelper.GetMapPath(shell.Environ.Location.ROOT + "files/");
             if (node.ContainsAttribute(2))
             {
                 if (!node.TryGetAttribute(shell, 2, out download))
-                    return WELVINIAReturn.Throw;
+                    return WELVINIAReturn.Error;
             }
             // The returned collector is the object the getData, getLinks and getMatchNames methods
             // receive through TryGetRef.
             WELVINIACollector collector = new WELVINIACollector(head, content, download);
             node.SetReturnValue(shell, collector);
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
     public class WELVINIAMethodCollectorGetData : XMLSIMethod
@@ -412,15 +412,15 @@ namespace WELVINIAClass
             // The target object must be a collector created by the default method, or the shell
             // raises a reference error.
             if (!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Throw;
+                return WELVINIAReturn.Error;
             if ((obj is WELVINIACollector) == false)
-                return shell.ThrowRef(node, WELVINIAErrorType.Error);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             WELVINIACollector collector = obj as WELVINIACollector;
             string url;
             if (!node.TryGetAttribute(shell, 0, out url))
-                return WELVINIAReturn.Throw;
+                return WELVINIAReturn.Error;
             node.SetReturnValue(shell, collector.GetData(url));
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
     public class WELVINIAMethodCollectorGetLinks : XMLSIMethod
@@ -457,18 +457,18 @@ namespace WELVINIAClass
             //获取引用计数
             object obj;
             if (!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Throw;
+                return WELVINIAReturn.Error;
             if ((obj is WELVINIACollector) == false)
-                return shell.ThrowRef(node, WELVINIAErrorType.Error);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             WELVINIACollector collector = obj as WELVINIACollector;
             string url;
             if (!node.TryGetAttribute(shell, 0, out url))
-                return WELVINIAReturn.Throw;
+                return WELVINIAReturn.Error;
             string key;
             if (!node.TryGetAttribute(shell, 1, out key))
-                return WELVINIAReturn.Throw;
+                return WELVINIAReturn.Error;
             node.SetReturnValue(shell, collector.GetLinks(url,key));
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
     public class WELVINIAMethodCollectorGetMatchNames : XMLSIMethod
@@ -506,12 +506,12 @@ namespace WELVINIAClass
             //获取引用计数
             object obj;
             if (!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Throw;
+                return WELVINIAReturn.Error;
             if ((obj is WELVINIACollector) == false)
-                return shell.ThrowRef(node, WELVINIAErrorType.Error);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             WELVINIACollector collector = obj as WELVINIACollector;
             node.SetReturnValue(shell, collector.GetMatchNames());
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -14,7 +14,7 @@ namespace WELVINIAClass
         }
         public WELVINIAClassType Type
         {
-            get { return WELVINIAClassType.Static; }
+            get { return WELVINIAClassType.Method; }
         }
         public Dictionary<string, XMLSIMethod> Methods
         {

@@ -17,7 +17,7 @@ namespace WELVINIAClass
 		{
 			get
 			{
-				return WELVINIA.WELVINIAClassType.Undefined;
+				return WELVINIA.WELVINIAClassType.Method;
 			}
 		}
 		/// <summary>

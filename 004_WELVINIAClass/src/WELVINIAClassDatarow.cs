@@ -17,7 +17,7 @@ namespace WELVINIAClass {
 
         public WELVINIAClassType Type {
             get {
-                return WELVINIAClassType.Native;
+                return WELVINIAClassType.Method;
             }
         }
 

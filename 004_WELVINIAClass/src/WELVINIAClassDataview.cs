@@ -10,7 +10,7 @@ namespace WELVINIAClass
     public class WELVINIAClassDataview : WELVINIA.XMLSIClass
     {
         public string Name { get { return "dataview"; } }
-        public WELVINIA.WELVINIAClassType Type { get { return WELVINIA.WELVINIAClassType.Class; } }
+        public WELVINIA.WELVINIAClassType Type { get { return WELVINIA.WELVINIAClassType.Method; } }
         public Dictionary<string, WELVINIA.XMLSIMethod> Methods { get { return _Methods; } }
         /// <summary>
         /// Capacity 9 matches the nine methods registered below, so filling the table never resizes

@@ -38,7 +38,7 @@ namespace WELVINIAClass
 				app = shell.Environ.GetApp();
 			}
 			node.SetReturnValue(shell, app.GetDataView(c, nameTemp));
-			return WELVINIAReturn.Success;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

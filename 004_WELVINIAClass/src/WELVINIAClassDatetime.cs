@@ -10,7 +10,7 @@ namespace WELVINIAClass
     public class WELVINIAClassDatetime : WELVINIA.XMLSIClass
     {
         public string Name { get { return "datetime"; } }
-        public WELVINIA.WELVINIAClassType Type { get { return WELVINIA.WELVINIAClassType.Class; } }
+        public WELVINIA.WELVINIAClassType Type { get { return WELVINIA.WELVINIAClassType.Method; } }
         public Dictionary<string, WELVINIA.XMLSIMethod> Methods { get { return _Methods; } }
         /// <summary>
         /// Capacity 20 equals the number of methods registered in the constructor; adding more only

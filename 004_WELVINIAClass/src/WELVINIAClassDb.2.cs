@@ -61,7 +61,7 @@ namespace WELVINIAClass
             // Any object other than WELVINIAMethodDb is rejected as InvalidMethod, so the cast below
             // cannot fail.
             if (!(o is WELVINIAMethodDb))
-                return shell.ThrowRef(node, WELVINIAErrorType.InvalidMethod);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             WELVINIAMethodDb method = (WELVINIAMethodDb)o;
             string data;
             if (!node.TryGetAttribute(shell, 0, out data))
@@ -70,7 +70,7 @@ namespace WELVINIAClass
             // it runs. Any non-Ok result from Run is passed back unchanged and no query is sent.
             WELVINIATextFormat format = new WELVINIATextFormat(data);
             WELVINIAReturn r = format.Run(shell, node, method.Db.DbType, method.Parameters, out data);
-            if (r != WELVINIAReturn.Ok)
+            if (r != WELVINIAReturn.Continue)
                 return r;
             // Any exception from the database call becomes a Database script error that carries
             // only the exception message.
@@ -82,7 +82,7 @@ namespace WELVINIAClass
             {
                 return shell.ThrowError(node, WELVINIAErrorType.Database, e.Message);
             }
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -139,14 +139,14 @@ namespace WELVINIAClass
             if (!node.TryGetRef(shell, out o))
                 return WELVINIAReturn.Error;
             if (!(o is WELVINIAMethodDb))
-                return shell.ThrowRef(node, WELVINIAErrorType.InvalidMethod);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             WELVINIAMethodDb method = (WELVINIAMethodDb)o;
             string data;
             if (!node.TryGetAttribute(shell, 0, out data))
                 return WELVINIAReturn.Error;
             WELVINIATextFormat format = new WELVINIATextFormat(data);
             WELVINIAReturn r = format.Run(shell, node, method.Db.DbType, method.Parameters, out data);
-            if (r != WELVINIAReturn.Ok)
+            if (r != WELVINIAReturn.Continue)
                 return r;
             try
             {
@@ -156,7 +156,7 @@ namespace WELVINIAClass
             {
                 return shell.ThrowError(node, WELVINIAErrorType.Database, e.Message);
             }
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -208,14 +208,14 @@ namespace WELVINIAClass
             if (!node.TryGetRef(shell, out o))
                 return WELVINIAReturn.Error;
             if (!(o is WELVINIAMethodDb))
-                return shell.ThrowRef(node, WELVINIAErrorType.InvalidMethod);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             WELVINIAMethodDb method = (WELVINIAMethodDb)o;
             string data;
             if (!node.TryGetAttribute(shell, 0, out data))
                 return WELVINIAReturn.Error;
             WELVINIATextFormat format = new WELVINIATextFormat(data);
             WELVINIAReturn r = format.Run(shell, node, method.Db.DbType, method.Parameters, out data);
-            if (r != WELVINIAReturn.Ok)
+            if (r != WELVINIAReturn.Continue)
                 return r;
             try
             {
@@ -225,7 +225,7 @@ namespace WELVINIAClass
             {
                 return shell.ThrowError(node, WELVINIAErrorType.Database, e.Message);
             }
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -277,14 +277,14 @@ namespace WELVINIAClass
             if (!node.TryGetRef(shell, out o))
                 return WELVINIAReturn.Error;
             if (!(o is WELVINIAMethodDb))
-                return shell.ThrowRef(node, WELVINIAErrorType.InvalidMethod);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             WELVINIAMethodDb method = (WELVINIAMethodDb)o;
             string data;
             if (!node.TryGetAttribute(shell, 0, out data))
                 return WELVINIAReturn.Error;
             WELVINIATextFormat format = new WELVINIATextFormat(data);
             WELVINIAReturn r = format.Run(shell, node, method.Db.DbType, method.Parameters, out data);
-            if (r != WELVINIAReturn.Ok)
+            if (r != WELVINIAReturn.Continue)
                 return r;
             try
             {
@@ -297,7 +297,7 @@ namespace WELVINIAClass
             {
                 return shell.ThrowError(node, WELVINIAErrorType.Database, e.Message);
             }
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -349,7 +349,7 @@ namespace WELVINIAClass
             if (!node.TryGetRef(shell, out o))
                 return WELVINIAReturn.Error;
             if (!(o is WELVINIAMethodDb))
-                return shell.ThrowRef(node, WELVINIAErrorType.InvalidMethod);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             string name;
             if (!node.TryGetAttribute(shell, 0, out name))
                 return WELVINIAReturn.Error;
@@ -359,7 +359,7 @@ namespace WELVINIAClass
                 node.SetReturnValue(shell, field.Value);
             else
                 node.SetReturnValue(shell, null);
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -411,7 +411,7 @@ namespace WELVINIAClass
             if (!node.TryGetRef(shell, out o))
                 return WELVINIAReturn.Error;
             if (!(o is WELVINIAMethodDb))
-                return shell.ThrowRef(node, WELVINIAErrorType.InvalidMethod);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             WELVINIAMethodDb method = o as WELVINIAMethodDb;
             string name;
             if (!node.TryGetAttribute(shell, 0, out name))
@@ -423,7 +423,7 @@ namespace WELVINIAClass
             // An unknown field name is ignored and the call still returns Ok.
             if (field != null)
                 field.Value = value;
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -474,7 +474,7 @@ namespace WELVINIAClass
             if (!node.TryGetRef(shell, out o))
                 return WELVINIAReturn.Error;
             if (!(o is WELVINIAMethodDb))
-                return shell.ThrowRef(node, WELVINIAErrorType.InvalidMethod);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             string name;
             if (!node.TryGetAttribute(shell, 0, out name))
                 return WELVINIAReturn.Error;
@@ -482,7 +482,7 @@ namespace WELVINIAClass
             // Returns the WELVINIAField object itself, or null for an unknown name, with no error
             // raised.
             node.SetReturnValue(shell, method.GetField(name));
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -530,7 +530,7 @@ namespace WELVINIAClass
             if (!node.TryGetRef(shell, out o))
                 return WELVINIAReturn.Error;
             if (!(o is WELVINIAMethodDb))
-                return shell.ThrowRef(node, WELVINIAErrorType.InvalidMethod);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             WELVINIAMethodDb method = o as WELVINIAMethodDb;
             object value;
             if (!node.TryGetAttribute(shell, 0, out value))
@@ -540,8 +540,8 @@ namespace WELVINIAClass
             if (value is WELVINIAField)
                 method.SetField((WELVINIAField)value);
             else
-                return shell.ThrowError(node, WELVINIAErrorType.InvalidMethod, 0);
-            return WELVINIAReturn.Ok;
+                return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -600,7 +600,7 @@ namespace WELVINIAClass
             if (!node.TryGetRef(shell, out o))
                 return WELVINIAReturn.Error;
             if (!(o is WELVINIAMethodDb))
-                return shell.ThrowRef(node, WELVINIAErrorType.InvalidMethod);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             //Recuperando o conteudo do atributo 1.
             string table;
@@ -640,7 +640,7 @@ namespace WELVINIAClass
             // see the same filter.
             WELVINIATextFormat format = new WELVINIATextFormat(where);
             WELVINIAReturn r = format.Run(shell, node, method.Db.DbType, method.Parameters, out where);
-            if (r != WELVINIAReturn.Ok)
+            if (r != WELVINIAReturn.Continue)
                 return r;
 
             // The count must run before the page, because CreatePage takes it as an argument. It
@@ -659,7 +659,7 @@ namespace WELVINIAClass
                 return shell.ThrowError(node, WELVINIAErrorType.Database, e.Message);
             }
 
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -757,7 +757,7 @@ namespace WELVINIAClass
             if (!node.TryGetRef(shell, out o))
                 return WELVINIAReturn.Error;
             if (!(o is WELVINIAField))
-                return shell.ThrowRef(node, WELVINIAErrorType.InvalidMethod);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             WELVINIAField field = (WELVINIAField)o;
             //Recuperando o atributo 1.
             string type;
@@ -802,10 +802,10 @@ namespace WELVINIAClass
             {
                 // A conversion or setter exception becomes a Format error, and in that case the
                 // field is not returned.
-                return shell.ThrowError(node, WELVINIAErrorType.Format, e.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.General, e.Message);
             }
             node.SetReturnValue(shell, field);
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -854,7 +854,7 @@ namespace WELVINIAClass
             if (!node.TryGetRef(shell, out o))
                 return WELVINIAReturn.Error;
             if (!(o is WELVINIAField))
-                return shell.ThrowRef(node, WELVINIAErrorType.InvalidMethod);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             WELVINIAField field = (WELVINIAField)o;
             //Recuperando o atributo 1.
             string type;
@@ -890,7 +890,7 @@ namespace WELVINIAClass
                 #endregion
             }
             node.SetReturnValue(shell, ret);
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -939,7 +939,7 @@ namespace WELVINIAClass
             if (!node.TryGetRef(shell, out o))
                 return WELVINIAReturn.Error;
             if (!(o is WELVINIAField))
-                return shell.ThrowRef(node, WELVINIAErrorType.InvalidMethod);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             WELVINIAField field = (WELVINIAField)o;
             //Recuperando o atributo 1.
             string type;
@@ -949,7 +949,7 @@ namespace WELVINIAClass
             // The first attribute is passed to Verify and its result is returned as is. No
             // exception is caught here.
             node.SetReturnValue(shell, field.Verify(type));
-            return WELVINIAReturn.Ok;
+            return WELVINIAReturn.Continue;
         }
     }
 

@@ -12,7 +12,7 @@ namespace WELVINIAClass {
         /// </summary>
         private Dictionary<string, XMLSIMethod> _Methods = new Dictionary<string, WELVINIA.XMLSIMethod>(11);
         public string Name { get { return "db"; } }
-        public WELVINIAClassType Type { get { return WELVINIAClassType.Class; } }
+        public WELVINIAClassType Type { get { return WELVINIAClassType.Method; } }
         public Dictionary<string, XMLSIMethod> Methods { get { return _Methods; } }
         public WELVINIAClassDb() {
             Add(new WELVINIAMethodDbDataMap());

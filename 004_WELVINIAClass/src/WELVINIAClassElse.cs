@@ -22,7 +22,7 @@ namespace WELVINIAClass
         {
             get
             {
-                return WELVINIAClassType.TYPE_SHARP;
+                return WELVINIAClassType.Jump;
             }
         }
 

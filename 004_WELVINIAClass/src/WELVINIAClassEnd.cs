@@ -18,7 +18,7 @@ namespace WELVINIAClass {
             _Methods.Add(method.Name, method);
         }
         public string Name { get { return "end"; } }
-        public WELVINIAClassType Type { get { return WELVINIAClassType.InstanceOnly; } }
+        public WELVINIAClassType Type { get { return WELVINIAClassType.Method; } }
         public Dictionary<string, XMLSIMethod> Methods { get { return _Methods; } }
         public XMLSIMethod GetMethod(string method) {
             XMLSIMethod ret;

@@ -15,7 +15,7 @@ namespace WELVINIAClass
 
         public WELVINIAClassType Type
         {
-            get { return WELVINIAClassType.Normal; }
+            get { return WELVINIAClassType.Method; }
         }
 
         /// <summary>

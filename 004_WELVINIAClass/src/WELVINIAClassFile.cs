@@ -17,7 +17,7 @@ namespace WELVINIAClass
 
         public WELVINIAClassType Type
         {
-            get { return WELVINIAClassType.Unknown; }
+            get { return WELVINIAClassType.Method; }
         }
 
         public Dictionary<string, XMLSIMethod> Methods

@@ -15,7 +15,7 @@ namespace WELVINIAClass
 
         public WELVINIAClassType Type
         {
-            get { return WELVINIAClassType.Normal; }
+            get { return WELVINIAClassType.Method; }
         }
 
         System.Collections.Generic.Dictionary<String, XMLSIMethod> _Methods = new System.Collections.Generic.Dictionary<string, XMLSIMethod>(3);

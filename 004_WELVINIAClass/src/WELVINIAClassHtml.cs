@@ -22,7 +22,7 @@ namespace WELVINIAClass
         {
             get
             {
-                return WELVINIAClassType.Object;
+                return WELVINIAClassType.Method;
             }
         }
 

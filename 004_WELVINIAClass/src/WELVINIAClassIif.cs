@@ -26,7 +26,7 @@ namespace WELVINIAClass
         }
 
         public string Name { get { return "iif"; } }
-        public WELVINIAClassType Type { get { return WELVINIAClassType.Normal; } }
+        public WELVINIAClassType Type { get { return WELVINIAClassType.Method; } }
         public Dictionary<string, XMLSIMethod> Methods => _Methods;
 
         public XMLSIMethod GetMethod(string method)

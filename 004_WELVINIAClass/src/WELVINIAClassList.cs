@@ -40,7 +40,7 @@ namespace WELVINIAClass
         }
 
         public string Name { get { return "list"; } }
-        public WELVINIAClassType Type { get { return WELVINIAClassType.Static; } }
+        public WELVINIAClassType Type { get { return WELVINIAClassType.Method; } }
         public Dictionary<string, XMLSIMethod> Methods => _Methods;
 
         /// <summary>

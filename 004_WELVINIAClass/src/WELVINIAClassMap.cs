@@ -11,7 +11,7 @@ namespace WELVINIAClass
     public class WELVINIAClassMap : XMLSIClass
     {
         public string Name { get { return "map"; } }
-        public WELVINIAClassType Type { get { return WELVINIAClassType.Class; } }
+        public WELVINIAClassType Type { get { return WELVINIAClassType.Method; } }
         public Dictionary<string, XMLSIMethod> Methods { get { return _Methods; } }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace WELVINIAClass
     public class WELVINIAClassNull : XMLSIClass
     {
         public string Name { get { return "null"; } }
-        public WELVINIAClassType Type { get { return WELVINIAClassType.Class; } }
+        public WELVINIAClassType Type { get { return WELVINIAClassType.Method; } }
         public Dictionary<string, XMLSIMethod> Methods { get { return _Methods; } }
 
         private Dictionary<string, XMLSIMethod> _Methods = new Dictionary<string, XMLSIMethod>(1);
@@ -97,7 +97,7 @@ namespace WELVINIAClass
     public class WELVINIAClassNumber : XMLSIClass
     {
         public string Name { get { return "number"; } }
-        public WELVINIAClassType Type { get { return WELVINIAClassType.Class; } }
+        public WELVINIAClassType Type { get { return WELVINIAClassType.Method; } }
         public Dictionary<string, XMLSIMethod> Methods { get { return _Methods; } }
 
         private Dictionary<string, XMLSIMethod> _Methods = new Dictionary<string, XMLSIMethod>(11);

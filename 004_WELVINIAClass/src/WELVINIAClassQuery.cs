@@ -96,7 +96,7 @@ namespace WELVINIAClass
 
             if (refval is WELVINIAMethodQuery == false)
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.Internal);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             WELVINIAMethodQuery db = refval as WELVINIAMethodQuery;
@@ -117,7 +117,7 @@ namespace WELVINIAClass
                 // If expansion does not return OK, no query runs and the method still returns OK
                 // with no return value set.
                 WELVINIAReturn res = sql.Run(shell, node, db.Db.DbType, db.Parameters, out sql_temp);
-                if (res == WELVINIAReturn.OK)
+                if (res == WELVINIAReturn.Continue)
                 {
                     // Only the first table of the result set is returned; extra result sets from a
                     // multi-statement query are dropped.
@@ -126,10 +126,10 @@ namespace WELVINIAClass
             }
             catch (System.Exception ex)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.DataQuery, ex.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.Database, ex.Message);
             }
 
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -225,7 +225,7 @@ namespace WELVINIAClass
 
             if (refval is WELVINIAMethodQuery == false)
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.Internal);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             WELVINIAMethodQuery db = refval as WELVINIAMethodQuery;
@@ -285,7 +285,7 @@ namespace WELVINIAClass
 
             WELVINIAReturn res = sql.Run(shell, node, db.Db.DbType, db.Parameters, out where);
 
-            if (res != WELVINIAReturn.OK)
+            if (res != WELVINIAReturn.Continue)
             {
                 return res;
             }
@@ -309,9 +309,9 @@ namespace WELVINIAClass
             }
             catch (System.Exception ex)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.DataQuery, ex.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.Database, ex.Message);
             }
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -388,7 +388,7 @@ namespace WELVINIAClass
 
             if (refval is WELVINIAMethodQuery == false)
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.Internal);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             // The receiver must be a query object, as with dataTable.
@@ -408,7 +408,7 @@ namespace WELVINIAClass
             try
             {
                 WELVINIAReturn res = sql.Run(shell, node, db.Db.DbType, db.Parameters, out sql_temp);
-                if (res == WELVINIAReturn.OK)
+                if (res == WELVINIAReturn.Continue)
                 {
                     // The result is the first column of the first row, as the database's scalar
                     // call returns it.
@@ -417,9 +417,9 @@ namespace WELVINIAClass
             }
             catch (System.Exception ex)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.DataQuery,ex.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.Database,ex.Message);
             }
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
 
         #endregion

@@ -30,7 +30,7 @@ namespace WELVINIAClass
         {
             get
             {
-                return WELVINIAClassType.RefOnly;
+                return WELVINIAClassType.Method;
             }
         }
 
@@ -163,7 +163,7 @@ namespace WELVINIAClass
             WELVINIAWebRequest ret = new WELVINIAWebRequest();
             node.SetReturnValue(shell, ret);
 
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -233,11 +233,11 @@ namespace WELVINIAClass
             // without a script error message. The type check below raises a script error instead.
             if (!node.TryGetRef(shell, out refObj))
             {
-                return WELVINIAReturn.StateInternalError;
+                return WELVINIAReturn.Error;
             }
             if (!(refObj is WELVINIAWebRequest))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ErrorWrongRefType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             string url;
@@ -246,9 +246,9 @@ namespace WELVINIAClass
             // Both url and fileName are required. The attributes are read by position: 0 is the
             // url and 1 is the file name.
             if (!node.TryGetAttribute(shell, 0, out url))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
             if (!node.TryGetAttribute(shell, 1, out fileName))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
 
             try
             {
@@ -259,9 +259,9 @@ namespace WELVINIAClass
             }
             catch (Exception e)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.ErrorInternal, e.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.General, e.Message);
             }
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -329,17 +329,17 @@ namespace WELVINIAClass
             Object refObj;
             if (!node.TryGetRef(shell, out refObj))
             {
-                return WELVINIAReturn.StateInternalError;
+                return WELVINIAReturn.Error;
             }
             if (!(refObj is WELVINIAWebRequest))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ErrorWrongRefType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             string url;
 
             if (!node.TryGetAttribute(shell, 0, out url))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
 
             Encoding encoding = null;
             // The encoding argument is optional. When it is absent, encoding stays null and Get
@@ -348,7 +348,7 @@ namespace WELVINIAClass
             {
                 string encodestring;
                 if (!node.TryGetAttribute(shell, 1, out encodestring))
-                { return WELVINIAReturn.StateInternalError; }
+                { return WELVINIAReturn.Error; }
                 // An unknown encoding name makes Encoding.GetEncoding throw here, outside the try
                 // block below, so it is not turned into a script error by this method.
                 encoding = Encoding.GetEncoding(encodestring);
@@ -361,9 +361,9 @@ namespace WELVINIAClass
             }
             catch (Exception e)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.ErrorInternal, e.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.General, e.Message);
             }
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -431,27 +431,27 @@ namespace WELVINIAClass
             Object refObj;
             if (!node.TryGetRef(shell, out refObj))
             {
-                return WELVINIAReturn.StateInternalError;
+                return WELVINIAReturn.Error;
             }
             if (!(refObj is WELVINIAWebRequest))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ErrorWrongRefType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             string url;
             Object queryString;
 
             if (!node.TryGetAttribute(shell, 0, out url))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
             // Attribute 1 carries the form fields, although Parameters lists only "url" and
             // "*encode". The optional encoding is therefore read from position 2.
             if (!node.TryGetAttribute(shell, 1, out queryString))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
             // Only a NameValueCollection is accepted as form data. Any other value raises a
             // wrong-type error pointing at argument 1.
             if (!(queryString is System.Collections.Specialized.NameValueCollection))
             {
-                return shell.ThrowError(node, WELVINIAErrorType.ErrorWrongRefType, 1);
+                return shell.ThrowError(node, WELVINIAErrorType.Type, 1);
             }
 
             Encoding encoding = null;
@@ -459,7 +459,7 @@ namespace WELVINIAClass
             {
                 string encodestring;
                 if (!node.TryGetAttribute(shell, 2, out encodestring))
-                { return WELVINIAReturn.StateInternalError; }
+                { return WELVINIAReturn.Error; }
                 // As in getData, a bad encoding name throws outside the try block.
                 encoding = Encoding.GetEncoding(encodestring);
             }
@@ -471,9 +471,9 @@ namespace WELVINIAClass
             }
             catch (Exception e)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.ErrorInternal, e.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.General, e.Message);
             }
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -541,20 +541,20 @@ namespace WELVINIAClass
             Object refObj;
             if (!node.TryGetRef(shell, out refObj))
             {
-                return WELVINIAReturn.StateInternalError;
+                return WELVINIAReturn.Error;
             }
             if (!(refObj is WELVINIAWebRequest))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ErrorWrongRefType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             string url;
             string fileName;
 
             if (!node.TryGetAttribute(shell, 0, out url))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
             if (!node.TryGetAttribute(shell, 1, out fileName))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
 
             try
             {
@@ -565,9 +565,9 @@ namespace WELVINIAClass
             }
             catch (Exception e)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.ErrorInternal, e.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.General, e.Message);
             }
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

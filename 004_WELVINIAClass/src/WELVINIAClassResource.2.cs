@@ -15,7 +15,7 @@ namespace WELVINIAClass
 
         public WELVINIAClassType Type
         {
-            get { return WELVINIAClassType.Normal; }
+            get { return WELVINIAClassType.Method; }
         }
 
         System.Collections.Generic.Dictionary<String, XMLSIMethod> _Methods = new System.Collections.Generic.Dictionary<string, XMLSIMethod>(6);
@@ -89,7 +89,7 @@ namespace WELVINIAClass
             {
                 String file;
                 if (!node.TryGetAttribute(shell, 0, out file))
-                    return WELVINIAReturn.Exit;
+                    return WELVINIAReturn.Error;
                 // The path is resolved against the current site and given the engine extension
                 // before the cache is checked.
                 file = shell.Environ.GetCurrentSitePath(file) + WELVINIAGlobal.Extension;
@@ -107,7 +107,7 @@ namespace WELVINIAClass
                     {
                         // A load failure becomes a script error with the exception message, not a
                         // crash of the host.
-                        return shell.ThrowError(node, WELVINIAErrorType.Normal, ex.Message);
+                        return shell.ThrowError(node, WELVINIAErrorType.General, ex.Message);
                     }
                 }
             }
@@ -115,7 +115,7 @@ namespace WELVINIAClass
                 resource = new WELVINIAResource();
 
             node.SetReturnValue(shell, resource);
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -79,7 +79,7 @@ namespace WELVINIAClass
 
             if (refval is WELVINIAResource == false)
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.Internal);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             string key;
@@ -104,7 +104,7 @@ namespace WELVINIAClass
                 (refval as WELVINIAResource).Set(key, value);
             }
 
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
 	}
 
@@ -182,7 +182,7 @@ namespace WELVINIAClass
 
             if (refval is WELVINIAResource == false)
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.Internal);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             string key;
@@ -196,7 +196,7 @@ namespace WELVINIAClass
             // becomes the return value as is.
             node.SetReturnValue(shell, (refval as WELVINIAResource).Get(key));
 
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -275,7 +275,7 @@ namespace WELVINIAClass
 
             if (refval is WELVINIAResource == false)
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.Internal);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             string attr;
@@ -305,7 +305,7 @@ namespace WELVINIAClass
             {
                 return shell.ThrowError(node, WELVINIAErrorType.IO, ex.Message);
             }
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -28,7 +28,7 @@ namespace WELVINIAClass
 		{
 			get
 			{
-				return WELVINIAClassType.Native;
+				return WELVINIAClassType.Method;
 			}
 		}
 		

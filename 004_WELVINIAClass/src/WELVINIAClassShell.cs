@@ -27,7 +27,7 @@ namespace WELVINIAClass
         {
             get
             {
-                return WELVINIAClassType.Native;
+                return WELVINIAClassType.Method;
             }
         }
 
@@ -173,14 +173,14 @@ namespace WELVINIAClass
             // An unknown function name is reported as a variable error that names the function.
             if (shell.Environ.Method.TryGetValue(call, out func) == false)
             {
-                return shell.ThrowError(node,WELVINIAErrorType.Var,call);
+                return shell.ThrowError(node,WELVINIAErrorType.Define,call);
             }
 
             WELVINIAShell callShell;
 
             // Call-type functions run in the caller's shell, so they share its variables; other
             // functions get a new shell on the same environment.
-            if (func.Type == WELVINIAFunctionType.Call)
+            if (func.Type == WELVINIAFunctionType.Sub)
             {
                 callShell = shell;
             }
@@ -215,7 +215,7 @@ namespace WELVINIAClass
             if (res == WELVINIAReturn.Return && callShell != shell)
             {
                 node.SetReturnValue(shell, callShell.Return);
-                return WELVINIAReturn.OK;
+                return WELVINIAReturn.Continue;
             }
             return res;
         }

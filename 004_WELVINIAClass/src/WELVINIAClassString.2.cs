@@ -26,7 +26,7 @@ namespace WELVINIAClass
         {
             get
             {
-                return WELVINIAClassType.Native;
+                return WELVINIAClassType.Method;
             }
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using WELVINIA;
-using WELVINIA.Tokenizer;
 
 namespace WELVINIAClass
 {
@@ -25,10 +24,10 @@ namespace WELVINIAClass
             string value;
             if (!node.TryGetAttribute(shell, 0, out value))
             {
-                return WELVINIAReturn.StopExecute;
+                return WELVINIAReturn.Error;
             }
             node.SetReturnValue(shell, Convert.ToInt32(String.IsNullOrEmpty(value)));
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -52,7 +51,7 @@ namespace WELVINIAClass
             object o;
             if (!node.TryGetRef(shell, out o))
             {
-                return WELVINIAReturn.StopExecute;
+                return WELVINIAReturn.Error;
             }
 
             string str = Convert.ToString(o);
@@ -60,11 +59,11 @@ namespace WELVINIAClass
             string end;
             if (!node.TryGetAttribute(shell, 0, out begin))
             {
-                return WELVINIAReturn.StopExecute;
+                return WELVINIAReturn.Error;
             }
             if (!node.TryGetAttribute(shell, 1, out end))
             {
-                return WELVINIAReturn.StopExecute;
+                return WELVINIAReturn.Error;
             }
 
             // LastIndexOf picks the last begin marker, so with "a[x]b[y]" and markers "[" and "]"
@@ -79,12 +78,12 @@ namespace WELVINIAClass
                 if (e > 0)
                 {
                     node.SetReturnValue(shell, str.Substring(b, e - b));
-                    return WELVINIAReturn.Normal;
+                    return WELVINIAReturn.Continue;
                 }
             }
 
             node.SetReturnValue(shell, null);
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

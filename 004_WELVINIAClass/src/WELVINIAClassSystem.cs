@@ -27,7 +27,7 @@ namespace WELVINIAClass
         {
             get
             {
-                return WELVINIAClassType.Native;
+                return WELVINIAClassType.Method;
             }
         }
 

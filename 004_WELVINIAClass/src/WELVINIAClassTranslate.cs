@@ -5,7 +5,6 @@ using System.Text;
 using System.IO;
 using System.Web;
 using WELVINIA;
-using WELVINIA.Tokenizer;
 
 namespace WELVINIAClass
 {
@@ -16,7 +15,7 @@ namespace WELVINIAClass
     public class WELVINIAClassTranslate : XMLSIClass
     {
         public string Name { get { return "translate"; } }
-        public WELVINIAClassType Type { get { return WELVINIAClassType.Default; } }
+        public WELVINIAClassType Type { get { return WELVINIAClassType.Method; } }
         public Dictionary<string, XMLSIMethod> Methods { get { return _Methods; } }
         private Dictionary<string, XMLSIMethod> _Methods = new Dictionary<string, XMLSIMethod>(4);
 
@@ -66,16 +65,16 @@ namespace WELVINIAClass
             object o;
             if (!node.TryGetRef(shell, out o))
             {
-                return WELVINIAReturn.StopExecute;
+                return WELVINIAReturn.Error;
             }
             if (!(o is WELVINIATranslate))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ClassType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             string name;
             if (!node.TryGetAttribute(shell, 0, out name))
             {
-                return WELVINIAReturn.StopExecute;
+                return WELVINIAReturn.Error;
             }
             WELVINIATranslate t = (WELVINIATranslate)o;
             StringBuilder sb = new StringBuilder();
@@ -101,14 +100,14 @@ namespace WELVINIAClass
                         {
                             break;
                         }
-                        else if (r != WELVINIAReturn.Normal)
+                        else if (r != WELVINIAReturn.Continue)
                         {
                             return r;
                         }
                     }
                 }
             }
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -128,7 +127,7 @@ namespace WELVINIAClass
             WELVINIATranslate t = new WELVINIATranslate();
 
             node.SetReturnValue(shell, t);
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
 
         }
     }
@@ -286,22 +285,22 @@ namespace WELVINIAClass
             object o;
             if (!node.TryGetRef(shell, out o))
             {
-                return WELVINIAReturn.StopExecute;
+                return WELVINIAReturn.Error;
             }
             if (!(o is WELVINIATranslate))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ClassType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             string file;
             if (!node.TryGetAttribute(shell, 0, out file))
             {
-                return WELVINIAReturn.StopExecute;
+                return WELVINIAReturn.Error;
             }
 
             WELVINIATranslate t = o as WELVINIATranslate;
 
             t.ChineseTranslate(file);
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
 
         }
     }
@@ -323,21 +322,21 @@ namespace WELVINIAClass
             object o;
             if (!node.TryGetRef(shell, out o))
             {
-                return WELVINIAReturn.StopExecute;
+                return WELVINIAReturn.Error;
             }
             if (!(o is WELVINIATranslate))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ClassType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             string file;
             if (!node.TryGetAttribute(shell, 0, out file))
             {
-                return WELVINIAReturn.StopExecute;
+                return WELVINIAReturn.Error;
             }
 
             WELVINIATranslate t = o as WELVINIATranslate;
             t.Write(file);
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -20,7 +20,7 @@ namespace WELVINIAClass
 		{
 			get
 			{
-				 return WELVINIAClassType.CLASS;
+				 return WELVINIAClassType.Method;
 			}
 		}
 

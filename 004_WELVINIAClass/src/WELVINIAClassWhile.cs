@@ -10,7 +10,7 @@ namespace WELVINIAClass
   public class WELVINIAClassWhile : XMLSIClass
   {
     public string Name { get { return "while"; } }
-    public WELVINIAClassType Type { get { return WELVINIAClassType.Loop; } }
+    public WELVINIAClassType Type { get { return WELVINIAClassType.Method; } }
     public Dictionary<string, XMLSIMethod> Methods { get { return _Methods; } }
     private Dictionary<string, XMLSIMethod> _Methods = new Dictionary<string, XMLSIMethod>(1);
 

@@ -11,7 +11,6 @@ using System.Security.Cryptography;
 using System.Web.Script.Serialization;
 using System.Net.Mail;
 using WELVINIA;
-using NUniversalCharDet;
 
 namespace WELVINIAClass
 {

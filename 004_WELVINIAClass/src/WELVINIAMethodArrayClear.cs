@@ -49,14 +49,14 @@ namespace WELVINIAClass
 			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
 
 			// メソッドの実行
-			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 
 			// 処理
 			ArrayList list = (ArrayList)refA;
 			// The list object is kept, so every holder of this same list sees it empty afterwards.
 			list.Clear();
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

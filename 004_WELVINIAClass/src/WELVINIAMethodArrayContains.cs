@@ -50,7 +50,7 @@ namespace WELVINIAClass
 			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
 
 			// メソッドの実行
-			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 
 			// 引数の取得
 			object valueB;
@@ -62,7 +62,7 @@ namespace WELVINIAClass
 			// so a boxed int 1 and a boxed double 1.0 do not match.
 			node.SetReturnValue(shell, Convert.ToInt32(list.Contains(valueB)));
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -50,7 +50,7 @@ namespace WELVINIAClass
 				if(!node.TryGetAttribute(shell, 0, out arrayA)) { return WELVINIAReturn.Error; }
 				// An argument that is not already a list is rejected as a class error on argument
 				// 0. No conversion is attempted.
-				if(!(arrayA is ArrayList)) { return shell.ThrowError(node, WELVINIAErrorType.Class, 0); }
+				if(!(arrayA is ArrayList)) { return shell.ThrowError(node, WELVINIAErrorType.Type, 0); }
 
 				// 代入
 				node.SetReturnValue(shell, arrayA);
@@ -59,7 +59,7 @@ namespace WELVINIAClass
 			{
 				node.SetReturnValue(shell, new ArrayList());
 			}
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

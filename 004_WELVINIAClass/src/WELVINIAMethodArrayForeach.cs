@@ -49,7 +49,7 @@ namespace WELVINIAClass
 			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
 
 			// メソッドの実行
-			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			ArrayList array = (ArrayList)refA;
 			WELVINIAMethodArray methodArray = new WELVINIAMethodArray(array);
 
@@ -67,14 +67,14 @@ namespace WELVINIAClass
 
 				// 戻り値の判断
 				if(ret == WELVINIAReturn.Break) { break; }
-				else if(ret == WELVINIAReturn.Continue) { continue; }
-				else if(ret != WELVINIAReturn.Normal) { shell.SetEntry(entry); return ret; }
+				else if(ret == WELVINIAReturn.Next) { continue; }
+				else if(ret != WELVINIAReturn.Continue) { shell.SetEntry(entry); return ret; }
 			}
 
 			// 状態復元
 			shell.SetEntry(entry);
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

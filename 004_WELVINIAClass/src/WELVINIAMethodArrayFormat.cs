@@ -50,14 +50,14 @@ namespace WELVINIAClass
 			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
 
 			// メソッドの実行
-			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 
 			// 引数の取得
 			object valueC;
 			if(!node.TryGetAttribute(shell, 0, out valueC)) { return WELVINIAReturn.Error; }
 
 			// 書式指定の取得
-			if(!(valueC is WELVINIATextFormat)) { return shell.ThrowError(node, WELVINIAErrorType.Class, 0); }
+			if(!(valueC is WELVINIATextFormat)) { return shell.ThrowError(node, WELVINIAErrorType.Type, 0); }
 			WELVINIATextFormat text = (WELVINIATextFormat)valueC;
 
 			// 特殊エントリー設定
@@ -82,12 +82,12 @@ namespace WELVINIAClass
 				
 				// 戻り値の判断
 				if(ret == WELVINIAReturn.Break) { break; }
-				else if(ret == WELVINIAReturn.Continue) { continue; }
-				else if(ret == WELVINIAReturn.Normal)
+				else if(ret == WELVINIAReturn.Next) { continue; }
+				else if(ret == WELVINIAReturn.Continue)
 				{
 					// 書式に従って文字列化
 					ret = text.Run(shell, node, builder);
-					if(ret != WELVINIAReturn.Normal) { return ret; }
+					if(ret != WELVINIAReturn.Continue) { return ret; }
 				}
 				else { shell.SetEntry(entry); return ret; }
 			}
@@ -96,7 +96,7 @@ namespace WELVINIAClass
 			shell.SetEntry(entry);
 			node.SetReturnValue(shell, builder.ToString());
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

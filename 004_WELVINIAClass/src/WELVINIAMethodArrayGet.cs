@@ -49,7 +49,7 @@ namespace WELVINIAClass
 			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
 
 			// メソッドの実行
-			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 
 			// 引数の取得
 			int index;
@@ -61,9 +61,9 @@ namespace WELVINIAClass
 			// An index equal to or above Count raises an argument error on argument 0. For
 			// example, a list of 3 accepts 0 to 2.
 			if(index < list.Count) { node.SetReturnValue(shell, list[index]); }
-			else { return shell.ThrowError(node, WELVINIAErrorType.Argument, 0); }
+			else { return shell.ThrowError(node, WELVINIAErrorType.Range, 0); }
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -64,7 +64,7 @@ namespace WELVINIAClass
 			// 代入
 			node.SetReturnValue(shell, array);
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

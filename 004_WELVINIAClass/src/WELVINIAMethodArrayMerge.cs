@@ -48,7 +48,7 @@ namespace WELVINIAClass
 			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
 
 			// メソッドの実行
-			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			ArrayList array = (ArrayList)refA;
 
 			// 引数の取得
@@ -56,7 +56,7 @@ namespace WELVINIAClass
 			if(!node.TryGetAttribute(shell, 0, out valueB)) { return WELVINIAReturn.Error; }
 
 			// メソッドの実行
-			if(!(valueB is ArrayList)) { return shell.ThrowError(node, WELVINIAErrorType.Class, 0); }
+			if(!(valueB is ArrayList)) { return shell.ThrowError(node, WELVINIAErrorType.Type, 0); }
 			ArrayList other = (ArrayList)valueB;
 
 			// 処理
@@ -66,7 +66,7 @@ namespace WELVINIAClass
 				array.Add(other[i]);
 			}
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -50,7 +50,7 @@ namespace WELVINIAClass
 			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
 
 			// メソッドの実行
-			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 
 			// 引数の取得
 			int index;
@@ -62,7 +62,7 @@ namespace WELVINIAClass
 			// removing 5 from a list of 3 leaves the list as it is.
 			if(index < list.Count) { list.RemoveAt(index); }
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -50,7 +50,7 @@ namespace WELVINIAClass
 			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
 
 			// メソッドの実行
-			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 
 			// 引数の取得
 			int index;
@@ -65,9 +65,9 @@ namespace WELVINIAClass
 			// The index must be below Count. Setting index 3 on a list of 3 raises an argument
 			// error on argument 0 instead of appending.
 			if(index < list.Count) { list[index] = value; }
-			else { return shell.ThrowError(node, WELVINIAErrorType.Argument, 0); }
+			else { return shell.ThrowError(node, WELVINIAErrorType.Range, 0); }
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

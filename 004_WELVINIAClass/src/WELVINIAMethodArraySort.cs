@@ -48,7 +48,7 @@ namespace WELVINIAClass
 			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
 
 			// メソッドの実行
-			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 
 			// 処理
 			ArrayList list = (ArrayList)refA;
@@ -56,7 +56,7 @@ namespace WELVINIAClass
 			// A mix such as strings and numbers makes ArrayList.Sort throw.
 			list.Sort();
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

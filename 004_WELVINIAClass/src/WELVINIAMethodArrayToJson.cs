@@ -48,7 +48,7 @@ namespace WELVINIAClass
 			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
 
 			// メソッドの実行
-			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 
 			// 処理
 			JavaScriptSerializer serializer = new JavaScriptSerializer();
@@ -59,7 +59,7 @@ namespace WELVINIAClass
 			// 代入
 			node.SetReturnValue(shell, text);
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -52,7 +52,7 @@ namespace WELVINIAClass
 			// 代入
 			node.SetReturnValue(shell, valueA + valueB);
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -39,7 +39,7 @@ namespace WELVINIAClass
                 return WELVINIAReturn.Error;
 
             node.SetReturnValue(shell, c);
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

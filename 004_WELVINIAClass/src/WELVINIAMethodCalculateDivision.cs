@@ -51,7 +51,7 @@ namespace WELVINIAClass
 			// 代入
 			node.SetReturnValue(shell, valueA / valueB);
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

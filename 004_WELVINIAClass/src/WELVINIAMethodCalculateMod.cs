@@ -34,7 +34,7 @@ namespace WELVINIAClass
 			// Remainder of doubles takes the sign of the left operand and never throws. For
 			// example, -7 % 3 gives -1, 7.5 % 2 gives 1.5, and a zero right operand gives NaN.
 			node.SetReturnValue(shell, n % d);
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

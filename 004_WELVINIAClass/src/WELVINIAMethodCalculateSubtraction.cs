@@ -53,7 +53,7 @@ namespace WELVINIAClass
 			// 代入
 			node.SetReturnValue(shell, valueA - valueB);
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -32,7 +32,7 @@ namespace WELVINIAClass
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
         {
             // Ignores shell and node and always returns None.
-            return WELVINIAReturn.None;
+            return WELVINIAReturn.Continue;
         }
     }
 }

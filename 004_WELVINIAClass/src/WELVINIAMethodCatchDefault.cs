@@ -55,7 +55,7 @@ namespace WELVINIAClass
 					// If the variable name cannot be resolved, the pending error stays set.
 					if (!node.TryGetAttribute(shell, WELVINIA.WELVINIAScript.Variable, out d))
 					{
-						return WELVINIA.WELVINIAReturn.ERROR;
+						return WELVINIA.WELVINIAReturn.Error;
 					}
 					shell.SetVarObject(d, WELVINIA.WELVINIAScript.String, shell.Environ.Error.Description);
 				}
@@ -63,7 +63,7 @@ namespace WELVINIAClass
 				shell.Environ.Error = null;
 				return WELVINIA.WELVINIAScript.Run(shell, node);
 			 }
-			 return WELVINIA.WELVINIAReturn.DONE;
+			 return WELVINIA.WELVINIAReturn.Continue;
 		}
 
 		#endregion

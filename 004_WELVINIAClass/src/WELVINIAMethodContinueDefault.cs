@@ -29,7 +29,7 @@ namespace WELVINIAClass
 		{
 			// This returns the Default signal, not a value. The list format loop reacts to it by
 			// skipping the current control without writing any text.
-			return WELVINIAReturn.Default;
+			return WELVINIAReturn.Next;
 		}
 	}
 }

@@ -33,7 +33,7 @@ namespace WELVINIAClass
 			object o;
 			if (!node.TryGetRef(shell, out o)) { return WELVINIAReturn.Error; }
 			// The list comes from the reference, so the append changes that list object in place.
-			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Cast); }
+			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			object _o;
 			if (!node.TryGetAttribute(shell, 0, out _o)) { return WELVINIAReturn.Error; }
 			// A value that is not a Hashtable becomes null through as, and a control is still
@@ -43,7 +43,7 @@ namespace WELVINIAClass
 			// The new control always goes at the end. For example, a list of 2 becomes 3 with the
 			// new control at index 2.
 			list.Add(new WELVINIAControl(map));
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

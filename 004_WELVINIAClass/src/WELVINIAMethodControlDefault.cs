@@ -46,7 +46,7 @@ namespace WELVINIAClass
                 list = new List<WELVINIAControl>();
 
             node.SetReturnValue(shell, list);
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

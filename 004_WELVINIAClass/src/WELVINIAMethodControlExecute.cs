@@ -64,7 +64,7 @@ namespace WELVINIAClass
 				}
 			}
 			node.SetReturnValue(shell, WELVINIAControl.Run(shell, p));
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

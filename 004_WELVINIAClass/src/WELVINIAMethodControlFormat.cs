@@ -33,11 +33,11 @@ namespace WELVINIAClass
 		{
 			object o;
 			if (!node.TryGetRef(shell, out o)) { return WELVINIAReturn.Error; }
-			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Cast); }
+			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			List<WELVINIAControl> list = o as List<WELVINIAControl>;
 			object _o;
 			if (!node.TryGetAttribute(shell, 0, out _o)) { return WELVINIAReturn.Error; }
-			if (!(_o is WELVINIATextFormat)) { return shell.ThrowError(node, WELVINIAErrorType.Cast, 0); }
+			if (!(_o is WELVINIATextFormat)) { return shell.ThrowError(node, WELVINIAErrorType.Type, 0); }
 			WELVINIATextFormat format = (WELVINIATextFormat)_o;
 			string varname;
 			if (!node.TryGetAttribute(shell, 1, out varname)) { return WELVINIAReturn.Error; }
@@ -58,10 +58,10 @@ namespace WELVINIAClass
 					case WELVINIAReturn.Return: stop = true; break;
 					// Inside a switch, continue moves to the next control and skips the format
 					// step.
-					case WELVINIAReturn.Default: continue;
-					case WELVINIAReturn.Normal:
+					case WELVINIAReturn.Next: continue;
+					case WELVINIAReturn.Continue:
 						r = format.Run(shell, node, sb);
-						if (r != WELVINIAReturn.Normal) { return r; }
+						if (r != WELVINIAReturn.Continue) { return r; }
 						break;
 					// Any other signal, such as Error, ends the loop at once with no return value
 					// set.
@@ -70,7 +70,7 @@ namespace WELVINIAClass
 			}
 			// An empty list gives an empty string.
 			node.SetReturnValue(shell, sb.ToString());
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

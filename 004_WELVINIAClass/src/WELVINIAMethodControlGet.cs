@@ -35,7 +35,7 @@ namespace WELVINIAClass
 		{
 			object o;
 			if (!node.TryGetRef(shell, out o)) { return WELVINIAReturn.Error; }
-			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Cast); }
+			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			int index;
 			if (!node.TryGetAttribute(shell, 0, out index)) { return WELVINIAReturn.Error; }
 			List<WELVINIAControl> list = o as List<WELVINIAControl>;
@@ -43,7 +43,7 @@ namespace WELVINIAClass
 			// error. For example, a list of 3 accepts indexes 0, 1 and 2.
 			if (index >= 0 && index < list.Count) { node.SetReturnValue(shell, list[index].GetParameters()); }
 			else { node.SetReturnValue(shell, null); }
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

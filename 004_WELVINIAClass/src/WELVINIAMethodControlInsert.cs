@@ -32,7 +32,7 @@ namespace WELVINIAClass
 		{
 			object o;
 			if (!node.TryGetRef(shell, out o)) { return WELVINIAReturn.Error; }
-			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Cast); }
+			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			int index;
 			if (!node.TryGetAttribute(shell, 0, out index)) { return WELVINIAReturn.Error; }
 			object _o;
@@ -45,7 +45,7 @@ namespace WELVINIAClass
 			// to Count, where Count appends, and throws ArgumentOutOfRangeException for any other
 			// index.
 			list.Insert(index, new WELVINIAControl(map));
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -32,14 +32,14 @@ namespace WELVINIAClass
 		{
 			object o;
 			if (!node.TryGetRef(shell, out o)) { return WELVINIAReturn.Error; }
-			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Cast); }
+			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			int index;
 			if (!node.TryGetAttribute(shell, 0, out index)) { return WELVINIAReturn.Error; }
 			List<WELVINIAControl> list = o as List<WELVINIAControl>;
 			// An index outside 0 to Count - 1 is ignored without an error. Later entries shift
 			// down, so removing index 1 from [a, b, c] leaves [a, c].
 			if (index >= 0 && index < list.Count) { list.RemoveAt(index); }
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

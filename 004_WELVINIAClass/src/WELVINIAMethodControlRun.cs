@@ -38,11 +38,11 @@ namespace WELVINIAClass
             // Only a Hashtable is accepted. Any other value, including null, raises InvalidType
             // against attribute 0.
             if (!(o is Hashtable))
-                return shell.ThrowError(node, WELVINIAErrorType.InvalidType, 0);
+                return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
 
             // Whatever WELVINIAControl.Run returns becomes the script value unchanged.
             node.SetReturnValue(shell, WELVINIAControl.Run(shell, (Hashtable)o));
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

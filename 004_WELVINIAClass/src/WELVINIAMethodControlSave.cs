@@ -33,14 +33,14 @@ namespace WELVINIAClass
 			if (!node.TryGetRef(shell, out o)) { return WELVINIAReturn.Error; }
 			// A reference that is not a control list raises a cast error on the reference rather
 			// than on an argument.
-			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Cast); }
+			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			string file;
 			if (!node.TryGetAttribute(shell, 0, out file)) { return WELVINIAReturn.Error; }
 			List<WELVINIAControl> list = o as List<WELVINIAControl>;
 			// The file name is resolved against the current web path before the list is written.
 			// This method sets no return value.
 			WELVINIAControl.SaveFile(shell.Environ, shell.Environ.GetCurrentWebPath(file), list);
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

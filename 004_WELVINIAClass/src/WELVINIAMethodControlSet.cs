@@ -33,7 +33,7 @@ namespace WELVINIAClass
 		{
 			object o;
 			if (!node.TryGetRef(shell, out o)) { return WELVINIAReturn.Error; }
-			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Cast); }
+			if (!(o is List<WELVINIAControl>)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			int index;
 			if (!node.TryGetAttribute(shell, 0, out index)) { return WELVINIAReturn.Error; }
 			object _o;
@@ -46,7 +46,7 @@ namespace WELVINIAClass
 			// No error is raised.
 			if (index >= 0 && index < list.Count) { list[index].Parameters = map; }
 			else { node.SetReturnValue(shell, null); }
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

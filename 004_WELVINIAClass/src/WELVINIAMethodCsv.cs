@@ -34,14 +34,14 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			object fieldsObj;
 			if (!node.TryGetAttribute(shell, 0, out fieldsObj)) {return WELVINIAReturn.Error;}
 			ArrayList fieldsArray;
 			if (fieldsObj is ArrayList) {
 				fieldsArray = fieldsObj as ArrayList;
 			}else {
-				return shell.ThrowError(node, WELVINIAErrorType.ParameterVerifyError, 0);
+				return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
 			}
 			WELVINIACsv csv = v as WELVINIACsv;
 			// The old field name array is replaced outright, never merged. Its length becomes the
@@ -50,7 +50,7 @@ namespace WELVINIAClass {
 			for (int i = 0; i < fieldsArray.Count; i++) {
 				csv.FieldNames[i] = fieldsArray[i].ToString();
 			}
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -73,14 +73,14 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			object fieldsObj;
 			if (!node.TryGetAttribute(shell, 0, out fieldsObj)) {return WELVINIAReturn.Error;}
 			Hashtable fieldsMap;
 			if (fieldsObj is Hashtable) {
 				fieldsMap = fieldsObj as Hashtable;
 			}else {
-				return shell.ThrowError(node, WELVINIAErrorType.ParameterVerifyError, 0);
+				return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
 			}
 			WELVINIACsv csv = v as WELVINIACsv;
 			// With no field names set yet, the map is ignored and the call still succeeds.
@@ -91,7 +91,7 @@ namespace WELVINIAClass {
 					csv.FieldNames[i] = Convert.ToString(fieldsMap[csv.FieldNames[i]]);
 				}
 			}
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -118,7 +118,7 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			object fieldsObj;
 			if (!node.TryGetAttribute(shell, 0, out fieldsObj)) {return WELVINIAReturn.Error;}
 			int mode = 0;
@@ -127,7 +127,7 @@ namespace WELVINIAClass {
 			if (fieldsObj is WELVINIADataView) {
 				fieldsView = fieldsObj as WELVINIADataView;
 			}else {
-				return shell.ThrowError(node, WELVINIAErrorType.ParameterVerifyError, 0);
+				return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
 			}
 			WELVINIACsv csv = v as WELVINIACsv;
 			// Mode 0 renames in place: a name that matches a field's display text becomes that
@@ -190,7 +190,7 @@ namespace WELVINIAClass {
 					csv.Add(row);
 				}
 			}
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -213,7 +213,7 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			int index;
 			if (!node.TryGetAttribute(shell, 0, out index)) {return WELVINIAReturn.Error;}
 			object attrValObj;
@@ -222,9 +222,9 @@ namespace WELVINIAClass {
 			if (attrValObj is Hashtable) {
 				csv.SetMap(index, attrValObj as Hashtable);
 			}else {
-				return shell.ThrowError(node, WELVINIAErrorType.ParameterVerifyError, 0);
+				return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
 			}
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -247,7 +247,7 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			int index;
 			if (!node.TryGetAttribute(shell, 0, out index)) {return WELVINIAReturn.Error;}
 			int column;
@@ -256,7 +256,7 @@ namespace WELVINIAClass {
 			if (!node.TryGetAttribute(shell, 2, out text)) {return WELVINIAReturn.Error;}
 			WELVINIACsv csv = v as WELVINIACsv;
 			csv.SetValue(index, column, text);
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -279,10 +279,10 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			WELVINIACsv csv = v as WELVINIACsv;
 			node.SetReturnValue(shell, csv.ToExecl());
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -305,10 +305,10 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			WELVINIACsv csv = v as WELVINIACsv;
 			node.SetReturnValue(shell, csv.ToString());
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -332,12 +332,12 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			// With no body there is nothing to run, so this returns OK before the target is even
 			// checked.
-			if (node.Chlidren == null) {return WELVINIAReturn.OK;}
+			if (node.Chlidren == null) {return WELVINIAReturn.Continue;}
 			object csvObj;
 			if (!node.TryGetRef(shell, out csvObj)) {return WELVINIAReturn.Error;}
-			if (!(csvObj is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(csvObj is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			WELVINIACsv csv = (WELVINIACsv)csvObj;
-			WELVINIAReturn rt = WELVINIAReturn.OK;
+			WELVINIAReturn rt = WELVINIAReturn.Continue;
 			// The entry lookup is swapped so @field reads inside the body resolve against the
 			// current csv row. The previous entry is restored on every exit path below.
 			WELVINIAEntry et = shell.SetEntry(new WELVINIAEntry(csv.GetEntry));
@@ -352,13 +352,13 @@ namespace WELVINIAClass {
 				// status is passed up after the entry is restored.
 				if (rt == WELVINIAReturn.Break) {
 					break;
-				}else if (rt != WELVINIAReturn.OK) {
+				}else if (rt != WELVINIAReturn.Continue) {
 					shell.SetEntry(et);
 					return rt;
 				}
 			}
 			shell.SetEntry(et);
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -381,10 +381,10 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is WELVINIACsv)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			WELVINIACsv csv = v as WELVINIACsv;
 			node.SetReturnValue(shell, csv.RowAll.Count);
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -408,7 +408,7 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is DataRow)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is DataRow)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			string key;
 			if (!node.TryGetAttribute(shell, 0, out key)) {return WELVINIAReturn.Error;}
 			DataRow dataRow = (DataRow)v;
@@ -417,9 +417,9 @@ namespace WELVINIAClass {
 			try {
 				node.SetReturnValue(shell, dataRow[key]);
 			}catch {
-				return shell.ThrowError(node, WELVINIAErrorType.SnoubsInvalidSegment, 0);
+				return shell.ThrowError(node, WELVINIAErrorType.Range, 0);
 			}
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -449,7 +449,7 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is DataRow)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is DataRow)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			DataRow dt = v as DataRow;
 			DataColumnCollection columns = dt.Table.Columns;
 			int count = columns.Count;
@@ -458,7 +458,7 @@ namespace WELVINIAClass {
 				table[columns[i].ColumnName] = dt[columns[i].ColumnName];//column is case-insensitive.
 			}
 			node.SetReturnValue(shell, table);
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -481,7 +481,7 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is DataRow)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is DataRow)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			DataRow dt = v as DataRow;
 			DataColumnCollection columns = dt.Table.Columns;
 			int count = columns.Count;
@@ -494,7 +494,7 @@ namespace WELVINIAClass {
 			System.Web.Script.Serialization.JavaScriptSerializer javascript = new System.Web.Script.Serialization.JavaScriptSerializer();
 			string retValue = javascript.Serialize(table);
 			node.SetReturnValue(shell, retValue);
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 
@@ -536,13 +536,13 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is DataRow)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is DataRow)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			DataRow dataRow = v as DataRow;
 			object attrValObj;
 			if (!node.TryGetAttribute(shell, 0, out attrValObj)) {return WELVINIAReturn.Error;}
 			WELVINIATextFormat txtFmt = attrValObj as WELVINIATextFormat;
 			if (txtFmt == null) {
-				return shell.ThrowError(node, WELVINIAErrorType.ParameterVerifyError, 0);
+				return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
 			}
 			StringBuilder result = new StringBuilder();
 			WELVINIAMethodDatarow vmDataRow = new WELVINIAMethodDatarow(dataRow);
@@ -550,13 +550,13 @@ namespace WELVINIAClass {
 			// is restored on both the error path and the success path.
 			WELVINIAEntry et = shell.SetEntry(new WELVINIAEntry(vmDataRow.Get));
 			WELVINIAReturn rt = txtFmt.Run(shell, node, result);
-			if (rt != WELVINIAReturn.OK) {
+			if (rt != WELVINIAReturn.Continue) {
 				shell.SetEntry(et);
 				return rt;
 			}
 			shell.SetEntry(et);
 			node.SetReturnValue(shell, result.ToString());
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 
@@ -588,7 +588,7 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is DataTable)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is DataTable)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			int index;
 			if (!node.TryGetAttribute(shell, 0, out index)) {return WELVINIAReturn.Error;}
 			DataTable dataTable = (DataTable)v;
@@ -598,7 +598,7 @@ namespace WELVINIAClass {
 			}else {
 				node.SetReturnValue(shell, null);
 			}
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -621,9 +621,9 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is DataTable)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is DataTable)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			node.SetReturnValue(shell, ((DataTable)v).Rows.Count);
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -675,7 +675,7 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is DataTable)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is DataTable)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			string filterExpression;
 			if (!node.TryGetAttribute(shell, 0, out filterExpression)) {return WELVINIAReturn.Error;}
 			DataTable DB = v as DataTable;
@@ -697,7 +697,7 @@ namespace WELVINIAClass {
 				dataTable.ImportRow(rowArray[i]);
 			}
 			node.SetReturnValue(shell, dataTable);
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -740,7 +740,7 @@ namespace WELVINIAClass {
 			}
 			if (list == null || list.Count == 0) {
 				node.SetReturnValue(shell, null);
-				return WELVINIAReturn.OK;
+				return WELVINIAReturn.Continue;
 			}
 			for (int i = 0; i < list.Count; i++) {
 				// Elements that are not JSON objects (numbers, strings, nested arrays) are
@@ -770,7 +770,7 @@ namespace WELVINIAClass {
 				}
 			}
 			node.SetReturnValue(shell, dataTable);
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	/*
@@ -793,7 +793,7 @@ namespace WELVINIAClass {
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
 			object v;
 			if (!node.TryGetRef(shell, out v)) {return WELVINIAReturn.Error;}
-			if (!(v is DataTable)) {return shell.ThrowRef(node, WELVINIAErrorType.ParameterVerifyError);}
+			if (!(v is DataTable)) {return shell.ThrowRef(node, WELVINIAErrorType.Type);}
 			DataTable t = (DataTable)v;
 			ArrayList data = new ArrayList();
 			Hashtable nr = null;
@@ -811,7 +811,7 @@ namespace WELVINIAClass {
 			System.Web.Script.Serialization.JavaScriptSerializer javascript = new System.Web.Script.Serialization.JavaScriptSerializer();
 			string retValue = javascript.Serialize(data);
 			node.SetReturnValue(shell, retValue);
-			return WELVINIAReturn.OK;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -40,18 +40,18 @@ namespace WELVINIAClass
             object parent;
             if(!node.TryGetRef(shell, out parent))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             if (!(parent is WELVINIACsv))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.TypeInvalid);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             object value;
             if (!node.TryGetAttribute(shell, 0, out value))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             WELVINIACsv csv = parent as WELVINIACsv;
@@ -62,10 +62,10 @@ namespace WELVINIAClass
             }
             else
             {
-                return shell.ThrowError(node, WELVINIAErrorType.TypeInvalid, 0);
+                return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
             }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

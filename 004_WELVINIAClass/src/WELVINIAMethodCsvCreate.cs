@@ -39,25 +39,25 @@ namespace WELVINIAClass
             object parent;
             if(!node.TryGetRef(shell, out parent))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             if (!(parent is WELVINIACsv))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.TypeInvalid);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             string text;
             if (!node.TryGetAttribute(shell, 0, out text))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
 
             WELVINIACsv csv = parent as WELVINIACsv;
             csv.Create(text);
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

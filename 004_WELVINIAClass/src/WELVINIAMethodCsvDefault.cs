@@ -42,7 +42,7 @@ namespace WELVINIAClass
             int fieldFirst;
             if (!node.TryGetAttribute(shell, 0, out fieldFirst))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             char split = ',';
@@ -51,7 +51,7 @@ namespace WELVINIAClass
                 string s;
                 if (!node.TryGetAttribute(shell, 1, out s))
                 {
-                    return WELVINIAReturn.Return;
+                    return WELVINIAReturn.Error;
                 }
                 if (!string.IsNullOrEmpty(s))
                 {
@@ -64,7 +64,7 @@ namespace WELVINIAClass
             {
                 if (!node.TryGetAttribute(shell, 2, out startIndex))
                 {
-                    return WELVINIAReturn.Return;
+                    return WELVINIAReturn.Error;
                 }
             }
 
@@ -73,14 +73,14 @@ namespace WELVINIAClass
             {
                 if (!node.TryGetAttribute(shell, 3, out length))
                 {
-                    return WELVINIAReturn.Return;
+                    return WELVINIAReturn.Error;
                 }
             }
 
             WELVINIACsv csv = new WELVINIACsv(Convert.ToBoolean(fieldFirst), split, startIndex, length);
             node.SetReturnValue(shell, csv);
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

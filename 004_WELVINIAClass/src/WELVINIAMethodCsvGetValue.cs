@@ -41,30 +41,30 @@ namespace WELVINIAClass
             object parent;
             if(!node.TryGetRef(shell, out parent))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             if (!(parent is WELVINIACsv))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.TypeInvalid);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             int index;
             if (!node.TryGetAttribute(shell, 0, out index))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             int col;
             if(!node.TryGetAttribute(shell, 1, out col))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             WELVINIACsv csv = parent as WELVINIACsv;
             node.SetReturnValue(shell, csv.GetValue(index, col));
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

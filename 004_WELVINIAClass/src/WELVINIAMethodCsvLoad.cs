@@ -41,18 +41,18 @@ namespace WELVINIAClass
             object parent;
             if(!node.TryGetRef(shell, out parent))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             if (!(parent is WELVINIACsv))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.TypeInvalid);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             string fileName;
             if(!node.TryGetAttribute(shell, 0, out fileName))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             int total = 0;
@@ -60,7 +60,7 @@ namespace WELVINIAClass
             {
                 if (!node.TryGetAttribute(shell, 2, out total))
                 {
-                    return WELVINIAReturn.Return;
+                    return WELVINIAReturn.Error;
                 }
             }
 
@@ -70,7 +70,7 @@ namespace WELVINIAClass
                 string type;
                 if (!node.TryGetAttribute(shell, 1, out type))
                 {
-                    return WELVINIAReturn.Return;
+                    return WELVINIAReturn.Error;
                 }
                 encode = Encoding.GetEncoding(type);
             }
@@ -82,10 +82,10 @@ namespace WELVINIAClass
             }
             catch(Exception e)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.Common, e.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.IO, e.Message);
             }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

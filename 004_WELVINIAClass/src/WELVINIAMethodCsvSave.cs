@@ -43,18 +43,18 @@ namespace WELVINIAClass
             object parent;
             if(!node.TryGetRef(shell, out parent))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             if (!(parent is WELVINIACsv))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.TypeInvalid);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             string fileName;
             if(!node.TryGetAttribute(shell, 0, out fileName))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             Encoding encode = null;
@@ -63,7 +63,7 @@ namespace WELVINIAClass
                 string type;
                 if(!node.TryGetAttribute(shell, 1, out type))
                 {
-                    return WELVINIAReturn.Return;
+                    return WELVINIAReturn.Error;
                 }
                 encode = Encoding.GetEncoding(type);
             }
@@ -75,9 +75,9 @@ namespace WELVINIAClass
             }
             catch (Exception e)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.Common, e.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.IO, e.Message);
             }
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -40,24 +40,24 @@ namespace WELVINIAClass
             object parent;
             if (!node.TryGetRef(shell, out parent))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             if (!(parent is WELVINIACsv))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.TypeInvalid);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             int index;
             if (!node.TryGetAttribute(shell, 0, out index))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             object value;
             if (!node.TryGetAttribute(shell, 1, out value))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             WELVINIACsv csv = parent as WELVINIACsv;
@@ -68,10 +68,10 @@ namespace WELVINIAClass
             }
             else
             {
-                return shell.ThrowError(node, WELVINIAErrorType.TypeInvalid, 0);
+                return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
             }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

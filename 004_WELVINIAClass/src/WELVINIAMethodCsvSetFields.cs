@@ -39,24 +39,24 @@ namespace WELVINIAClass
             object parent;
             if(!node.TryGetRef(shell, out parent))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             if (!(parent is WELVINIACsv))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.TypeInvalid);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
 
             string fields;
             if(!node.TryGetAttribute(shell, 0, out fields))
             {
-                return WELVINIAReturn.Return;
+                return WELVINIAReturn.Error;
             }
 
             WELVINIACsv csv = parent as WELVINIACsv;
             csv.SetFields(fields);
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -15,10 +15,10 @@ namespace WELVINIAClass
 		{
 			// With no child nodes there is nothing to run, so this returns before the reference is
 			// checked.
-			if (node.Chlidren == null) { return WELVINIAReturn.Success; }
+			if (node.Chlidren == null) { return WELVINIAReturn.Continue; }
 			object tbl;
 			if (!node.TryGetRef(shell, out tbl)) { return WELVINIAReturn.Error; }
-			if (!(tbl is DataTable)) { return shell.ThrowRef(node, WELVINIAErrorType.WrongReferenceType); }
+			if (!(tbl is DataTable)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			WELVINIAResource resource = null;
 			if (node.ContainsAttribute(0))
 			{
@@ -27,7 +27,7 @@ namespace WELVINIAClass
 				resource = tempRes as WELVINIAResource;
 			}
 			DataTable dt = (DataTable)tbl;
-			WELVINIAReturn iter = WELVINIAReturn.Success;
+			WELVINIAReturn iter = WELVINIAReturn.Continue;
 			WELVINIAMethodDatatable method = new WELVINIAMethodDatatable(dt);
 			method.Resource = resource;
 			// Rows resolve through method.GetEntry. The entry returned here is set back on every
@@ -41,14 +41,14 @@ namespace WELVINIAClass
 				// Break ends the loop with Success. Any other non-Success result restores the
 				// entry and is passed up.
 				if (iter == WELVINIAReturn.Break) { break; }
-				if (iter != WELVINIAReturn.Success)
+				if (iter != WELVINIAReturn.Continue)
 				{
 					shell.SetEntry(entry);
 					return iter;
 				}
 			}
 			shell.SetEntry(entry);
-			return WELVINIAReturn.Success;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

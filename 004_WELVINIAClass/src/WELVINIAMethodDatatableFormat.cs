@@ -20,7 +20,7 @@ namespace WELVINIAClass
 		{
 			object tbl;
 			if (!node.TryGetRef(shell, out tbl)) { return WELVINIAReturn.Error; }
-			if (!(tbl is DataTable)) { return shell.ThrowRef(node, WELVINIAErrorType.WrongReferenceType); }
+			if (!(tbl is DataTable)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			object tempFmt;
 			if (!node.TryGetAttribute(shell, 0, out tempFmt)) { return WELVINIAReturn.Error; }
 			WELVINIATextFormat fmt;
@@ -34,7 +34,7 @@ namespace WELVINIAClass
 				resource = tempRes as WELVINIAResource;
 			}
 			DataTable dt = (DataTable)tbl;
-			WELVINIAReturn o = WELVINIAReturn.Success;
+			WELVINIAReturn o = WELVINIAReturn.Continue;
 			StringBuilder text = new StringBuilder();
 			int rows = dt.Rows.Count;
 			WELVINIAMethodDatatable method = new WELVINIAMethodDatatable(dt);
@@ -50,12 +50,12 @@ namespace WELVINIAClass
 					case WELVINIAReturn.Break :
 						// Break stops early but still returns the text rendered so far.
 						goto OUT;
-					case WELVINIAReturn.Continue :
+					case WELVINIAReturn.Next :
 						// Continue skips rendering this row only.
 						continue;
-					case WELVINIAReturn.Success :
+					case WELVINIAReturn.Continue :
 						o = fmt.Run(shell, node, text);
-						if (o != WELVINIAReturn.Success)
+						if (o != WELVINIAReturn.Continue)
 						{
 							shell.SetEntry(entry);
 							return o;
@@ -69,7 +69,7 @@ namespace WELVINIAClass
 			OUT :
 			shell.SetEntry(entry);
 			node.SetReturnValue(shell, text.ToString());
-			return WELVINIAReturn.Success;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -47,7 +47,7 @@ namespace WELVINIAClass
                 return WELVINIAReturn.Error;
 
             if (!(o is DataTable))
-                return shell.ThrowRef(node, WELVINIAErrorType.InvalidType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             DataTable t = (DataTable)o;
             ArrayList list = new ArrayList();
@@ -60,7 +60,7 @@ namespace WELVINIAClass
             }
 
             node.SetReturnValue(shell, list);
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -18,13 +18,13 @@ namespace WELVINIAClass
 		{
 			object con;
 			if (!node.TryGetRef(shell, out con)) { return WELVINIAReturn.Error; }
-			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.WrongReferenceType); }
+			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			object field;
 			if (!node.TryGetAttribute(shell, 0, out field)) { return WELVINIAReturn.Error; }
-			if (!(field is WELVINIAField)) { return shell.ThrowError(node, WELVINIAErrorType.WrongAttributeType, 0); }
+			if (!(field is WELVINIAField)) { return shell.ThrowError(node, WELVINIAErrorType.Type, 0); }
 			WELVINIADataView dataView = (WELVINIADataView)con;
 			dataView.AddField(field as WELVINIAField);
-			return WELVINIAReturn.Success;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace WELVINIAClass
 		{
 			object con;
 			if (!node.TryGetRef(shell, out con)) { return WELVINIAReturn.Error; }
-			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.WrongReferenceType); }
+			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			string c = "default";
 			if (node.ContainsAttribute(0))
 			{
@@ -26,7 +26,7 @@ namespace WELVINIAClass
 			}
 			WELVINIADataView dataView = (WELVINIADataView)con;
 			dataView.CreateTable(shell.Environ.Location.GetDb(c), shell.Environ.GetApp());
-			return WELVINIAReturn.Success;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -17,10 +17,10 @@ namespace WELVINIAClass
 		{
 			object con;
 			if (!node.TryGetRef(shell, out con)) { return WELVINIAReturn.Error; }
-			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.WrongReferenceType); }
+			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			object field;
 			if (!node.TryGetAttribute(shell, 0, out field)) { return WELVINIAReturn.Error; }
-			if (!(field is WELVINIAField)) { return shell.ThrowError(node, WELVINIAErrorType.WrongAttributeType, 0); }
+			if (!(field is WELVINIAField)) { return shell.ThrowError(node, WELVINIAErrorType.Type, 0); }
 			string c = "default";
 			if (node.ContainsAttribute(1))
 			{
@@ -29,7 +29,7 @@ namespace WELVINIAClass
 			}
 			WELVINIADataView dataView = (WELVINIADataView)con;
 			dataView.DropColumn(shell.Environ.Location.GetDb(c), shell.Environ.GetApp(), field as WELVINIAField);
-			return WELVINIAReturn.Success;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

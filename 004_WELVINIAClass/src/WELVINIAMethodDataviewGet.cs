@@ -14,14 +14,14 @@ namespace WELVINIAClass
 		{
 			object con;
 			if (!node.TryGetRef(shell, out con)) { return WELVINIAReturn.Error; }
-			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.WrongReferenceType); }
+			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			string name;
 			if (!node.TryGetAttribute(shell, 0, out name)) { return WELVINIAReturn.Error; }
 			WELVINIADataView dataView = (WELVINIADataView)con;
 			// The field is looked up by the string name in attribute 0. Whatever GetField returns
 			// becomes the script result.
 			node.SetReturnValue(shell, dataView.GetField(name));
-			return WELVINIAReturn.Success;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace WELVINIAClass
 		{
 			object con;
 			if (!node.TryGetRef(shell, out con)) { return WELVINIAReturn.Error; }
-			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.WrongReferenceType); }
+			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			string attr;
 			if (!node.TryGetAttribute(shell, 0, out attr)) { return WELVINIAReturn.Error; }
 			WELVINIADataView dataView = (WELVINIADataView)con;
@@ -28,7 +28,7 @@ namespace WELVINIAClass
 				case "identity" : r = dataView.Identity; break;
 			}
 			node.SetReturnValue(shell, r);
-			return WELVINIAReturn.Success;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

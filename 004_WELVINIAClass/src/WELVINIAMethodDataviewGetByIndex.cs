@@ -14,13 +14,13 @@ namespace WELVINIAClass
 		{
 			object con;
 			if (!node.TryGetRef(shell, out con)) { return WELVINIAReturn.Error; }
-			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.WrongReferenceType); }
+			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			int index;
 			// Attribute 0 is read as an integer. The position goes to GetField unchanged.
 			if (!node.TryGetAttribute(shell, 0, out index)) { return WELVINIAReturn.Error; }
 			WELVINIADataView dataView = (WELVINIADataView)con;
 			node.SetReturnValue(shell, dataView.GetField(index));
-			return WELVINIAReturn.Success;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace WELVINIAClass
 		{
 			object con;
 			if (!node.TryGetRef(shell, out con)) { return WELVINIAReturn.Error; }
-			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.WrongReferenceType); }
+			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			// Attribute 0, when given, replaces "default" as the name passed to Save along with
 			// the current app.
 			string c = "default";
@@ -24,7 +24,7 @@ namespace WELVINIAClass
 			}
 			WELVINIADataView dataView = (WELVINIADataView)con;
 			dataView.Save(shell.Environ.GetApp(), c);
-			return WELVINIAReturn.Success;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace WELVINIAClass
 		{
 			object con;
 			if (!node.TryGetRef(shell, out con)) { return WELVINIAReturn.Error; }
-			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.WrongReferenceType); }
+			if (!(con is WELVINIADataView)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 			string attr;
 			if (!node.TryGetAttribute(shell, 0, out attr)) { return WELVINIAReturn.Error; }
 			string v;
@@ -27,7 +27,7 @@ namespace WELVINIAClass
 				case "text" : dataView.Text = v; break;
 				case "identity" : dataView.Identity = v; break;
 			}
-			return WELVINIAReturn.Success;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -37,10 +37,10 @@ namespace WELVINIAClass
             int value;
             // The hour count is read before the target. If either cannot be read, Paused is
             // returned and no result is set.
-            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Error;
 
             object obj;
-            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Error;
 
             if (obj is DateTime)
                 node.SetReturnValue(shell, ((DateTime)obj).AddHours(value));
@@ -58,7 +58,7 @@ namespace WELVINIAClass
                     return shell.ThrowRef(node, WELVINIAErrorType.Type);
                 }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

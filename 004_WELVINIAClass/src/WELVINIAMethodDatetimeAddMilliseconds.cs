@@ -37,10 +37,10 @@ namespace WELVINIAClass
             int value;
             // The count is an int, so one call shifts by at most about 24.8 days (2,147,483,647
             // ms). A Paused return leaves no result set.
-            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Error;
 
             object obj;
-            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Error;
 
             if (obj is DateTime)
                 node.SetReturnValue(shell, ((DateTime)obj).AddMilliseconds(value));
@@ -57,7 +57,7 @@ namespace WELVINIAClass
                     return shell.ThrowRef(node, WELVINIAErrorType.Type);
                 }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

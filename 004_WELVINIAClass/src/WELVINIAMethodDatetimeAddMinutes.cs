@@ -36,10 +36,10 @@ namespace WELVINIAClass
             int value;
             // If the count or the target cannot be read, Paused is returned before any result is
             // set.
-            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Error;
 
             object obj;
-            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Error;
 
             if (obj is DateTime)
                 node.SetReturnValue(shell, ((DateTime)obj).AddMinutes(value));
@@ -57,7 +57,7 @@ namespace WELVINIAClass
                     return shell.ThrowRef(node, WELVINIAErrorType.Type);
                 }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -35,17 +35,17 @@ namespace WELVINIAClass
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
         {
             DateTime value;
-            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Error;
 
             DateTime compare;
             // If either date cannot be read, Paused is returned with no result set.
-            if (node.TryGetAttribute(shell, 1, out compare) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetAttribute(shell, 1, out compare) == false) return WELVINIAReturn.Error;
 
             // The result is negative, zero or positive when value is earlier than, equal to or
             // later than compare. Only ticks are compared, so Kind is ignored.
             node.SetReturnValue(shell, value.CompareTo(compare));
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

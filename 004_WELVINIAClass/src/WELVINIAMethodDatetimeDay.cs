@@ -35,7 +35,7 @@ namespace WELVINIAClass
         {
             object obj;
             // If the target cannot be read, Paused is returned and no result is set.
-            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Error;
 
             if (obj is DateTime)
                 node.SetReturnValue(shell, ((DateTime)obj).Day);
@@ -52,7 +52,7 @@ namespace WELVINIAClass
                     return shell.ThrowRef(node, WELVINIAErrorType.Type);
                 }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

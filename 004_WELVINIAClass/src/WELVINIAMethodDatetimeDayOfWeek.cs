@@ -35,7 +35,7 @@ namespace WELVINIAClass
         {
             object obj;
             // If the target cannot be read, Paused is returned and no result is set.
-            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Error;
 
             // The DayOfWeek enum value is stored as is, with Sunday = 0 through Saturday = 6, even
             // though Return declares String.
@@ -54,7 +54,7 @@ namespace WELVINIAClass
                     return shell.ThrowRef(node, WELVINIAErrorType.Type);
                 }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -35,7 +35,7 @@ namespace WELVINIAClass
         {
             object obj;
             // If the target cannot be read, Paused is returned and no result is set.
-            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Error;
 
             // The range is 1 to 365, or up to 366 in leap years; December 31 of a leap year gives
             // 366.
@@ -54,7 +54,7 @@ namespace WELVINIAClass
                     return shell.ThrowRef(node, WELVINIAErrorType.Type);
                 }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

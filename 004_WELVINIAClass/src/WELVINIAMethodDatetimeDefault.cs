@@ -39,11 +39,11 @@ namespace WELVINIAClass
         {
             DateTime value;
             // If the attribute cannot be read yet, Paused is returned and nothing is set.
-            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Error;
 
             node.SetReturnValue(shell, value);
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

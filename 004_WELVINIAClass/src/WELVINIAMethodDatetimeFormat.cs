@@ -33,13 +33,13 @@ namespace WELVINIAClass
             object value;
             // The date is the first attribute, not the target reference, so any value can be
             // passed in.
-            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Error;
 
             string format;
             // A null or empty format gives the general "G" pattern in the current culture; for
             // example, "yyyy-MM-dd" gives a four-digit year, a two-digit month and a two-digit
             // day.
-            if (node.TryGetAttribute(shell, 1, out format) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetAttribute(shell, 1, out format) == false) return WELVINIAReturn.Error;
 
             // Null input yields null rather than an error.
             if (value == null) node.SetReturnValue(shell, null);
@@ -60,7 +60,7 @@ namespace WELVINIAClass
                         node.SetReturnValue(shell, null);
                     }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

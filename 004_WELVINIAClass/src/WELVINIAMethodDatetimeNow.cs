@@ -34,7 +34,7 @@ namespace WELVINIAClass
             // can differ. Return types the result as the parent class.
             node.SetReturnValue(shell, DateTime.Now);
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

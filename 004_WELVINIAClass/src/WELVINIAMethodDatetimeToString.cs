@@ -33,10 +33,10 @@ namespace WELVINIAClass
             string format;
             // The format is read before the target. If either read fails, Paused is returned with
             // no result set.
-            if (node.TryGetAttribute(shell, 0, out format) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetAttribute(shell, 0, out format) == false) return WELVINIAReturn.Error;
 
             object obj;
-            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Error;
 
             // A null or empty format gives the general "G" pattern in the current culture. An
             // unknown format specifier throws FormatException.
@@ -55,7 +55,7 @@ namespace WELVINIAClass
                     return shell.ThrowRef(node, WELVINIAErrorType.Type);
                 }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace WELVINIAClass
             // midnight return different days. Return types the result as the parent class.
             node.SetReturnValue(shell, DateTime.Today);
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

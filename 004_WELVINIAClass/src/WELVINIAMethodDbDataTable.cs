@@ -27,13 +27,13 @@ namespace WELVINIAClass
         {
             //建立
             object obj;
-            if (!node.TryGetRef(shell, out obj)) return WELVINIAReturn.Paused;
+            if (!node.TryGetRef(shell, out obj)) return WELVINIAReturn.Error;
             // The target must be an object built by the db constructor. Anything else is a Type
             // error.
             if (!(obj is WELVINIAMethodDb)) return shell.ThrowRef(node, WELVINIAErrorType.Type);
             //SQL語法
             string sql;
-            if (!node.TryGetAttribute(shell, 0, out sql)) return WELVINIAReturn.Paused;
+            if (!node.TryGetAttribute(shell, 0, out sql)) return WELVINIAReturn.Error;
 
             //DataSet
             WELVINIAMethodDb db = (WELVINIAMethodDb)obj;
@@ -44,7 +44,7 @@ namespace WELVINIAClass
             // The SQL is rewritten by WELVINIATextFormat from the connection's DbType and fields. Any
             // result other than Normal is passed back unchanged.
             WELVINIAReturn fReturn = fText.Run(shell, node, db.Db.DbType, db.Parameters, out sql);
-            if (fReturn != WELVINIAReturn.Normal) return fReturn;
+            if (fReturn != WELVINIAReturn.Continue) return fReturn;
 
             try
             {
@@ -54,10 +54,10 @@ namespace WELVINIAClass
             }
             catch (Exception ex)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.Json, ex.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.Database, ex.Message);
             }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

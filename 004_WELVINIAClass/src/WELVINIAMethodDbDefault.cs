@@ -18,7 +18,7 @@ namespace WELVINIAClass
 
             //資料庫連線
             if (node.ContainsAttribute(0) == true)
-                if (!node.TryGetAttribute(shell, 0, out connect)) return WELVINIAReturn.Paused;
+                if (!node.TryGetAttribute(shell, 0, out connect)) return WELVINIAReturn.Error;
 
             //建立
             XMLSIDb dbObject = WELVINIADb.Create(shell.Environ.Location.ROOT, connect);
@@ -31,7 +31,7 @@ namespace WELVINIAClass
             dbType.Db = dbObject;
             node.SetReturnValue(shell, dbType);
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -35,7 +35,7 @@ namespace WELVINIAClass
 
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
         {
-            return WELVINIAReturn.None;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace WELVINIAClass
         {
             // The value is an empty string, not null. No attributes are read.
             node.SetReturnValue(shell, string.Empty);
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -91,7 +91,7 @@ namespace WELVINIAClass
             }
 
             node.SetReturnValue(shell, field);
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

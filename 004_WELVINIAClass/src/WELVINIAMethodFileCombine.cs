@@ -44,17 +44,17 @@ namespace WELVINIAClass
             // set as the return value.
             if (!node.TryGetAttribute(shell, 0, out path1))
             {
-                return WELVINIAReturn.FAILURE;
+                return WELVINIAReturn.Error;
             }
             string path2;
             if (!node.TryGetAttribute(shell, 1, out path2))
             {
-                return WELVINIAReturn.FAILURE;
+                return WELVINIAReturn.Error;
             }
             // Path.Combine returns path2 alone when path2 is rooted, so "C:\a" with "C:\b" gives
             // "C:\b".
             node.SetReturnValue(shell, Path.Combine(path1, path2));
-            return (WELVINIAReturn.SUCCESS);
+            return (WELVINIAReturn.Continue);
         }
         #endregion
     }

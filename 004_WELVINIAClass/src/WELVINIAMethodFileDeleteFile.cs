@@ -41,7 +41,7 @@ namespace WELVINIAClass
             if (File.Exists(path))
                 File.Delete(path);
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace WELVINIAClass {
             // For example, "dir/a.txt" gives ".txt"; a path without an extension gives an empty
             // string.
             node.SetReturnValue(shell, Path.GetExtension(path));
-            return WELVINIAReturn.Void;
+            return WELVINIAReturn.Continue;
         }
     }
 }

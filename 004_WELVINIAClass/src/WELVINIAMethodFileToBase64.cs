@@ -59,7 +59,7 @@ namespace WELVINIAClass
             string path;
             if (!node.TryGetAttribute(shell, 0, out path))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
 
             try
@@ -103,7 +103,7 @@ namespace WELVINIAClass
                 // string rather than a script error.
                 node.SetReturnValue(shell, "");
             }
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
     }
 }

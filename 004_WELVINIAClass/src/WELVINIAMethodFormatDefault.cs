@@ -46,7 +46,7 @@ namespace WELVINIAClass
                 format = new WELVINIATextFormat();
 
             node.SetReturnValue(shell, format);
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

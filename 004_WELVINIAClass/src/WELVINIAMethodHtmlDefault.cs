@@ -58,13 +58,13 @@ namespace WELVINIAClass
             string html;
             if (!node.TryGetAttribute(shell, 0, out html))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             // CreateNode yields one node, so for a fragment holding several top-level elements
             // only one of them is kept.
             HtmlNode nNoder = HtmlNode.CreateNode(html);
             node.SetReturnValue(shell, nNoder);
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
     }
 }

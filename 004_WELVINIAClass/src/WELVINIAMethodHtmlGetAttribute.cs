@@ -58,21 +58,21 @@ namespace WELVINIAClass
             object t;
             if (!node.TryGetRef(shell, out t))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             if (!(t is HtmlNode))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ClassType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             string name;
             if (!node.TryGetAttribute(shell, 0, out name))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             // With null as the default, a missing attribute returns null rather than an empty
             // string, so scripts can tell an absent attribute from an empty one.
             node.SetReturnValue(shell, ((HtmlNode)t).GetAttributeValue(name, null));
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
     }
 }

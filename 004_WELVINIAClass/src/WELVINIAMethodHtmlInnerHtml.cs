@@ -59,11 +59,11 @@ namespace WELVINIAClass
             object t;
             if (!node.TryGetRef(shell, out t))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             if (!(t is HtmlNode))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ClassType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             // The parameter is listed as "*html", and the check is on whether it is present, not
             // on its value.
@@ -72,7 +72,7 @@ namespace WELVINIAClass
                 string html;
                 if (!node.TryGetAttribute(shell, 0, out html))
                 {
-                    return WELVINIAReturn.TryGet;
+                    return WELVINIAReturn.Error;
                 }
                 ((HtmlNode)t).InnerHtml = html;
             }
@@ -80,7 +80,7 @@ namespace WELVINIAClass
             {
                 node.SetReturnValue(shell, ((HtmlNode)t).InnerHtml);
             }
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
     }
 }

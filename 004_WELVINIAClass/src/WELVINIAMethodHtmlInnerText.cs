@@ -57,14 +57,14 @@ namespace WELVINIAClass
             object t;
             if (!node.TryGetRef(shell, out t))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             if (!(t is HtmlNode))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ClassType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             node.SetReturnValue(shell, Trim(((HtmlNode)t).InnerText));
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
 
         /// <summary>

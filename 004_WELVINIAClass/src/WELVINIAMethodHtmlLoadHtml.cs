@@ -60,7 +60,7 @@ namespace WELVINIAClass
             string html;
             if (!node.TryGetAttribute(shell, 0, out html))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             try
             {
@@ -71,9 +71,9 @@ namespace WELVINIAClass
             {
                 // Parse exceptions are reported as script errors carrying the exception message.
                 // The error type used is Index.
-                return shell.ThrowError(node, WELVINIAErrorType.Index, ex.Message);
+                return shell.ThrowError(node, WELVINIAErrorType.Range, ex.Message);
             }
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
     }
 }

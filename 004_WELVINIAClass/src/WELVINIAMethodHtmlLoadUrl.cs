@@ -60,13 +60,13 @@ namespace WELVINIAClass
             string url;
             if (!node.TryGetAttribute(shell, 0, out url))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             // No try/catch surrounds this call, so load failures are not turned into script errors
             // here as they are in loadHtml.
             document.Load(url);
             node.SetReturnValue(shell, document.DocumentNode);
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -56,14 +56,14 @@ namespace WELVINIAClass
             object t;
             if (!node.TryGetRef(shell, out t))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             if (!(t is HtmlNode))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ClassType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             node.SetReturnValue(shell, ((HtmlNode)t).OuterHtml);
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -64,16 +64,16 @@ namespace WELVINIAClass
             object t;
             if (!node.TryGetRef(shell, out t))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             if (!(t is HtmlNode))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ClassType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             string xpath;
             if (!node.TryGetAttribute(shell, 0, out xpath))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             // SelectNodes returns null, not an empty collection, when nothing matches. The null
             // check turns that into an empty list, so scripts always get an array.
@@ -87,7 +87,7 @@ namespace WELVINIAClass
                 }
             }
             node.SetReturnValue(shell, result);
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
     }
 }

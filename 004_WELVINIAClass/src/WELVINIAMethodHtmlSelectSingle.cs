@@ -57,23 +57,23 @@ namespace WELVINIAClass
             object t;
             if (!node.TryGetRef(shell, out t))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             // The reference must hold an HtmlNode. Anything else is raised as a class-type error
             // before the argument is read.
             if (!(t is HtmlNode))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ClassType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             string xpath;
             if (!node.TryGetAttribute(shell, 0, out xpath))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             // SelectSingleNode gives null when nothing matches, so the script receives a null
             // value.
             node.SetReturnValue(shell, ((HtmlNode)t).SelectSingleNode(xpath));
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -59,24 +59,24 @@ namespace WELVINIAClass
             object t;
             if (!node.TryGetRef(shell, out t))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             if (!(t is HtmlNode))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.ClassType);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             string name;
             if (!node.TryGetAttribute(shell, 0, out name))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             string value;
             if (!node.TryGetAttribute(shell, 1, out value))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             ((HtmlNode)t).SetAttributeValue(name, value);
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
     }
 }

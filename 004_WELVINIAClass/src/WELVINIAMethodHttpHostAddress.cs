@@ -49,7 +49,7 @@ namespace WELVINIAClass
 
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
         {
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 }

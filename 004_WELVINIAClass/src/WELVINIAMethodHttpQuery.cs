@@ -61,7 +61,7 @@ namespace WELVINIAClass
                 // The script gets an empty string here, never null.
                 node.SetReturnValue(shell, "");
             }
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -51,7 +51,7 @@ namespace WELVINIAClass
             // Reads the address stored under "$url" in the shell's location data, not HttpContext.
             // The result is whatever the shell recorded there.
             node.SetReturnValue(shell, shell.Environ.Location.Data["$url"]);
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -56,7 +56,7 @@ namespace WELVINIAClass
             {
                 node.SetReturnValue(shell, null);
             }
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -40,14 +40,14 @@ namespace WELVINIAClass
         {
             object obj;
             if (!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj is NameValueCollection))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             int index;
             if (!node.TryGetAttribute(shell, 0, out index))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             NameValueCollection Map = (NameValueCollection) obj;
 
@@ -55,7 +55,7 @@ namespace WELVINIAClass
             // commas, such as "1,2".
             node.SetReturnValue(shell, Map.Get(index));
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
 
         public WELVINIAMethodListGetValue()

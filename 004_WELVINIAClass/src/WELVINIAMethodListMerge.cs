@@ -40,17 +40,17 @@ namespace WELVINIAClass
         {
             object obj1, obj2;
             if (!node.TryGetRef(shell, out obj1))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj1 is NameValueCollection))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             if (!node.TryGetAttribute(shell, 0, out obj2))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             // A bad argument is reported against attribute 0. A bad target goes through ThrowRef.
             if (!(obj2 is NameValueCollection))
-                return shell.ThrowError(node, WELVINIAErrorType.INVALID_TYPE, 0);
+                return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
 
             NameValueCollection target = (NameValueCollection)obj1;
             NameValueCollection merge = (NameValueCollection)obj2;
@@ -60,7 +60,7 @@ namespace WELVINIAClass
             for (int i = 0; i < merge.Count; i++)
                 target.Add(merge.GetKey(i), merge.Get(i));
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
 
         public WELVINIAMethodListMerge()

@@ -39,10 +39,10 @@ namespace WELVINIAClass
         {
             object obj;
             if (!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj is NameValueCollection))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             NameValueCollection list = obj as NameValueCollection;
 
@@ -68,7 +68,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, output);
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
 
         public WELVINIAMethodListToJson()

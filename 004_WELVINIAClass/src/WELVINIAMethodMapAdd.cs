@@ -36,24 +36,24 @@ namespace WELVINIAClass
         {
             object obj1;
             if (!node.TryGetRef(shell, out obj1))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj1 is Hashtable))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             string key;
             if (!node.TryGetAttribute(shell, 0, out key))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             // Keys are read as strings. The value keeps whatever type the attribute evaluates to.
             object value;
             if (!node.TryGetAttribute(shell, 1, out value))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             Hashtable Map = (Hashtable) obj1;
             Map.Add(key, value);
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
 
         public WELVINIAMethodMapAdd()

@@ -37,13 +37,13 @@ namespace WELVINIAClass
         {
             object obj1, obj2;
             if (!node.TryGetRef(shell, out obj1))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj1 is Hashtable))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             if (!node.TryGetAttribute(shell, 0, out obj2))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             Hashtable Map = (Hashtable)obj1;
 
@@ -51,7 +51,7 @@ namespace WELVINIAClass
             // "1" and the number 1 do not match.
             node.SetReturnValue(shell, Convert.ToInt32(Map.Contains(obj2)));
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
 
         public WELVINIAMethodMapContains()

@@ -37,15 +37,15 @@ namespace WELVINIAClass
         {
             object obj1;
             if (!node.TryGetRef(shell, out obj1))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj1 is Hashtable))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             Hashtable Map = (Hashtable)obj1;
             node.SetReturnValue(shell, Map.Count);
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
 
         public WELVINIAMethodMapCount()

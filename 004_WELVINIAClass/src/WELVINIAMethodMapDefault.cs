@@ -40,10 +40,10 @@ namespace WELVINIAClass
                 object obj;
 
                 if (!node.TryGetAttribute(shell, 0, out obj))
-                    return WELVINIAReturn.ERROR;
+                    return WELVINIAReturn.Error;
 
                 if (!(obj is Hashtable))
-                    return shell.ThrowError(node, WELVINIAErrorType.INVALID_TYPE, 0);
+                    return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
 
                 node.SetReturnValue(shell, obj);
             }
@@ -52,7 +52,7 @@ namespace WELVINIAClass
                 node.SetReturnValue(shell, new Hashtable());
             }
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
     }
 }

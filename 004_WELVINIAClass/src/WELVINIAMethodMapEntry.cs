@@ -59,7 +59,7 @@ namespace WELVINIAClass
             // Only a Hashtable is accepted. Any other referenced value raises Unknown.
             if (!(obj2 is Hashtable))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.Unknown);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             Hashtable map = (Hashtable) obj2;
             WELVINIAMethodMap map2 = new WELVINIAMethodMap(map);
@@ -70,11 +70,11 @@ namespace WELVINIAClass
             shell.SetEntry(entry);
             // The scope is restored before this check, so a non-OK result still leaves the
             // previous scope in place.
-            if (ret != WELVINIAReturn.OK)
+            if (ret != WELVINIAReturn.Continue)
             {
                 return ret;
             }
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 }

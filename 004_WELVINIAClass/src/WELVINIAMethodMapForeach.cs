@@ -36,10 +36,10 @@ namespace WELVINIAClass
         {
             object obj1;
             if (!node.TryGetRef(shell, out obj1))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj1 is Hashtable))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             Hashtable Map = (Hashtable)obj1;
 
@@ -59,10 +59,10 @@ namespace WELVINIAClass
 
                 // BREAK ends the loop as a normal completion. Any other non-NORMAL result,
                 // including CONTINUE, stops the loop and is passed up.
-                if (ret == WELVINIAReturn.BREAK)
+                if (ret == WELVINIAReturn.Break)
                     break;
 
-                if (ret != WELVINIAReturn.NORMAL)
+                if (ret != WELVINIAReturn.Continue)
                 {
                     shell.SetEntry(prve);
                     return ret;
@@ -71,7 +71,7 @@ namespace WELVINIAClass
 
             shell.SetEntry(prve);
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
 
         public WELVINIAMethodMapForeach()

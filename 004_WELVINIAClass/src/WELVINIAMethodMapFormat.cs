@@ -38,16 +38,16 @@ namespace WELVINIAClass
         {
             object obj1, obj2;
             if (!node.TryGetRef(shell, out obj1))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj1 is Hashtable))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             if (!node.TryGetAttribute(shell, 0, out obj2))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj2 is WELVINIATextFormat))
-                return shell.ThrowError(node, WELVINIAErrorType.INVALID_TYPE, 0);
+                return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
 
             WELVINIATextFormat format = (WELVINIATextFormat)obj2;
 
@@ -67,15 +67,15 @@ namespace WELVINIAClass
 
                 ret = WELVINIAScript.Run(shell, node);
 
-                if (ret == WELVINIAReturn.BREAK)
+                if (ret == WELVINIAReturn.Break)
                     break;
 
                 // CONTINUE skips the template for this entry only, which lets the body filter
                 // entries out. BREAK stops the loop but keeps the text written so far.
-                if (ret == WELVINIAReturn.CONTINUE)
+                if (ret == WELVINIAReturn.Next)
                     continue;
 
-                if (ret != WELVINIAReturn.NORMAL)
+                if (ret != WELVINIAReturn.Continue)
                 {
                     shell.SetEntry(prve);
                     return ret;
@@ -83,7 +83,7 @@ namespace WELVINIAClass
 
                 // The template runs after the body with the same entry provider, so it reads the
                 // same key and value.
-                if ((ret = format.Run(shell, node, output)) != WELVINIAReturn.NORMAL)
+                if ((ret = format.Run(shell, node, output)) != WELVINIAReturn.Continue)
                     return ret;
             }
 
@@ -91,7 +91,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, output.ToString());
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
     }
 }

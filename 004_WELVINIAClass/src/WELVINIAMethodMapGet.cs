@@ -36,14 +36,14 @@ namespace WELVINIAClass
         {
             object obj;
             if (!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj is Hashtable))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             string key;
             if (!node.TryGetAttribute(shell, 0, out key))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             Hashtable Map = (Hashtable)obj;
 
@@ -53,7 +53,7 @@ namespace WELVINIAClass
                 // The default is evaluated only when the lookup gives null. A key stored with a
                 // null value therefore also falls back to it.
                 if (value == null && !node.TryGetAttribute(shell, 1, out value))
-                    return WELVINIAReturn.ERROR;
+                    return WELVINIAReturn.Error;
 
                 node.SetReturnValue(shell, value);
             }
@@ -63,7 +63,7 @@ namespace WELVINIAClass
                 node.SetReturnValue(shell, Map[key]);
             }
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
 
         public WELVINIAMethodMapGet()

@@ -38,7 +38,7 @@ namespace WELVINIAClass
         {
             string value;
             if (!node.TryGetAttribute(shell, 0, out value))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             JavaScriptSerializer js = new JavaScriptSerializer();
 
@@ -59,7 +59,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, map);
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
     }
 }

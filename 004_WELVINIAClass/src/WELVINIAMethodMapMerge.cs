@@ -35,16 +35,16 @@ namespace WELVINIAClass
         {
             object obj1, obj2;
             if (!node.TryGetRef(shell, out obj1))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj1 is Hashtable))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             if (!node.TryGetAttribute(shell, 0, out obj2))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj2 is Hashtable))
-                return shell.ThrowError(node, WELVINIAErrorType.INVALID_TYPE, 0);
+                return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
 
             // Index picks the rule for shared keys. With 0, which is the default when omitted, the
             // target keeps its value; any other number overwrites it. For target {a:1} and
@@ -52,7 +52,7 @@ namespace WELVINIAClass
             int index = 0;
 
             if (node.ContainsAttribute(1) && !node.TryGetAttribute(shell, 1, out index))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             Hashtable target = (Hashtable)obj1;
             Hashtable merge = (Hashtable)obj2;
@@ -70,7 +70,7 @@ namespace WELVINIAClass
                 }
             }
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
 
         public WELVINIAMethodMapMerge()

@@ -36,20 +36,20 @@ namespace WELVINIAClass
         {
             object obj;
             if (!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj is Hashtable))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             // The parameter is named "index" but is read as a string key.
             string key;
             if (!node.TryGetAttribute(shell, 0, out key))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             Hashtable Map = (Hashtable)obj;
             Map.Remove(key);
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
     }
 }

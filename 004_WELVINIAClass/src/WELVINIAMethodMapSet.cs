@@ -36,24 +36,24 @@ namespace WELVINIAClass
         {
             object obj, value;
             if (!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj is Hashtable))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             string key;
             if (!node.TryGetAttribute(shell, 0, out key))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!node.TryGetAttribute(shell, 1, out value))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             Hashtable Map = (Hashtable)obj;
             // Storing null keeps the key present. "get" then treats it like a missing key and
             // returns its default.
             Map[key] = value;
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -38,10 +38,10 @@ namespace WELVINIAClass
         {
             object obj;
             if (!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj is Hashtable))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             JavaScriptSerializer js = new JavaScriptSerializer();
 
@@ -51,7 +51,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, output);
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
     }
 }

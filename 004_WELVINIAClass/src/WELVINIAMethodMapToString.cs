@@ -38,18 +38,18 @@ namespace WELVINIAClass
         {
             object obj1, obj2;
             if (!node.TryGetRef(shell, out obj1))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             if (!(obj1 is Hashtable))
-                return shell.ThrowRef(node, WELVINIAErrorType.INVALID_TYPE);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
             if (!node.TryGetAttribute(shell, 0, out obj2))
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
 
             WELVINIATextFormat format = obj2 as WELVINIATextFormat;
 
             if (format == null)
-                return shell.ThrowError(node, WELVINIAErrorType.INVALID_TYPE, 0);
+                return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
 
             WELVINIAMethodMap meta = new WELVINIAMethodMap((Hashtable) obj1);
             StringBuilder output = new StringBuilder();
@@ -59,7 +59,7 @@ namespace WELVINIAClass
 
             WELVINIAReturn ret = format.Run(shell, node, output);
 
-            if (ret != WELVINIAReturn.NORMAL)
+            if (ret != WELVINIAReturn.Continue)
                 return ret;
 
             // The previous entry provider is restored before the text is returned.
@@ -67,7 +67,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, output.ToString());
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
 
         public WELVINIAMethodMapToString()

@@ -34,7 +34,7 @@ namespace WELVINIAClass
         {
             node.SetReturnValue(shell, null);
 
-            return WELVINIAReturn.NORMAL;
+            return WELVINIAReturn.Continue;
         }
     }
 }

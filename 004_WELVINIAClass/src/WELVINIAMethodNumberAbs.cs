@@ -36,11 +36,11 @@ namespace WELVINIAClass
             double value;
             // Position 0 matches the sole "value" entry in Parameters. An unreadable argument
             // aborts the script with FATAL_ERROR instead of falling back to a default.
-            if (!node.TryGetAttribute(shell, 0, out value)) return WELVINIAReturn.FATAL_ERROR;
+            if (!node.TryGetAttribute(shell, 0, out value)) return WELVINIAReturn.Error;
 
             // Abs on a double cannot overflow: -3.5 gives 3.5, and NaN stays NaN.
             node.SetReturnValue(shell, Math.Abs(value));
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -36,11 +36,11 @@ namespace WELVINIAClass
             double value;
             // Position 0 matches the sole "value" entry in Parameters. An unreadable argument
             // aborts the script with FATAL_ERROR instead of falling back to a default.
-            if (!node.TryGetAttribute(shell, 0, out value)) return WELVINIAReturn.FATAL_ERROR;
+            if (!node.TryGetAttribute(shell, 0, out value)) return WELVINIAReturn.Error;
 
             // Rounds toward positive infinity and stays a double: 1.2 gives 2, -1.5 gives -1.
             node.SetReturnValue(shell, Math.Ceiling(value));
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 }

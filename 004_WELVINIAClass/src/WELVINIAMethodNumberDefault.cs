@@ -39,11 +39,11 @@ namespace WELVINIAClass
             double value = 0;
             // The out call always overwrites the 0 initializer. A failed read returns FATAL_ERROR,
             // so 0 is never stored.
-            if (!node.TryGetAttribute(shell, 0, out value)) return WELVINIAReturn.FATAL_ERROR;
+            if (!node.TryGetAttribute(shell, 0, out value)) return WELVINIAReturn.Error;
 
             // Passed through unchanged, e.g. -1.5 stays -1.5.
             node.SetReturnValue(shell, value);
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -36,11 +36,11 @@ namespace WELVINIAClass
             double value;
             // Position 0 matches the sole "value" entry in Parameters. An unreadable argument
             // aborts the script with FATAL_ERROR instead of falling back to a default.
-            if (!node.TryGetAttribute(shell, 0, out value)) return WELVINIAReturn.FATAL_ERROR;
+            if (!node.TryGetAttribute(shell, 0, out value)) return WELVINIAReturn.Error;
 
             // Rounds toward negative infinity, unlike truncation: 1.8 gives 1, -1.5 gives -2.
             node.SetReturnValue(shell, Math.Floor(value));
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 }

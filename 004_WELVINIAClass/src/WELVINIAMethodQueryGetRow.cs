@@ -46,16 +46,16 @@ namespace WELVINIAClass
             object value;
             if (!node.TryGetRef(shell, out value))
             {
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
             }
 
             if (!(value is WELVINIAMethodQuery))
             {
-                return shell.ThrowRef(node, WELVINIA.WELVINIAErrorType.TYPE_ERROR);
+                return shell.ThrowRef(node, WELVINIA.WELVINIAErrorType.Type);
             }
             WELVINIAMethodQuery method = value as WELVINIAMethodQuery;
             node.SetReturnValue(shell, method.GetRow());
-            return WELVINIAReturn.EXEC;
+            return WELVINIAReturn.Continue;
         }
 
         #endregion

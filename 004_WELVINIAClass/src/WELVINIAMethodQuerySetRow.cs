@@ -38,25 +38,25 @@ namespace WELVINIAClass
             object value;
             if (!node.TryGetRef(shell, out value))
             {
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
             }
 
             if (!(value is WELVINIAMethodQuery))
             {
-                return shell.ThrowRef(node, WELVINIA.WELVINIAErrorType.TYPE_ERROR);
+                return shell.ThrowRef(node, WELVINIA.WELVINIAErrorType.Type);
             }
             WELVINIAMethodQuery method = value as WELVINIAMethodQuery;
             object dictValue;
             if (!node.TryGetAttribute(shell, 0, out dictValue))
             {
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
             }
             if (!(dictValue is System.Collections.Hashtable))
             {
-                return shell.ThrowError(node, WELVINIAErrorType.TYPE_ERROR, 0);
+                return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
             }
             method.SetRow(dictValue as System.Collections.Hashtable);
-            return WELVINIAReturn.EXEC;
+            return WELVINIAReturn.Continue;
         }
 
         #endregion

@@ -40,15 +40,15 @@ namespace WELVINIAClass
             object value;
             if (!node.TryGetRef(shell, out value))
             {
-                return WELVINIAReturn.ERROR;
+                return WELVINIAReturn.Error;
             }
 
             if (!(value is WELVINIAMethodQuery))
             {
-                return shell.ThrowRef(node, WELVINIA.WELVINIAErrorType.TYPE_ERROR);
+                return shell.ThrowRef(node, WELVINIA.WELVINIAErrorType.Type);
             }
             WELVINIAMethodQuery method = (WELVINIAMethodQuery)value;
-            WELVINIAErrorType err = WELVINIAErrorType.NORMAL;
+            WELVINIAErrorType err = WELVINIAErrorType.None;
             if (node.ContainsAttribute(0))
             {
                 for (int i = 0; i < node.Attribute.Count; i++)
@@ -56,13 +56,13 @@ namespace WELVINIAClass
                     string name;
                     if (!node.TryGetAttribute(shell, i, out name))
                     {
-                        return WELVINIAReturn.ERROR;
+                        return WELVINIAReturn.Error;
                     }
                     WELVINIAField field = method.Parameters[name];
                     if (field != null)
                     {
                         err = field.Verify();
-                        if (err != WELVINIAErrorType.NORMAL)
+                        if (err != WELVINIAErrorType.None)
                         {
                             break;
                         }
@@ -75,7 +75,7 @@ namespace WELVINIAClass
                 {
                     WELVINIAField field = pair.Value;
                     err = field.Verify();
-                    if (err != WELVINIAErrorType.NORMAL)
+                    if (err != WELVINIAErrorType.None)
                     {
                         break;
                     }
@@ -85,7 +85,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, err.ToString());
 
-            return WELVINIA.WELVINIAReturn.EXEC;
+            return WELVINIA.WELVINIAReturn.Continue;
         }
 
         #endregion

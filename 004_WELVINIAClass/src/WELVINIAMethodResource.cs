@@ -71,17 +71,17 @@ namespace WELVINIAClass
         {
             Object refObj;
             if (!node.TryGetRef(shell, out refObj))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
             if (!(refObj is WELVINIAResource))
-            { return shell.ThrowRef(node, WELVINIAErrorType.ErrorWrongRefType); }
+            { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 
             string name;
             string key;
 
             if (!node.TryGetAttribute(shell, 0, out name))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
             if (!node.TryGetAttribute(shell, 1, out key))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
 
             // An ArrayList is indexed by the key parsed as an integer. A key that is not a number
             // or is out of range yields null. Any type not handled below is returned whole,
@@ -118,11 +118,11 @@ namespace WELVINIAClass
             if (ret == null)
             {
                 if (node.ContainsAttribute(2) && !node.TryGetAttribute(shell, 2, out ret))
-                { return WELVINIAReturn.StateInternalError; }
+                { return WELVINIAReturn.Error; }
             }
 
             node.SetReturnValue(shell, ret);
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -192,17 +192,17 @@ namespace WELVINIAClass
         {
             Object refObj;
             if (!node.TryGetRef(shell, out refObj))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
             if (!(refObj is WELVINIAResource))
-            { return shell.ThrowRef(node, WELVINIAErrorType.ErrorWrongRefType); }
+            { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 
             string name;
             string key;
 
             if (!node.TryGetAttribute(shell, 0, out name))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
             if (!node.TryGetAttribute(shell, 1, out key))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
 
             // This is a reverse lookup. It returns the key or index of the first entry whose value
             // equals the given string.
@@ -246,11 +246,11 @@ namespace WELVINIAClass
             if (ret == null)
             {
                 if (node.ContainsAttribute(2) && !node.TryGetAttribute(shell, 2, out ret))
-                { return WELVINIAReturn.StateInternalError; }
+                { return WELVINIAReturn.Error; }
             }
 
             node.SetReturnValue(shell, ret);
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -79,14 +79,14 @@ namespace WELVINIAClass
             if (node.ContainsAttribute(0))
             {
                 if (!node.TryGetAttribute(shell, 0, out connect))
-                { return WELVINIAReturn.StateInternalError; }
+                { return WELVINIAReturn.Error; }
             }
             WELVINIAApp app;
             if (node.ContainsAttribute(1))
             {
                 string packStr;
                 if (!node.TryGetAttribute(shell, 1, out packStr))
-                { return WELVINIAReturn.StateInternalError; }
+                { return WELVINIAReturn.Error; }
                 // The result of GetApp is not checked here. A name that resolves to nothing throws
                 // when it is dereferenced below.
                 app = shell.Environ.GetApp(packStr);
@@ -97,7 +97,7 @@ namespace WELVINIAClass
             }
 
             node.SetReturnValue(shell, app.GetAllDataView(connect));
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -169,13 +169,13 @@ namespace WELVINIAClass
 
             // Reads a global value of the current or named app.
             if (!node.TryGetAttribute(shell, 0, out name))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
 
             if (node.ContainsAttribute(1))
             {
                 string packStr;
                 if (!node.TryGetAttribute(shell, 1, out packStr))
-                { return WELVINIAReturn.StateInternalError; }
+                { return WELVINIAReturn.Error; }
                 node.SetReturnValue(shell, shell.Environ.GetApp(packStr).GetGlobalValue(name));
             }
             else
@@ -183,7 +183,7 @@ namespace WELVINIAClass
                 node.SetReturnValue(shell, shell.Environ.GetApp().GetGlobalValue(name));
             }
 
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -255,7 +255,7 @@ namespace WELVINIAClass
             {
                 string packStr;
                 if (!node.TryGetAttribute(shell, 0, out packStr))
-                { return WELVINIAReturn.StateInternalError; }
+                { return WELVINIAReturn.Error; }
                 // Persists the app's global values to its file.
                 shell.Environ.GetApp(packStr).SaveGlobalFile();
             }
@@ -264,7 +264,7 @@ namespace WELVINIAClass
                 shell.Environ.GetApp().SaveGlobalFile();
             }
 
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -333,7 +333,7 @@ namespace WELVINIAClass
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
         {
             node.SetReturnValue(shell, shell.Environ.SELF);
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -404,7 +404,7 @@ namespace WELVINIAClass
             string src;
             // Attribute 0 is required even though Parameters returns null.
             if (!node.TryGetAttribute(shell, 0, out src))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
 
             // The query is built in the form "?welvinia=<web path of src>". Example: with extra "a=1",
             // this becomes "?welvinia=<path>&a=1". An empty extra string adds nothing.
@@ -415,7 +415,7 @@ namespace WELVINIAClass
                 string attr = "";
 
                 if (!node.TryGetAttribute(shell, 1, out attr))
-                { return WELVINIAReturn.StateInternalError; }
+                { return WELVINIAReturn.Error; }
 
                 if (attr != "")
                     src = src + "&" + attr;
@@ -424,7 +424,7 @@ namespace WELVINIAClass
             src = shell.Environ.Location.GetPath(src);
             node.SetReturnValue(shell, src);
 
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -493,7 +493,7 @@ namespace WELVINIAClass
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
         {
             node.SetReturnValue(shell, shell.Environ.FILE);
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -563,11 +563,11 @@ namespace WELVINIAClass
         {
             string key;
             if (!node.TryGetAttribute(shell, 0, out key))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
             
             // Reads per-request data stored under the given key.
             node.SetReturnValue(shell, shell.Environ.Location.Data[key]);
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 
@@ -637,14 +637,14 @@ namespace WELVINIAClass
         {
             string key;
             if (!node.TryGetAttribute(shell, 0, out key))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
             Object value;
             // The value is read from attribute 0, the same as the key.
             if (!node.TryGetAttribute(shell, 0, out value))
-            { return WELVINIAReturn.StateInternalError; }
+            { return WELVINIAReturn.Error; }
             shell.Environ.Location.Data[key] = value;
 
-            return WELVINIAReturn.StateNormal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

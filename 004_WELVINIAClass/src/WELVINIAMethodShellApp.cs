@@ -63,7 +63,7 @@ namespace WELVINIAClass
         {
             // Uses the current application; it takes no argument to pick another one.
             node.SetReturnValue(shell , shell.Environ.GetApp().App);
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
 	}
 }

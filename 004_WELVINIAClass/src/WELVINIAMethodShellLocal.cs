@@ -58,7 +58,7 @@ namespace WELVINIAClass
             // path, and the Uri constructor would throw.
             node.SetReturnValue(shell, (new Uri(AppDomain.CurrentDomain.BaseDirectory
                 + shell.Environ.Location.ROOT)).ToString());
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -91,7 +91,7 @@ namespace WELVINIAClass
 						break;
                 }
             }
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -88,7 +88,7 @@ namespace WELVINIAClass
                 app = shell.Environ.GetApp(appName);
                 if (app == null)
                 {
-                    return shell.ThrowError(node, WELVINIAErrorType.Var, appName);
+                    return shell.ThrowError(node, WELVINIAErrorType.Define, appName);
                 }
             }
             else
@@ -99,7 +99,7 @@ namespace WELVINIAClass
             // The application turns the name into its path form; the rules for that are set by the
             // application.
             node.SetReturnValue(shell,app.ConvertName(name));
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
 		}
 	}
 }

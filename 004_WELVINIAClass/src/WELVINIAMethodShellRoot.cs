@@ -64,7 +64,7 @@ namespace WELVINIAClass
         {
             // Returns the root from the environment's location unchanged.
             node.SetReturnValue(shell, shell.Environ.Location.ROOT);
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
 	}
 }

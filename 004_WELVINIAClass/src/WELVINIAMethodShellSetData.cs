@@ -37,22 +37,22 @@ namespace WELVINIAClass
         {
             String name;
             if (!node.TryGetAttribute(shell, 0, out name))
-                return WELVINIAReturn.Exit;
+                return WELVINIAReturn.Error;
             String value;
             if (!node.TryGetAttribute(shell, 1, out value))
-                return WELVINIAReturn.Exit;
+                return WELVINIAReturn.Error;
             // With app given, the value goes to that named application; otherwise to the default
             // application from GetApp().
             if (node.ContainsAttribute(2))
             {
                 String app;
                 if (!node.TryGetAttribute(shell, 2, out app))
-                    return WELVINIAReturn.Exit;
+                    return WELVINIAReturn.Error;
                 shell.Environ.GetApp(app).SetGlobalValue(name, value);
             }
             else
                 shell.Environ.GetApp().SetGlobalValue(name, value);
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

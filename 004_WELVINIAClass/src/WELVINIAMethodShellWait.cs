@@ -38,10 +38,10 @@ namespace WELVINIAClass
             {
                 // A missing or non-integer argument raises a script error instead of skipping the
                 // wait.
-                return WELVINIAReturn.Thrown;
+                return WELVINIAReturn.Error;
             }
             
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -24,11 +24,11 @@ namespace WELVINIAClass
         {
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             string val;
             if(!node.TryGetAttribute(shell, 0, out val))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             // Only a StringBuilder is mutated; plain strings are immutable, so they must be
             // rebuilt.
@@ -43,7 +43,7 @@ namespace WELVINIAClass
                 // non-builder value.
                 shell.SetVarObject(node.Ref, _Parent, sb);
             }
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

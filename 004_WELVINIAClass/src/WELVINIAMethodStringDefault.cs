@@ -28,14 +28,14 @@ namespace WELVINIAClass
             {
                 string str;
                 if(!node.TryGetAttribute(shell, 0, out str))
-                    return WELVINIAReturn.Failure;
+                    return WELVINIAReturn.Error;
 
                 node.SetReturnValue(shell, str);
             }
             else
                 node.SetReturnValue(shell, new StringBuilder());
 
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -25,15 +25,15 @@ namespace WELVINIAClass
             // The attribute is read before the reference, so a bad attribute fails before the
             // variable is looked up.
             if(!node.TryGetAttribute(shell, 0, out str))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             // Convert.ToInt32 maps true to 1 and false to 0.
             node.SetReturnValue(shell, Convert.ToInt32(Convert.ToString(obj).EndsWith(str)));
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -21,15 +21,15 @@ namespace WELVINIAClass {
             string val;
             int index = 0;
             if(!node.TryGetAttribute(shell, 0, out val))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
             // The index is only parsed when given; a present but unparsable index fails the call.
             if(node.ContainsAttribute(1) && !node.TryGetAttribute(shell, 1, out index))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
             // An index beyond the text length makes IndexOf throw.
             node.SetReturnValue(shell, Convert.ToString(obj).IndexOf(val, index));
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -28,13 +28,13 @@ namespace WELVINIAClass
             for (int i = 0; i < node.Attribute.Count; i++)
             {
                 if (!node.TryGetAttribute(shell, i, out str))
-                    return WELVINIAReturn.Failure;
+                    return WELVINIAReturn.Error;
                 sb.Append(str);
             }
 
             // With no attributes the result is an empty string.
             node.SetReturnValue(shell, sb.ToString());
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -19,16 +19,16 @@ namespace WELVINIAClass {
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             string val; int index = 0;
             if(!node.TryGetAttribute(shell, 0, out val))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
             // A separate overload is used without an index, so the search starts at the end of the
             // text.
             if(node.ContainsAttribute(1)) {
                 if(!node.TryGetAttribute(shell, 1, out index))
-                    return WELVINIAReturn.Failure;
+                    return WELVINIAReturn.Error;
                 // LastIndexOf searches backward from index, so matches starting after it are
                 // ignored.
                 node.SetReturnValue(shell, Convert.ToString(obj).LastIndexOf(val, index));
@@ -36,7 +36,7 @@ namespace WELVINIAClass {
             else
                 node.SetReturnValue(shell, Convert.ToString(obj).LastIndexOf(val));
 
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

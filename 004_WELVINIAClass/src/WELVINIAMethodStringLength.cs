@@ -22,10 +22,10 @@ namespace WELVINIAClass
         {
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
             // Convert.ToString of null gives null here, so Length would throw on a null reference.
             node.SetReturnValue(shell, Convert.ToString(obj).Length);
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -24,11 +24,11 @@ namespace WELVINIAClass
         {
             object obj = null;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             int length = 0;
             if(!node.TryGetAttribute(shell, 0, out length))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             // Remove(length) keeps characters before the position; a count beyond the text length
             // throws.
@@ -43,7 +43,7 @@ namespace WELVINIAClass
                     node.SetReturnValue(shell, str);
                 }
             }
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -23,21 +23,21 @@ namespace WELVINIAClass
         {
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             // Both attributes are required; either one missing fails the call before any
             // replacing.
             string find;
             if(!node.TryGetAttribute(shell, 0, out find))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             string newStr;
             if(!node.TryGetAttribute(shell, 1, out newStr))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             // String.Replace throws when find is empty.
             node.SetReturnValue(shell, Convert.ToString(obj).Replace(find, newStr));
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -32,11 +32,11 @@ namespace WELVINIAClass
         {
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             string str;
             if(!node.TryGetAttribute(shell, 0, out str))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             // An optional second attribute picks the mode: 0 keeps empty entries, any other number
             // drops them.
@@ -44,7 +44,7 @@ namespace WELVINIAClass
             {
                 int op = 0;
                 if(!node.TryGetAttribute(shell, 1, out op))
-                    return WELVINIAReturn.Failure;
+                    return WELVINIAReturn.Error;
                 // Example: "a,,b" with 0 gives a, empty, b; with 1 gives a, b.
                 if(op == 0)
                     node.SetReturnValue(shell, new System.Collections.ArrayList(
@@ -56,7 +56,7 @@ namespace WELVINIAClass
             else
                 node.SetReturnValue(shell, new System.Collections.ArrayList(
                     Convert.ToString(obj).Split(str.ToCharArray())));
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -22,15 +22,15 @@ namespace WELVINIAClass
         {
             string str;
             if(!node.TryGetAttribute(shell, 0, out str))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             // Convert.ToInt32 maps true to 1 and false to 0.
             node.SetReturnValue(shell, Convert.ToInt32(Convert.ToString(obj).StartsWith(str)));
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

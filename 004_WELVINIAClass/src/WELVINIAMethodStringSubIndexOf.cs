@@ -19,15 +19,15 @@ namespace WELVINIAClass {
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             string str = Convert.ToString(obj), val;
             int index = 0;
             if(!node.TryGetAttribute(shell, 0, out val))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
             // Index is optional; present but unparsable fails.
             if(node.ContainsAttribute(1) && !node.TryGetAttribute(shell, 1, out index))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             int op = str.IndexOf(val, index);
             // A match at position 0 yields an empty string, not the fallback.
@@ -36,13 +36,13 @@ namespace WELVINIAClass {
             else if(node.ContainsAttribute(2)) {
                 string str2;
                 if(!node.TryGetAttribute(shell, 2, out str2))
-                    return WELVINIAReturn.Failure;
+                    return WELVINIAReturn.Error;
                 node.SetReturnValue(shell, str2);
             }
             else
                 node.SetReturnValue(shell, null);
 
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -19,11 +19,11 @@ namespace WELVINIAClass {
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node) {
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             string str = Convert.ToString(obj), val;
             if(!node.TryGetAttribute(shell, 0, out val))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             int op = str.LastIndexOf(val);
             if(op >= 0)
@@ -31,13 +31,13 @@ namespace WELVINIAClass {
             else if(node.ContainsAttribute(1)) {
                 string str2;
                 if(!node.TryGetAttribute(shell, 1, out str2))
-                    return WELVINIAReturn.Failure;
+                    return WELVINIAReturn.Error;
                 node.SetReturnValue(shell, str2);
             }
             else
                 node.SetReturnValue(shell, null);
 
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -23,19 +23,19 @@ namespace WELVINIAClass
         {
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             string str = Convert.ToString(obj);
 
             int index = 0;
             if(!node.TryGetAttribute(shell, 0, out index))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             if(node.ContainsAttribute(1))
             {
                 int length = 0;
                 if(!node.TryGetAttribute(shell, 1, out length))
-                    return WELVINIAReturn.Failure;
+                    return WELVINIAReturn.Error;
 
                 // Example: "hello", index 3, length 10 gives "lo"; index 5 gives null.
                 if (index + length < str.Length)
@@ -50,7 +50,7 @@ namespace WELVINIAClass
             else
                 node.SetReturnValue(shell, null);
 
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

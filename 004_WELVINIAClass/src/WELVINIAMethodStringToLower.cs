@@ -23,10 +23,10 @@ namespace WELVINIAClass
         {
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
             // ToLower is culture-sensitive, so results can differ by machine locale.
             node.SetReturnValue(shell, Convert.ToString(obj).ToLower());
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -23,10 +23,10 @@ namespace WELVINIAClass
         {
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
             // Trim without arguments removes all Unicode white space from both ends.
             node.SetReturnValue(shell, Convert.ToString(obj).Trim());
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

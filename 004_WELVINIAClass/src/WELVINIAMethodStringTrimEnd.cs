@@ -23,10 +23,10 @@ namespace WELVINIAClass
         {
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
             // TrimEnd without arguments removes all trailing Unicode white space.
             node.SetReturnValue(shell, Convert.ToString(obj).TrimEnd());
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -23,10 +23,10 @@ namespace WELVINIAClass
         {
             object obj;
             if(!node.TryGetRef(shell, out obj))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
             // TrimStart without arguments removes all leading Unicode white space characters.
             node.SetReturnValue(shell, Convert.ToString(obj).TrimStart());
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

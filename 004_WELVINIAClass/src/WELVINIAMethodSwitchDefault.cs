@@ -29,12 +29,12 @@ namespace WELVINIAClass
         {
             string str;
             if(!node.TryGetAttribute(shell, 0, out str))
-                return WELVINIAReturn.Failure;
+                return WELVINIAReturn.Error;
 
             List<WELVINIANode> children = node.Chlidren;
 
             if (children == null)
-                return WELVINIAReturn.Success;
+                return WELVINIAReturn.Continue;
 
             XMLSIClass ic = null;
             WELVINIANode defaultNode = null;
@@ -57,7 +57,7 @@ namespace WELVINIAClass
             if(defaultNode != null)
                 return WELVINIAScript.Run(shell, defaultNode);
 
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -67,12 +67,12 @@ namespace WELVINIAClass
             // The function name comes from the node's reference, not from an argument.
             if (shell.Environ.Method.TryGetValue(node.Ref, out func) == false)
             {
-                return shell.ThrowError(node, WELVINIAErrorType.Var, node.Ref);
+                return shell.ThrowError(node, WELVINIAErrorType.Define, node.Ref);
             }
 
             // Call-type functions share the caller's shell; the others run in a new shell on the
             // same environment.
-            if (func.Type == WELVINIAFunctionType.Call)
+            if (func.Type == WELVINIAFunctionType.Sub)
             {
                 callShell = shell;
             }
@@ -113,7 +113,7 @@ namespace WELVINIAClass
             {
                 return res;
             }
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -78,7 +78,7 @@ namespace WELVINIAClass
 
                     if (node.Method == null)
                     {
-                        return shell.ThrowError(node, WELVINIAErrorType.Method , node.Ref);
+                        return shell.ThrowError(node, WELVINIAErrorType.Define , node.Ref);
                     }
                 }
                 else if (node.NodeType == WELVINIANodeType.String)
@@ -89,7 +89,7 @@ namespace WELVINIAClass
 
                     if (node.Method == null)
                     {
-                        return shell.ThrowError(node, WELVINIAErrorType.Method, node.Value);
+                        return shell.ThrowError(node, WELVINIAErrorType.Define, node.Value);
                     }
                 }
             }

@@ -80,7 +80,7 @@ namespace WELVINIAClass
             // set.
             WELVINIAReturn res = format.Run(shell, node, sb);
 
-            if (res != WELVINIAReturn.OK)
+            if (res != WELVINIAReturn.Continue)
             {
                 return res;
             }
@@ -88,7 +88,7 @@ namespace WELVINIAClass
             // The StringBuilder is set as the return value directly, without a ToString call.
             node.SetReturnValue(shell, sb);
             
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
 		}
 	}
 }

@@ -72,7 +72,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, val);
 
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
 		}
 	}
 }

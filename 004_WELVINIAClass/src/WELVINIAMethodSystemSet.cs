@@ -69,18 +69,18 @@ namespace WELVINIAClass
                 if (shell.Var.TryGetValue(node.Value, out var))
                 {
                     node.SetReturnValue(shell, var);
-                    return WELVINIAReturn.OK;
+                    return WELVINIAReturn.Continue;
                 }
                 else
                 {
                     // An undefined variable is reported with its name.
-                    return shell.ThrowError(node, WELVINIAErrorType.Var, node.Value);
+                    return shell.ThrowError(node, WELVINIAErrorType.Define, node.Value);
                 }
             }
             else
             {
                 node.SetReturnValue(shell, node.Value);
-                return WELVINIAReturn.OK;
+                return WELVINIAReturn.Continue;
             }
 		}
 	}

@@ -63,7 +63,7 @@ namespace WELVINIAClass
 		{
             // The node's literal text is returned as is, with no template expansion.
             node.SetReturnValue(shell, node.Value);
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
 		}
 	}
 }

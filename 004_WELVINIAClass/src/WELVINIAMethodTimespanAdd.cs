@@ -23,17 +23,17 @@ namespace WELVINIAClass
       // A wrong type on the reference is reported through ThrowRef, while a wrong argument type
       // reports argument index 0.
       if (!(timespan is TimeSpan))
-        return shell.ThrowRef(node, WELVINIAErrorType.Class);
+        return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
       object value;
       if (!node.TryGetAttribute(shell, 0, out value))
         return WELVINIAReturn.Error;
       if (!(value is TimeSpan))
-        return shell.ThrowError(node, WELVINIAErrorType.Class, 0);
+        return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
 
       // TimeSpan.Add throws OverflowException when the sum exceeds TimeSpan.MaxValue or MinValue.
       node.SetReturnValue(shell, ((TimeSpan)timespan).Add((TimeSpan)value));
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

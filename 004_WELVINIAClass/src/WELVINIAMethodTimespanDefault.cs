@@ -26,7 +26,7 @@ namespace WELVINIAClass
       // Negative when value is earlier than compare, e.g. 1 Jan minus 3 Jan gives minus two days.
       TimeSpan result = value - compare;
       node.SetReturnValue(shell, result);
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

@@ -21,10 +21,10 @@ namespace WELVINIAClass
         return WELVINIAReturn.Error;
       // A non-TimeSpan reference is reported as a class error rather than converted.
       if (!(timespan is TimeSpan))
-        return shell.ThrowRef(node, WELVINIAErrorType.Class);
+        return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
       node.SetReturnValue(shell, ((TimeSpan)timespan).TotalHours);
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

@@ -21,11 +21,11 @@ namespace WELVINIAClass
       if (!node.TryGetRef(shell, out timespan))
         return WELVINIAReturn.Error;
       if (!(timespan is TimeSpan))
-        return shell.ThrowRef(node, WELVINIAErrorType.Class);
+        return shell.ThrowRef(node, WELVINIAErrorType.Type);
 
       // Ticks is a long, unlike the double returned by the other totals.
       node.SetReturnValue(shell, ((TimeSpan)timespan).Ticks);
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

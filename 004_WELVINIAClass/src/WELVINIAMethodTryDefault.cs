@@ -18,7 +18,7 @@ namespace WELVINIAClass
     {
       WELVINIAReturn type = WELVINIAScript.Run(shell, node);
       if (type == WELVINIAReturn.Error)
-        return WELVINIAReturn.Success;
+        return WELVINIAReturn.Continue;
       
       // Break, Success and other results pass through unchanged.
       return type;

@@ -28,13 +28,13 @@ namespace WELVINIAClass
         // error.
         XMLSIClass _type = WELVINIAScript.GetClass(type);
         if (_type == null)
-          return shell.ThrowError(node, WELVINIAErrorType.Class, 1);
+          return shell.ThrowError(node, WELVINIAErrorType.Type, 1);
         // Stores the value tagged with the type name; the value itself is not converted here.
         node.SetReturnValue(shell, type, value);
       }
       else
         node.SetReturnValue(shell, value);
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

@@ -21,7 +21,7 @@ namespace WELVINIAClass
 
       // What an unknown name yields depends on GetEntryValue.
       node.SetReturnValue(shell, shell.GetEntryValue(name));
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

@@ -25,10 +25,10 @@ namespace WELVINIAClass
       XMLSIClass _type = WELVINIAScript.GetClass(type);
       // An unknown class name is reported against argument index 0.
       if (_type == null)
-        return shell.ThrowError(node, WELVINIAErrorType.Class, 0);
+        return shell.ThrowError(node, WELVINIAErrorType.Type, 0);
       node.SetReturnValue(shell, type, value);
 
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

@@ -55,12 +55,12 @@ namespace WELVINIAClass
             string b;
             if (!node.TryGetAttribute(shell, 0, out b))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             string r;
             if (!node.TryGetAttribute(shell, 1, out r))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             
             // urlBase must be absolute or the constructor throws. If urlRelative is already
@@ -68,7 +68,7 @@ namespace WELVINIAClass
             node.SetReturnValue(shell, new Uri(
                 new Uri(b)
                 , r).ToString());
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -62,17 +62,17 @@ namespace WELVINIAClass
             string src;
             if (!node.TryGetAttribute(shell, 0, out src))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             string target;
             if (!node.TryGetAttribute(shell, 1, out target))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             string imageFormat;
             if (!node.TryGetAttribute(shell, 2, out imageFormat))
             {
-                return WELVINIAReturn.TryGet;
+                return WELVINIAReturn.Error;
             }
             try
             {
@@ -84,11 +84,11 @@ namespace WELVINIAClass
             {
                 // The error is passed to the shell, but control still falls through to the normal
                 // return below.
-                shell.ThrowError(new WELVINIAError(WELVINIAErrorType.Image, e.Message));
+                shell.ThrowError(new WELVINIAError(WELVINIAErrorType.IO, e.Message));
             }
 
 
-            return WELVINIAReturn.Default;
+            return WELVINIAReturn.Continue;
         }
 
         #region 图片格式转换

@@ -23,7 +23,7 @@ namespace WELVINIAClass
       
       // Entities such as "&amp;" become "&"; HttpUtility.HtmlDecode returns null for null input.
       node.SetReturnValue(shell, HttpUtility.HtmlDecode(url));
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

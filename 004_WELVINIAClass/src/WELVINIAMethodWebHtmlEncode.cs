@@ -23,7 +23,7 @@ namespace WELVINIAClass
       
       // For example "<b>" becomes "&lt;b&gt;".
       node.SetReturnValue(shell, HttpUtility.HtmlEncode(url));
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

@@ -25,24 +25,24 @@ namespace WELVINIAClass
         {
             string path;
             if (!node.TryGetAttribute(shell, 0, out path))
-            { return WELVINIAReturn.Thrown; }
+            { return WELVINIAReturn.Error; }
 
             string text;
             if (!node.TryGetAttribute(shell, 1, out text))
-            { return WELVINIAReturn.Thrown; }
+            { return WELVINIAReturn.Error; }
 
             string cacheKey = null;
             if (node.ContainsAttribute(2))
             {
                 if (!node.TryGetAttribute(shell, 2, out cacheKey))
-                { return WELVINIAReturn.Thrown; }
+                { return WELVINIAReturn.Error; }
 
                 // A cache hit returns immediately, skipping parsing and execution entirely.
                 string html = WELVINIAEnviron.GetCacheFile(cacheKey) as string;
                 if (html != null)
                 {
                     node.SetReturnValue(shell, html);
-                    return WELVINIAReturn.Normal;
+                    return WELVINIAReturn.Continue;
                 }
             }
 
@@ -61,7 +61,7 @@ namespace WELVINIAClass
                 if (shell.Environ.Method.TryGetValue(node.Position.ToString(), out htmlFunction))
                 {
                     shell.Environ.Location.Buffer = html1;
-                    if (WELVINIAHtml.Run(shell, htmlFunction.Node) != WELVINIAReturn.Normal)
+                    if (WELVINIAHtml.Run(shell, htmlFunction.Node) != WELVINIAReturn.Continue)
                     {
                         if (shell.Environ.Error != null)
                         {
@@ -85,7 +85,7 @@ namespace WELVINIAClass
             }
             node.SetReturnValue(shell, html1.ToString());
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -29,7 +29,7 @@ namespace WELVINIAClass
             string s_host;
             if (!node.TryGetAttribute(shell, 0, out s_host))
             {
-                return WELVINIAReturn.Thrown;
+                return WELVINIAReturn.Error;
             }
             SmtpClient client = new SmtpClient();
             client.Host = s_host;
@@ -37,19 +37,19 @@ namespace WELVINIAClass
             string s_username;
             if (!node.TryGetAttribute(shell, 1, out s_username))
             {
-                return WELVINIAReturn.Thrown;
+                return WELVINIAReturn.Error;
             }
             string s_password;
             if (!node.TryGetAttribute(shell, 2, out s_password))
             {
-                return WELVINIAReturn.Thrown;
+                return WELVINIAReturn.Error;
             }
             client.Credentials = new System.Net.NetworkCredential(s_username, s_password);
 
             string s_ssl;
             if (!node.TryGetAttribute(shell, 3, out s_ssl))
             {
-                return WELVINIAReturn.Thrown;
+                return WELVINIAReturn.Error;
             }
             // Only the string "1" turns SSL on; any other value leaves it off. The html flag
             // follows the same rule.
@@ -64,7 +64,7 @@ namespace WELVINIAClass
             int n_port;
             if (!node.TryGetAttribute(shell, 4, out n_port))
             {
-                return WELVINIAReturn.Thrown;
+                return WELVINIAReturn.Error;
             }
             client.Port = n_port;
             
@@ -75,33 +75,33 @@ namespace WELVINIAClass
             string s_from;
             if (!node.TryGetAttribute(shell, 5, out s_from))
             {
-                return WELVINIAReturn.Thrown;
+                return WELVINIAReturn.Error;
             }
             string s_to;
             if (!node.TryGetAttribute(shell, 6, out s_to))
             {
-                return WELVINIAReturn.Thrown;
+                return WELVINIAReturn.Error;
             }
             
             string s_html;
             if (!node.TryGetAttribute(shell, 7, out s_html))
             {
-                return WELVINIAReturn.Thrown;
+                return WELVINIAReturn.Error;
             }
             string s_encoding;
             if (!node.TryGetAttribute(shell, 8, out s_encoding))
             {
-                return WELVINIAReturn.Thrown;
+                return WELVINIAReturn.Error;
             }
             string s_subject;
             if (!node.TryGetAttribute(shell, 9, out s_subject))
             {
-                return WELVINIAReturn.Thrown;
+                return WELVINIAReturn.Error;
             }
             string s_body;
             if (!node.TryGetAttribute(shell, 10, out s_body))
             {
-                return WELVINIAReturn.Thrown;
+                return WELVINIAReturn.Error;
             }
 
             // Display names default to the part of each address before the @ sign.
@@ -113,14 +113,14 @@ namespace WELVINIAClass
             {
                 if (!node.TryGetAttribute(shell, 11, out s_fromName))
                 {
-                    return WELVINIAReturn.Thrown;
+                    return WELVINIAReturn.Error;
                 }
             }
             if (node.ContainsAttribute(12))
             {
                 if (!node.TryGetAttribute(shell, 12, out s_toName))
                 {
-                    return WELVINIAReturn.Thrown;
+                    return WELVINIAReturn.Error;
                 }
             }
 
@@ -161,10 +161,10 @@ namespace WELVINIAClass
             }
             catch (Exception e)
             {
-                return shell.ThrowError(new WELVINIAError(WELVINIAErrorType.ThrowException, e.Message));
+                return shell.ThrowError(new WELVINIAError(WELVINIAErrorType.General, e.Message));
             }
             
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

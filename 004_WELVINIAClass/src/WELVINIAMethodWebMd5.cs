@@ -25,7 +25,7 @@ namespace WELVINIAClass
       if (url == null)
         url = string.Empty;
       node.SetReturnValue(shell, FormsAuthentication.HashPasswordForStoringInConfigFile(url, "MD5"));
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

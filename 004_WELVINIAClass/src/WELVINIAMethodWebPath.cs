@@ -23,7 +23,7 @@ namespace WELVINIAClass
       // The mapping rules belong to GetPath; the result here replaces the input.
       url = shell.Environ.Location.GetPath(url);
       node.SetReturnValue(shell, url);
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

@@ -33,7 +33,7 @@ namespace WELVINIAClass
         case "num": default: result = WELVINIAHelper.RndNum(length); break;
       }
       node.SetReturnValue(shell, result);
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

@@ -57,11 +57,11 @@ namespace WELVINIAClass
             // Attributes are read by position, so index 0 is urlBase and 1 is urlRelative,
             // matching the order in Parameters.
             if (!node.TryGetAttribute(shell, 0, out baseUrl))
-                return WELVINIAReturn.RETURN_ERROR;
+                return WELVINIAReturn.Error;
 
             string relUrl;
             if (!node.TryGetAttribute(shell, 1, out relUrl))
-                return WELVINIAReturn.RETURN_ERROR;
+                return WELVINIAReturn.Error;
 
             // The root flag is optional; when it is absent it stays 0 and the URL is returned as
             // the helper produced it.
@@ -69,7 +69,7 @@ namespace WELVINIAClass
             if (node.ContainsAttribute(2))
             {
                 if (!node.TryGetAttribute(shell, 2, out addRoot))
-                    return WELVINIAReturn.RETURN_ERROR;
+                    return WELVINIAReturn.Error;
             }
 
             // Only the value 1 adds the root marker; any other integer leaves the URL unchanged.
@@ -88,7 +88,7 @@ namespace WELVINIAClass
             {
                 node.SetReturnValue(shell, WELVINIAHelper.ConvertRelativeUrl(baseUrl, relUrl));
             }
-            return WELVINIAReturn.RETURN_NORMALIZED;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace WELVINIAClass
         node.SetReturnValue(shell, HttpUtility.HtmlEncode(text).Replace("\r\n", "<br/>").Replace(" ", "&nbsp;"));
       else
         node.SetReturnValue(shell, "");
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

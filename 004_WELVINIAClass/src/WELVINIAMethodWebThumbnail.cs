@@ -61,19 +61,19 @@ namespace WELVINIAClass
         {
             string src;
             if (!node.TryGetAttribute(shell, 0, out src))
-                return WELVINIAReturn.RETURN_ERROR;
+                return WELVINIAReturn.Error;
 
             string target;
             if (!node.TryGetAttribute(shell, 1, out target))
-                return WELVINIAReturn.RETURN_ERROR;
+                return WELVINIAReturn.Error;
 
             int width;
             if (!node.TryGetAttribute(shell, 2, out width))
-                return WELVINIAReturn.RETURN_ERROR;
+                return WELVINIAReturn.Error;
 
             int height;
             if (!node.TryGetAttribute(shell, 3, out height))
-                return WELVINIAReturn.RETURN_ERROR;
+                return WELVINIAReturn.Error;
 
             // Extrude is used when mode is omitted, but an unrecognised mode string gives
             // ImageMode.None, not Extrude.
@@ -82,7 +82,7 @@ namespace WELVINIAClass
             {
                 string strMode;
                 if (!node.TryGetAttribute(shell, 4, out strMode))
-                    return WELVINIAReturn.RETURN_ERROR;
+                    return WELVINIAReturn.Error;
 
                 // Matching is case-sensitive, so "extrude" falls to the default branch.
                 switch (strMode)
@@ -119,7 +119,7 @@ namespace WELVINIAClass
             if (node.ContainsAttribute(5))
             {
                 if (!node.TryGetAttribute(shell, 5, out quality))
-                    return WELVINIAReturn.RETURN_ERROR;
+                    return WELVINIAReturn.Error;
             }
             // The target folder is created first so that writing the image does not fail on a
             // missing directory.
@@ -134,10 +134,10 @@ namespace WELVINIAClass
             }
             catch (Exception e)
             {
-                shell.ThrowError(new WELVINIAError(WELVINIAErrorType.ERROR_ENVIRON, e.Message));
+                shell.ThrowError(new WELVINIAError(WELVINIAErrorType.IO, e.Message));
             }
 
-            return WELVINIAReturn.RETURN_NORMALIZED;
+            return WELVINIAReturn.Continue;
         }
     }
 }

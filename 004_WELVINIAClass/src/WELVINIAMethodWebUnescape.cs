@@ -24,7 +24,7 @@ namespace WELVINIAClass
       // Regex.Unescape throws ArgumentException on a malformed escape such as a trailing
       // backslash.
       node.SetReturnValue(shell, Regex.Unescape(value));
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

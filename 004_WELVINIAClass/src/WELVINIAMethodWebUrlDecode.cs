@@ -33,7 +33,7 @@ namespace WELVINIAClass
       }
       else
         node.SetReturnValue(shell, HttpUtility.UrlDecode(url));
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

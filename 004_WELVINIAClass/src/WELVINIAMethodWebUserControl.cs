@@ -58,7 +58,7 @@ namespace WELVINIAClass
         {
             string path;
             if (!node.TryGetAttribute(shell, 0, out path))
-                return WELVINIAReturn.RETURN_ERROR;
+                return WELVINIAReturn.Error;
 
             // A fresh Page is used so that the control renders on its own, apart from the page
             // handling the current request.
@@ -70,12 +70,12 @@ namespace WELVINIAClass
             {
                 object tmp;
                 if (!node.TryGetAttribute(shell, 1, out tmp))
-                    return WELVINIAReturn.RETURN_ERROR;
+                    return WELVINIAReturn.Error;
 
                 // The parameters attribute must evaluate to a Hashtable; any other type is raised
                 // as an argument-type error on index 1.
                 if (!(tmp is Hashtable))
-                    return shell.ThrowError(node, WELVINIAErrorType.ERROR_ARGUMENT_TYPE, 1);
+                    return shell.ThrowError(node, WELVINIAErrorType.Type, 1);
                 else
                     parameter = tmp as Hashtable;
                 ((WELVINIAUserControl)control).Parameter = parameter;
@@ -91,7 +91,7 @@ namespace WELVINIAClass
 
             node.SetReturnValue(shell, s);
 
-            return WELVINIAReturn.RETURN_NORMALIZED;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -61,33 +61,33 @@ namespace WELVINIAClass
         {
             string src;
             if (!node.TryGetAttribute(shell, 0, out src))
-                return WELVINIAReturn.RETURN_ERROR;
+                return WELVINIAReturn.Error;
 
             string target;
             if (!node.TryGetAttribute(shell, 1, out target))
-                return WELVINIAReturn.RETURN_ERROR;
+                return WELVINIAReturn.Error;
 
             string type;
             if (!node.TryGetAttribute(shell, 2, out type))
-                return WELVINIAReturn.RETURN_ERROR;
+                return WELVINIAReturn.Error;
 
             string text;
             if (!node.TryGetAttribute(shell, 3, out text))
-                return WELVINIAReturn.RETURN_ERROR;
+                return WELVINIAReturn.Error;
 
             // Alpha defaults to 0.1 when omitted and is narrowed to float before drawing.
             double alpha = 0.1;
             if (node.ContainsAttribute(4))
             {
                 if (!node.TryGetAttribute(shell, 4, out alpha))
-                    return WELVINIAReturn.RETURN_ERROR;
+                    return WELVINIAReturn.Error;
             }
 
             int quality = 100;
             if (node.ContainsAttribute(5))
             {
                 if (!node.TryGetAttribute(shell, 5, out quality))
-                    return WELVINIAReturn.RETURN_ERROR;
+                    return WELVINIAReturn.Error;
             }
 
             // Center is used when no position is given or the string matches none of the listed
@@ -97,7 +97,7 @@ namespace WELVINIAClass
             {
                 string tmp;
                 if (!node.TryGetAttribute(shell, 5, out tmp))
-                    return WELVINIAReturn.RETURN_ERROR;
+                    return WELVINIAReturn.Error;
 
                 switch (tmp)
                 {
@@ -149,10 +149,10 @@ namespace WELVINIAClass
             }
             catch (Exception e)
             {
-                return shell.ThrowError(new WELVINIAError(WELVINIAErrorType.ERROR_ENVIRON, e.Message));
+                return shell.ThrowError(new WELVINIAError(WELVINIAErrorType.IO, e.Message));
             }
 
-            return WELVINIAReturn.RETURN_NORMALIZED;
+            return WELVINIAReturn.Continue;
         }
     }
 }

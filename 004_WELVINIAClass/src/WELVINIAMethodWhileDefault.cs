@@ -16,7 +16,7 @@ namespace WELVINIAClass
     
     public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
     {
-      WELVINIAReturn type = WELVINIAReturn.Success;
+      WELVINIAReturn type = WELVINIAReturn.Continue;
       while (true)
       {
         double value;
@@ -29,7 +29,7 @@ namespace WELVINIAClass
         type = WELVINIAScript.Run(shell, node);
         switch (type)
         {
-          case WELVINIAReturn.Success: continue;
+          case WELVINIAReturn.Continue: continue;
           // This break only leaves the switch; the break after the switch then ends the loop.
           case WELVINIAReturn.Break: break;
           // Error and any other result stop the loop and are passed up to the caller.
@@ -37,7 +37,7 @@ namespace WELVINIAClass
         }
         break;
       }
-      return WELVINIAReturn.Success;
+      return WELVINIAReturn.Continue;
     }
   }
 }

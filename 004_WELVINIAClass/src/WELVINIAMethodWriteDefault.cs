@@ -37,9 +37,9 @@ namespace WELVINIAClass
             String str;
             // Exit is returned when the text attribute cannot be read, and nothing is written.
             if (!node.TryGetAttribute(shell, 0, out str))
-                return WELVINIAReturn.Exit;
+                return WELVINIAReturn.Error;
             shell.Environ.Location.Buffer.Append(str);
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -46,7 +46,7 @@ namespace WELVINIAClass
         {
             string path;
             if (!node.TryGetAttribute(shell, 0, out path))
-                return WELVINIAReturn.RETURN_ERROR;
+                return WELVINIAReturn.Error;
 
             // The resolved web path is also used, prefixed with the site root, as the cache key.
             path = shell.Environ.GetCurrentWebPath(path);
@@ -73,7 +73,7 @@ namespace WELVINIAClass
             {
                 return WELVINIAHtml.Run(shell, function.Node);
             }
-            return WELVINIAReturn.RETURN_NORMALIZED;
+            return WELVINIAReturn.Continue;
         }
     }
 }

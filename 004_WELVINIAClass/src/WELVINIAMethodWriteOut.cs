@@ -41,11 +41,11 @@ namespace WELVINIAClass
         {
             Object obj;
             if (!node.TryGetAttribute(shell, 0, out obj))
-                return WELVINIAReturn.Exit;
+                return WELVINIAReturn.Error;
             String title = null;
             // Title is optional, but when it is given it must read correctly or the call exits.
             if (node.ContainsAttribute(1) && !node.TryGetAttribute(shell, 1, out title))
-                return WELVINIAReturn.Exit;
+                return WELVINIAReturn.Error;
 
             StringBuilder result = new StringBuilder();
 
@@ -102,7 +102,7 @@ namespace WELVINIAClass
             }
             #endregion
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -23,11 +23,11 @@ namespace WELVINIAClass
 		{
 			string p;
 			if(!node.TryGetAttribute(shell,0,out p))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			
 			// Keeps only the part after the last separator, so "a/b.txt" gives "b.txt".
 			node.SetReturnValue(shell,Path.GetFileName(p));
-			return WELVINIAReturn.SUCCESSED;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	public class WELVINIAMethodFileGetFileTitle:XMLSIMethod
@@ -43,11 +43,11 @@ namespace WELVINIAClass
 		{
 			string p;
 			if(!node.TryGetAttribute(shell,0,out p))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			
 			// Only the last extension is removed, so "b.tar.gz" gives "b.tar".
 			node.SetReturnValue(shell,Path.GetFileNameWithoutExtension(p));
-			return WELVINIAReturn.SUCCESSED;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	public class WELVINIAMethodFileGetFileInfo:XMLSIMethod
@@ -67,7 +67,7 @@ namespace WELVINIAClass
 		{
 			string p;
 			if(!node.TryGetAttribute(shell,0,out p))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			try
 			{
 				// Reading Length throws if the file does not exist. That error, like any other
@@ -81,9 +81,9 @@ namespace WELVINIAClass
 			}
 			catch(Exception e)
 			{
-				return shell.ThrowError(node,WELVINIAErrorType.CUSTOM,e.Message);
+				return shell.ThrowError(node,WELVINIAErrorType.IO,e.Message);
 			}
-			return WELVINIAReturn.SUCCESSED;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	public class WELVINIAMethodFileGetDirectoryName:XMLSIMethod
@@ -99,11 +99,11 @@ namespace WELVINIAClass
 		{
 			string p;
 			if(!node.TryGetAttribute(shell,0,out p))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			
 			// Path.GetDirectoryName returns null for a root path such as "c:\".
 			node.SetReturnValue(shell,Path.GetDirectoryName(p));
-			return WELVINIAReturn.SUCCESSED;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	public class WELVINIAMethodFileGetFiles:XMLSIMethod
@@ -123,7 +123,7 @@ namespace WELVINIAClass
 		{
 			string p;
 			if(!node.TryGetAttribute(shell,0,out p))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			
 			FileInfo[]fi;
 			ArrayList w=new ArrayList();
@@ -136,7 +136,7 @@ namespace WELVINIAClass
 				{
 					string s;
 					if(!node.TryGetAttribute(shell,1,out s))
-						return WELVINIAReturn.ERROR;
+						return WELVINIAReturn.Error;
 					// The search pattern may use * and ? wildcards. Only bare file names are added
 					// to the result, not full paths.
 					fi=d.GetFiles(s);
@@ -151,7 +151,7 @@ namespace WELVINIAClass
 			}
 			node.SetReturnValue(shell,w);
 			
-			return WELVINIAReturn.SUCCESSED;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	public class WELVINIAMethodFileGetDirectories:XMLSIMethod
@@ -168,7 +168,7 @@ namespace WELVINIAClass
 		{
 			string p;
 			if(!node.TryGetAttribute(shell,0,out p))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			
 			ArrayList w=new ArrayList();
 			
@@ -188,7 +188,7 @@ namespace WELVINIAClass
 				}
 			}
 			node.SetReturnValue(shell,w);
-			return WELVINIAReturn.SUCCESSED;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	public class WELVINIAMethodFileGetMapPath:XMLSIMethod
@@ -204,12 +204,12 @@ namespace WELVINIAClass
 		{
 			string p;
 			if(!node.TryGetAttribute(shell,0,out p))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			// The script path is taken relative to the current location's ROOT and is joined to it
 			// with no separator added.
 			p=WELVINIAHelper.GetMapPath(shell.Environ.Location.ROOT+p);
 			node.SetReturnValue(shell,p);
-			return WELVINIAReturn.SUCCESSED;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	public class WELVINIAMethodFileReadText:XMLSIMethod
@@ -225,7 +225,7 @@ namespace WELVINIAClass
 		{
 			string p;
 			if(!node.TryGetAttribute(shell,0,out p))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			try
 			{
 				// File.OpenText reads as UTF-8. A byte order mark at the start is used to detect
@@ -237,9 +237,9 @@ namespace WELVINIAClass
 			}
 			catch(Exception e)
 			{
-				return shell.ThrowError(node,WELVINIAErrorType.CUSTOM,e.Message);
+				return shell.ThrowError(node,WELVINIAErrorType.IO,e.Message);
 			}
-			return WELVINIAReturn.SUCCESSED;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	public class WELVINIAMethodFileSaveText:XMLSIMethod
@@ -255,11 +255,11 @@ namespace WELVINIAClass
 		{
 			string p;
 			if(!node.TryGetAttribute(shell,0,out p))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			
 			string s;
 			if(!node.TryGetAttribute(shell,1,out s))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			try
 			{
 				// The false argument overwrites any existing file. Encoding.UTF8 writes a byte
@@ -270,9 +270,9 @@ namespace WELVINIAClass
 			}
 			catch(Exception e)
 			{
-				return shell.ThrowError(node,WELVINIAErrorType.CUSTOM,e.Message);
+				return shell.ThrowError(node,WELVINIAErrorType.IO,e.Message);
 			}
-			return WELVINIAReturn.SUCCESSED;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	public class WELVINIAMethodFileGetSafeName:XMLSIMethod
@@ -288,11 +288,11 @@ namespace WELVINIAClass
 		{
 			string w;
 			if(!node.TryGetAttribute(shell,0,out w))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 
 			string p;
 			if(!node.TryGetAttribute(shell,1,out p))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 
 			// The folder and the name are joined as they are, so the folder must end with a
 			// separator or they run together.
@@ -317,7 +317,7 @@ namespace WELVINIAClass
 					n++;
 				}
 			}
-			return WELVINIAReturn.SUCCESSED;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }
@@ -338,17 +338,17 @@ namespace WELVINIAClass
 		{
 			object o;
 			if(!node.TryGetRef(shell,out o))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			
 			// The target object must be a text format. Any other object raises a type mismatch.
 			if(!(o is WELVINIATextFormat))
-				return shell.ThrowRef(node,WELVINIAErrorType.TYPEMISMATCH);
+				return shell.ThrowRef(node,WELVINIAErrorType.Type);
 
 			string s;
 			if(!node.TryGetAttribute(shell,0,out s))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			node.SetReturnValue(shell,((WELVINIATextFormat)o).GetFormat(s));
-			return WELVINIAReturn.SUCCESSED;
+			return WELVINIAReturn.Continue;
 		}
 	}
 	public class WELVINIAMethodFormatSelect:XMLSIMethod
@@ -364,19 +364,19 @@ namespace WELVINIAClass
 		{
 			object o;
 			if(!node.TryGetRef(shell,out o))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			
 			if(!(o is WELVINIATextFormat))
-				return shell.ThrowRef(node,WELVINIAErrorType.TYPEMISMATCH);
+				return shell.ThrowRef(node,WELVINIAErrorType.Type);
 
 			string s;
 			if(!node.TryGetAttribute(shell,0,out s))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			
 			// An unknown name raises NOTFOUND with that name as the message.
 			if(!((WELVINIATextFormat)o).SetIndex(s))
-				return shell.ThrowError(node,WELVINIAErrorType.NOTFOUND,s);
-			return WELVINIAReturn.SUCCESSED;
+				return shell.ThrowError(node,WELVINIAErrorType.Exist,s);
+			return WELVINIAReturn.Continue;
 		}
 	}
 	public class WELVINIAMethodFormatToString:XMLSIMethod
@@ -392,18 +392,18 @@ namespace WELVINIAClass
 		{
 			object o;
 			if(!node.TryGetRef(shell,out o))
-				return WELVINIAReturn.ERROR;
+				return WELVINIAReturn.Error;
 			
 			if(!(o is WELVINIATextFormat))
-				return shell.ThrowRef(node,WELVINIAErrorType.TYPEMISMATCH);
+				return shell.ThrowRef(node,WELVINIAErrorType.Type);
 
 			StringBuilder o1=new StringBuilder();
 			WELVINIATextFormat t=(WELVINIATextFormat)o;
 			// Any result other than success from Run is passed back to the caller unchanged.
 			WELVINIAReturn b=t.Run(shell,node,o1);
-			if(b!=WELVINIAReturn.SUCCESSED)
+			if(b!=WELVINIAReturn.Continue)
 				return b;
-			return WELVINIAReturn.SUCCESSED;
+			return WELVINIAReturn.Continue;
 		}
 	}
 

@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.IO;
 using System.Text;
-using Mozilla.NUniversalCharDet;
 
 namespace WELVINIAClass
 {
@@ -23,7 +22,7 @@ namespace WELVINIAClass
         private bool _allowAutoRedirect = true;
         #endregion
 
-        public class CharsetListener : Mozilla.NUniversalCharDet.ICharsetListener
+        public class CharsetListener
         {
             public string Charset;
 
@@ -310,19 +309,19 @@ namespace WELVINIAClass
                 {
                     byte[] buf = new byte[4096];
 
-                    UniversalDetector cd = new UniversalDetector(null);
+                    Ude.CharsetDetector cd = new Ude.CharsetDetector();
 
                     int count;
                     // The detector reads from memStream, which was rewound at the previous step.
                     // It stops early once IsDone reports a result.
                     while ((count = memStream.Read(buf, 0, buf.Length)) > 0 && !cd.IsDone())
                     {
-                        cd.HandleData(buf, 0, count);
+                        cd.Feed(buf, 0, count);
                     }
                     cd.DataEnd();
-                    if (cd.GetDetectedCharset() != null)
+                    if (cd.Charset != null)
                     {
-                        return Encoding.GetEncoding(cd.GetDetectedCharset()).GetString(buffer);
+                        return Encoding.GetEncoding(cd.Charset).GetString(buffer);
                     }
 
                     // When nothing is detected, the result is the ASCII reading of the bytes. An

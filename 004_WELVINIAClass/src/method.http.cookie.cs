@@ -30,7 +30,7 @@ namespace WELVINIAClass
 		}
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
 		{
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 
@@ -59,7 +59,7 @@ namespace WELVINIAClass
 		}
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
 		{
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 }

@@ -34,7 +34,7 @@ namespace WELVINIAClass
 		{
 			// Get Method Parameters
 			String key;
-			if (!node.TryGetAttribute(shell, 0, out key)) return (WELVINIAReturn.ERROR);
+			if (!node.TryGetAttribute(shell, 0, out key)) return (WELVINIAReturn.Error);
 			// Get Query
 			String value;
 			// Query values are read from the location's "$get" data entry. When that entry is
@@ -46,11 +46,11 @@ namespace WELVINIAClass
 			else value = null;
 			// If Query Not Found and Has Default Value
 			if (node.ContainsAttribute(1) && String.IsNullOrEmpty(value) && !node.TryGetAttribute(shell, 1, out value))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 			// Set Return Value
 			node.SetReturnValue(shell, value);
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 
@@ -81,7 +81,7 @@ namespace WELVINIAClass
 		{
 			// Get Method Parameters
 			String key;
-			if (!node.TryGetAttribute(shell, 0, out key)) return (WELVINIAReturn.ERROR);
+			if (!node.TryGetAttribute(shell, 0, out key)) return (WELVINIAReturn.Error);
 			// Get Post
 			String value;
 			NameValueCollection post = shell.Environ.Location.Data["$post"] as NameValueCollection;
@@ -89,11 +89,11 @@ namespace WELVINIAClass
 			else value = null;
 			// If Post Not Found and Has Default Value
 			if (node.ContainsAttribute(1) && String.IsNullOrEmpty(value) && !node.TryGetAttribute(shell, 1, out value))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 			// Set Return Value
 			node.SetReturnValue(shell, value);
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 
@@ -128,7 +128,7 @@ namespace WELVINIAClass
 			if (post == null)
 			{
 				node.SetReturnValue(shell, null);
-				return (WELVINIAReturn.OK);
+				return (WELVINIAReturn.Continue);
 			}
 			// Create Map
 			String key;
@@ -142,7 +142,7 @@ namespace WELVINIAClass
 				// Get All Paremter Keys
 				for (int i = 0; i < node.Attribute.Count; i++)
 				{
-					if (!node.TryGetAttribute(shell, i, out key)) return (WELVINIAReturn.ERROR);
+					if (!node.TryGetAttribute(shell, i, out key)) return (WELVINIAReturn.Error);
 					// Get Map Value
 					map[key] = post.Get(key);
 				}
@@ -163,7 +163,7 @@ namespace WELVINIAClass
 			// Set Return Map
 			node.SetReturnValue(shell, map);
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 
@@ -198,7 +198,7 @@ namespace WELVINIAClass
 			if (get == null)
 			{
 				node.SetReturnValue(shell, null);
-				return (WELVINIAReturn.OK);
+				return (WELVINIAReturn.Continue);
 			}
 			// Create Map
 			String key;
@@ -209,7 +209,7 @@ namespace WELVINIAClass
 				// Get All Paremter Keys
 				for (int i = 0; i < node.Attribute.Count; i++)
 				{
-					if (!node.TryGetAttribute(shell, i, out key)) return (WELVINIAReturn.ERROR);
+					if (!node.TryGetAttribute(shell, i, out key)) return (WELVINIAReturn.Error);
 					// Get Map Value
 					map[key] = get[key];
 				}
@@ -228,7 +228,7 @@ namespace WELVINIAClass
 			// Set Return Map
 			node.SetReturnValue(shell, map);
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace WELVINIAClass
 		}
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
 		{
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 
@@ -58,7 +58,7 @@ namespace WELVINIAClass
 		}
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
 		{
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 }

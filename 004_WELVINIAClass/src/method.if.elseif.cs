@@ -31,18 +31,18 @@ namespace WELVINIAClass
 			// Get Compare Value
 			double compare;
 			if (!node.TryGetAttribute(shell, 0, out compare))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 			// Run If True
 			if (compare == 1)
 			{
 				WELVINIAReturn run = WELVINIAScript.Run(shell, node);
 				// A body that completes with OK is reported as BREAK. ERROR or any other result is
 				// passed up unchanged.
-				if (run == WELVINIAReturn.OK) return (WELVINIAReturn.BREAK);
+				if (run == WELVINIAReturn.Continue) return (WELVINIAReturn.Jump);
 				else return (run);
 			}
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 
@@ -104,16 +104,16 @@ namespace WELVINIAClass
 			// Get Compare Value
 			double compare;
 			if (!node.TryGetAttribute(shell, 0, out compare))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 			// Run If True
 			if (compare == 1)
 			{
 				WELVINIAReturn run = WELVINIAScript.Run(shell, node);
-				if (run == WELVINIAReturn.OK) return (WELVINIAReturn.BREAK);
+				if (run == WELVINIAReturn.Continue) return (WELVINIAReturn.Jump);
 				else return (run);
 			}
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 }

@@ -34,12 +34,12 @@ namespace WELVINIAClass
 			// Get Value
 			object value;
 			if (!node.TryGetAttribute(shell, 0, out value))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 			
 			// Get Compare
 			object check;
 			if (!node.TryGetAttribute(shell, 1, out check))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 			
 			// Is Both Values Null
 			if (value == null || check == null)
@@ -64,7 +64,7 @@ namespace WELVINIAClass
 			
 			// Return Value
 			node.SetReturnValue(shell, compare);
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 }

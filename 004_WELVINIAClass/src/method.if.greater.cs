@@ -32,29 +32,29 @@ namespace WELVINIAClass
 			// Get Value
 			object value;
 			if (!node.TryGetAttribute(shell, 0, out value))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 			
 			// Get Compare
 			object check;
 			if (!node.TryGetAttribute(shell, 1, out check))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 			
 			// Convert Value
 			double leftValue;
 			try { leftValue = Convert.ToDouble(value); }
-			catch { return shell.ThrowError(node, WELVINIAErrorType.ConvertInvalid, 0); }
+			catch { return shell.ThrowError(node, WELVINIAErrorType.Type, 0); }
 			
 			// Convert Compare
 			double rightValue;
 			try { rightValue = Convert.ToDouble(check); }
-			catch { return shell.ThrowError(node, WELVINIAErrorType.ConvertInvalid, 1); }
+			catch { return shell.ThrowError(node, WELVINIAErrorType.Type, 1); }
 			
 			// Return Result
 			if (leftValue > rightValue) node.SetReturnValue(shell, 1);
 			else node.SetReturnValue(shell, 0);
 			
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 
@@ -87,29 +87,29 @@ namespace WELVINIAClass
 			// Get Value
 			object value;
 			if (!node.TryGetAttribute(shell, 0, out value))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 
 			// Get Compare
 			object check;
 			if (!node.TryGetAttribute(shell, 1, out check))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 
 			// Convert Value
 			double leftValue;
 			try { leftValue = Convert.ToDouble(value); }
-			catch { return shell.ThrowError(node, WELVINIAErrorType.ConvertInvalid, 0); }
+			catch { return shell.ThrowError(node, WELVINIAErrorType.Type, 0); }
 
 			// Convert Compare
 			double rightValue;
 			try { rightValue = Convert.ToDouble(check); }
-			catch { return shell.ThrowError(node, WELVINIAErrorType.ConvertInvalid, 1); }
+			catch { return shell.ThrowError(node, WELVINIAErrorType.Type, 1); }
 
 			// Return Result
 			if (leftValue >= rightValue) node.SetReturnValue(shell, 1);
 			else node.SetReturnValue(shell, 0);
 
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 }

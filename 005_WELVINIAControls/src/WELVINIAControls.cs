@@ -44,15 +44,15 @@ namespace WELVINIAControls
 
                 if (type == "select")
                 {
-                    string value = Convert.ToString(shell.GetInputValue(Convert.ToString(args["value"])));
+                    string selected = Convert.ToString(shell.GetInputValue(Convert.ToString(args["value"])));
                     NameValueCollection options = args["options"] as NameValueCollection;
 
                     if (options != null)
                     {
-                        return options[value];
+                        return options[selected];
                     }
 
-                    return value;
+                    return selected;
                 }
                 else if (type == "password")
                 {
@@ -60,10 +60,10 @@ namespace WELVINIAControls
                 }
                 else if (type == "radio" || type == "checkbox")
                 {
-                    string value = Convert.ToString(shell.GetInputValue(Convert.ToString(args["value"])));
+                    string selected = Convert.ToString(shell.GetInputValue(Convert.ToString(args["value"])));
                     string @checked = Convert.ToString(shell.GetInputValue(Convert.ToString(args["checked"])));
 
-                    if (value == @checked)
+                    if (selected == @checked)
                     {
                         return "Yes";
                     }
@@ -411,7 +411,7 @@ namespace WELVINIAControls
             
                 if (!format.SetIndex("option"))
                 {
-                    shell.ThrowError(new WELVINIAError(WELVINIAErrorType.welvinia_index, "option"));
+                    shell.ThrowError(new WELVINIAError(WELVINIAErrorType.Exist, "option"));
                     return shell.Environ.GetErrorMessage();
                 }
 
@@ -431,7 +431,7 @@ namespace WELVINIAControls
 
                     if (i != page)
                     {
-                        if (format.Run(shell, listpage) != WELVINIAReturn.OK)
+                        if (format.Run(shell, listpage) != WELVINIAReturn.Continue)
                         {
                             return shell.Environ.GetErrorMessage();
                         }
@@ -440,11 +440,11 @@ namespace WELVINIAControls
                     {
                         if (!format.SetIndex("selected"))
                         {
-                            shell.ThrowError(new WELVINIAError(WELVINIAErrorType.welvinia_index, "selected"));
+                            shell.ThrowError(new WELVINIAError(WELVINIAErrorType.Exist, "selected"));
                             return shell.Environ.GetErrorDescription();
                         }
 
-                        if (format.Run(shell, listpage) != WELVINIAReturn.OK)
+                        if (format.Run(shell, listpage) != WELVINIAReturn.Continue)
                         {
                             return shell.Environ.GetErrorMessage();
                         }
@@ -466,7 +466,7 @@ namespace WELVINIAControls
 
             StringBuilder stringbuilder = new StringBuilder(300);
 
-            if (format.Run(shell, stringbuilder) != WELVINIAReturn.OK)
+            if (format.Run(shell, stringbuilder) != WELVINIAReturn.Continue)
             {
                 return shell.Environ.GetErrorMessage();
             }
@@ -622,7 +622,7 @@ namespace WELVINIAControls
                 WELVINIATextFormat format = value as WELVINIATextFormat;
                 StringBuilder stringbuilder = new StringBuilder();
 
-                if (format.Run(shell, stringbuilder) == WELVINIAReturn.OK)
+                if (format.Run(shell, stringbuilder) == WELVINIAReturn.Continue)
                 {
                     return stringbuilder.ToString();
                 }
