@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
+using Welneza;
 
 namespace SolmeLor
 {
@@ -62,7 +63,7 @@ namespace SolmeLor
 			cds.cbData = len;
 			cds.dwData = sendHandle;
 			System.Runtime.InteropServices.Marshal.Copy(sarr, 0, cds.lpData, len);
-			Win32.SendMessage(receiveHandle, (int)Win32.WindowsMessages.WM_COPYDATA, cmd, ref cds);
+			Win32.SendMessage(receiveHandle, Win32.WM_COPYDATA, cmd, ref cds);
 			System.Runtime.InteropServices.Marshal.FreeHGlobal(cds.lpData);		
 		}
 

@@ -9,6 +9,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using WELVINIADatabase;
+using Welneza;
 
 namespace WELVINIAEditor
 {

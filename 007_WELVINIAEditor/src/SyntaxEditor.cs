@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using WELVINIA;
 using System.Collections.Generic;
 using System.IO;
+using Welneza;
 
 namespace WELVINIAEditor
 {

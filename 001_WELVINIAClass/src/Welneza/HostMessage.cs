@@ -64,7 +64,7 @@ namespace Welneza
             data.lpData = progressPtr;
             data.cbData = progressSize;
 
-            Win32.SendMessage(Program.ServerHandle, Win32.Msgs.WM_COPYDATA, CMD_PROGRESS, ref data);
+            Win32.SendMessage(Program.ServerHandle, Win32.WM_COPYDATA, CMD_PROGRESS, ref data);
 
             gch.Free();
         }
@@ -100,7 +100,7 @@ namespace Welneza
                 data.dwData = sendHandle;
             }
 
-            Win32.SendMessage(receiveHandle, Win32.Msgs.WM_COPYDATA, cmd, ref data);
+            Win32.SendMessage(receiveHandle, Win32.WM_COPYDATA, cmd, ref data);
             Marshal.FreeHGlobal(data.lpData);
         }
 
@@ -132,7 +132,7 @@ namespace Welneza
             data.cbData = command;
             data.dwData = sendHandle;
 
-            Win32.SendMessage(receiveHandle, Win32.Msgs.WM_COPYDATA, cmd, ref data);
+            Win32.SendMessage(receiveHandle, Win32.WM_COPYDATA, cmd, ref data);
         }
 
         public static bool SendCommandTimout(int cmd, IntPtr sendHandle, IntPtr receiveHandle, int command)
@@ -143,7 +143,7 @@ namespace Welneza
 
             long ret;
 
-            Win32.SendMessageTimeout(receiveHandle, Win32.Msgs.WM_COPYDATA, cmd, ref data, Win32.SendMessageTimeoutFlags.SMTO_ABORTIFHUNG, (uint)5000, out ret);
+            Win32.SendMessageTimeout(receiveHandle, Win32.WM_COPYDATA, cmd, ref data, Win32.SendMessageTimeoutFlags.SMTO_ABORTIFHUNG, (uint)5000, out ret);
 
             if (ret == 0)
             {
@@ -173,7 +173,7 @@ namespace Welneza
             data.dwData = sendHandle;
             Marshal.Copy(textBytes, 0, data.lpData, textBytes.Length);
 
-            Win32.SendMessage(receiveHandle, Win32.Msgs.WM_COPYDATA, cmd, ref data);
+            Win32.SendMessage(receiveHandle, Win32.WM_COPYDATA, cmd, ref data);
             Marshal.FreeHGlobal(data.lpData);
         }
 

@@ -11,6 +11,10 @@ namespace Welneza
     /// </summary>
     public class Win32
     {
+        // Under Mono, user32 delivers no message: the declarations below then call the stand-in
+        // in stubs/User32.cs, which hands the message to this process's window itself.
+        static readonly bool Mono = Type.GetType("Mono.Runtime") != null;
+
         //SendMessage
         //绘制子窗口 1024
         //注意：1024定义是从0x400开始，相当于有1024个内部消息。
@@ -73,8 +77,12 @@ namespace Welneza
         /// This posts the show-state change to the window's thread and returns at once, so a hung
         /// target does not block the caller.
         /// </summary>
-        [DllImport("User32.dll")]
-        public static extern bool ShowWindowAsync(IntPtr hWnd, int cmdShow);
+        [DllImport("User32.dll", EntryPoint = "ShowWindowAsync")]
+        static extern bool ShowWindowAsyncW(IntPtr hWnd, int cmdShow);
+        public static bool ShowWindowAsync(IntPtr hWnd, int cmdShow)
+        {
+            return Mono ? Stubs.User32.ShowWindowAsync(hWnd, cmdShow) : ShowWindowAsyncW(hWnd, cmdShow);
+        }
         public const int SW_HIDE = 0;           //使窗口隐藏，同时激活其他窗口
         public const int SW_SHOWNORMAL = 1;     //用于激活并显示一个窗口。如果窗口被最小化或被最大化，系统将恢复到原来的尺寸和大小。应用程序在第一次显示窗口的时候应该指定此标志
         public const int SW_SHOWMINIMIZED = 2;  //激活窗口并将其最小化
@@ -124,9 +132,13 @@ namespace Welneza
         /// Overload for WM_COPYDATA. The struct is passed by reference so that its address lands in
         /// lParam.
         /// </summary>
-        [DllImport("User32.dll")]
+        [DllImport("User32.dll", EntryPoint = "SendMessage")]
         //发送的消息类型
-        public static extern int SendMessage(IntPtr hWnd, int Msg, int wParam, ref CopyDataStruct lParam);
+        static extern int SendMessageW(IntPtr hWnd, int Msg, int wParam, ref CopyDataStruct lParam);
+        public static int SendMessage(IntPtr hWnd, int Msg, int wParam, ref CopyDataStruct lParam)
+        {
+            return Mono ? (int)Stubs.User32.SendMessage(hWnd, Msg, (IntPtr)wParam, ref lParam) : SendMessageW(hWnd, Msg, wParam, ref lParam);
+        }
 
         //对给定消息发送指定时间。
         [Flags]
@@ -144,14 +156,22 @@ namespace Welneza
         [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         public static extern IntPtr SendMessageTimeout(IntPtr windowHandle, int Msg, int wParam, ref CopyDataStruct lParam, SendMessageTimeoutFlags flags, uint timeout, out long result);
 
-        [DllImport("User32.dll")]
+        [DllImport("User32.dll", EntryPoint = "SendMessage")]
         //发送指消息至指定窗口
-        public static extern int SendMessage(
+        static extern IntPtr SendMessageW(
                       IntPtr hWnd,      // 信息发送至的窗口的句柄
                       int Msg,   // 消息标识符
-                      int wParam, // 附加的消息特定信息
+                      IntPtr wParam, // 附加的消息特定信息
                       IntPtr lParam  // 其他为消息域特定的附加信息
         );
+        public static int SendMessage(IntPtr hWnd, int Msg, int wParam, IntPtr lParam)
+        {
+            return (int)SendMessage(hWnd, Msg, (IntPtr)wParam, lParam);
+        }
+        public static IntPtr SendMessage(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam)
+        {
+            return Mono ? Stubs.User32.SendMessage(hWnd, Msg, wParam, lParam) : SendMessageW(hWnd, Msg, wParam, lParam);
+        }
 
         /// <summary>
         /// The DC covers the whole window, including the non-client area, and must be given back
@@ -226,6 +246,20 @@ namespace Welneza
         /// </summary>
         [DllImport("User32.dll", EntryPoint = "SetForegroundWindow")]
         //消息转发给前台窗口
-        internal static extern bool SetForegroundWindow(IntPtr hWnd);
+        static extern bool SetForegroundWindowW(IntPtr hWnd);
+        internal static bool SetForegroundWindow(IntPtr hWnd)
+        {
+            return Mono ? Stubs.User32.SetForegroundWindow(hWnd) : SetForegroundWindowW(hWnd);
+        }
+    }
+    /// <summary>
+    /// Field layout follows the Win32 COPYDATASTRUCT: a pointer-sized tag, a byte count and a data
+    /// pointer, used when passing data between windows.
+    /// </summary>
+    public struct CopyDataStruct
+    {
+        public IntPtr dwData;
+        public int cbData;
+        public IntPtr lpData;
     }
 }

@@ -11,16 +11,6 @@ namespace Welneza
         Delete
     }
     /// <summary>
-    /// Field layout follows the Win32 COPYDATASTRUCT: a pointer-sized tag, a byte count and a data
-    /// pointer, used when passing data between windows.
-    /// </summary>
-    public struct CopyDataStruct
-    {
-        public IntPtr dwData;
-        public int cbData;
-        public IntPtr lpData;
-    }
-    /// <summary>
     /// Selects how an FTP directory listing line is parsed, with Unknown used when the format
     /// cannot be identified.
     /// </summary>
