@@ -42,6 +42,36 @@ namespace Welneza
 
         #endregion
 
+        #region PAGE NAMES
+
+        // The browser pages (WebBrowserPage, WebMain) name the same commands by what they do.
+        public const int WM_COPYDATA = Win32.WM_COPYDATA;
+        public const int WM_NAVIGATE = CMD_OPEN;
+        public const int WM_BROWSER_PROGRESS = CMD_PROGRESS;
+        public const int WM_BROWSER_MESSAGE = CMD_STATUS;
+        public const int WM_BROWSER_TITLE = CMD_TITLE;
+        public const int WM_BROWSER_URL = CMD_ADDRESS;
+        public const int WM_BROWSER_COMMAND = CMD_MODE;
+        public const int WM_NAVIGATE_Target = CMD_URL;
+        public const int WM_BROWSER_BACK = CMD_BACK;
+        public const int WM_BROWSER_FORWARD = CMD_FORWARD;
+        public const int WM_BROWSER_STOP = CMD_STOP;
+        public const int WM_BROWSER_REFRESH = CMD_REFRESH;
+        public const int WM_BROWSER_CONFIG = CMD_CONFIG;
+        public const int WM_BROWSER_SAVE = CMD_SAVEAS;
+        public const int WM_BROWSER_RESPONSE = CMD_HTML;
+        public const int WM_BROWSER_SCRIPT = CMD_INSERTSCRIPT;
+        public const int WM_BROWSER_SCRIPT_METHOD = CMD_INVOKESCRIPT;
+        public const int WM_BROWSER_SCRIPT_METHOD_CALLBACK = CMD_RETURNSCRIPT;
+        public const int WM_BROWSER_READONLY = CMD_DOCUMENT;
+        public const int WM_SENDCOOKIE = CMD_SETCOOKIE;
+        public const int WM_CREATE = CMD_BROWSERWINDOW;
+        public const int WM_BROWSER_LINKS = CMD_LINKS;
+        public const int WM_BROWSER_SCREEN = CMD_SAVEIMAGE;
+        public const int WM_BROWSER_SCROLL = CMD_SCROLLBOTTOM;
+
+        #endregion
+
         #region INTERFACE
 
         public static void SendServerProgress(int cmd, IntPtr handle, long cur, long max)
