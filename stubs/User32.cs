@@ -63,7 +63,8 @@ namespace Stubs
 
         /// <summary>
         /// cmdShow takes the SW_* values: 0 hides, 2 minimises, 3 maximises, 1, 4, 9 and 10 show
-        /// the form restored. The change is posted to the form's thread and this returns at once.
+        /// the form restored. The change is posted to the form's thread and this returns at once,
+        /// true when a form of this process owns the handle.
         /// </summary>
         public static bool ShowWindowAsync(IntPtr hWnd, int cmdShow)
         {
@@ -71,7 +72,6 @@ namespace Stubs
             Form form = control == null ? null : control.FindForm();
             if (form == null)
                 return false;
-            bool wasVisible = form.Visible;
             form.BeginInvoke(new Action(() =>
             {
                 if (cmdShow == 0)
@@ -87,7 +87,7 @@ namespace Stubs
                 else
                     form.WindowState = FormWindowState.Normal;
             }));
-            return wasVisible;
+            return true;
         }
     }
 }
