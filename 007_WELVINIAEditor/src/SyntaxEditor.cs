@@ -4,7 +4,6 @@ using System.Data;
 using System.Text;
 using System.Windows.Forms;
  
-using WELVINIA;
 using System.Collections.Generic;
 using System.IO;
 using Welneza;
