@@ -194,8 +194,8 @@ namespace Welneza
             // Tag true marks a directory node and false a file node. Every menu handler branches
             // on Convert.ToBoolean(Tag).
             rootNode.Tag = true;
-            rootNode.Expand();
             treeViewFtp.Nodes.Add(rootNode);
+            rootNode.Expand();
 
             // FileSystemWatcher.Path throws for a directory that does not exist, so the site's
             // local root must exist when the form loads.
