@@ -24,7 +24,10 @@ namespace WELVINIA
         In = 0x08,
         Out = 0x10,
         Return = 0x20,
-        Other = 0x40
+        Other = 0x40,
+        AUTOFILL = 0x80,
+        GLOBAL = 0x100,
+        DefaultValue = 0x200
     }
 
     public enum WELVINIAMode

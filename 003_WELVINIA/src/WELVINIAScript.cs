@@ -36,6 +36,9 @@ namespace WELVINIA
 	{
 		public static Dictionary<string, XMLSIClass> ClassFactory = new Dictionary<string, XMLSIClass>();
 
+		// Attribute index of the variable name that catch stores the error description in.
+		public const int Variable = 0;
+
 		private static XMLSIClass _Null;
 		private static XMLSIClass _String;
 		private static XMLSIClass _Number;

@@ -541,7 +541,7 @@ namespace WELVINIAClass
             WELVINIAEnviron environ = new WELVINIAEnviron(shell.Environ.Location, new Dictionary<string,WELVINIAFunction>(), shell.Environ);
             if (!environ.Load(file_path))
             {
-                return shell.ThrowError(new WELVINIAError(WELVINIAErrorStyle.Script, environ.Error.Type, environ.GetErrorDescription()));
+                return shell.ThrowError(new WELVINIAError(WELVINIAErrorStyle.Error, environ.Error.Type, environ.GetErrorDescription()));
             }
 
             // With a name, the loaded script is stored as a variable of this class's type and

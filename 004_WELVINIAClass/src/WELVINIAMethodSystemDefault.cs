@@ -65,7 +65,7 @@ namespace WELVINIAClass
             // first execution.
             if (node.Method == null)
             {
-                if ((node.NodeType == WELVINIANodeType.RefMethod) || (node.NodeType == WELVINIANodeType.RefAttribute))
+                if ((node.NodeType == WELVINIANodeType.RefMethod) || (node.NodeType == WELVINIANodeType.URef))
                 {
                     WELVINIAVar val;
                     
@@ -81,7 +81,7 @@ namespace WELVINIAClass
                         return shell.ThrowError(node, WELVINIAErrorType.Define , node.Ref);
                     }
                 }
-                else if (node.NodeType == WELVINIANodeType.String)
+                else if (node.NodeType == WELVINIANodeType.RefReturn)
                 {
                     // For a string node, the method is looked up on the current return value's
                     // class by the node's value.

@@ -62,7 +62,7 @@ namespace WELVINIAClass
 		{
             // A Ref node returns the named variable itself; every other node type returns its
             // literal value.
-            if (node.NodeType == WELVINIANodeType.Ref)
+            if (node.NodeType == WELVINIANodeType.Variable)
             {
                 WELVINIAVar var;
 

@@ -339,7 +339,7 @@ namespace WELVINIAControls
 
             string param = "";
 
-            if (shell.Environ.Location.Mode == WELVINIAMode.Xmle)
+            if (shell.Environ.Location.Mode == WELVINIAMode.Virtual)
             {
                 int index = env.FILE.LastIndexOf('.');
                 vlink = shell.Environ.Location.ROOT + env.FILE.Substring(0, index);
@@ -420,7 +420,7 @@ namespace WELVINIAControls
 
                     Text = "" + i;
 
-                    if (shell.Environ.Location.Mode == WELVINIAMode.Xmle)
+                    if (shell.Environ.Location.Mode == WELVINIAMode.Virtual)
                     {
                         Link = vlink + "_" + query + "_" + i + control + param;
                     }
@@ -515,7 +515,7 @@ namespace WELVINIAControls
                 
             if (!environ.Load(file))
             {
-                return shell.ThrowError(new WELVINIAError(WELVINIAErrorStyle.Legacy, environ.Error.Type, environ.GetErrorDescription()));
+                return shell.ThrowError(new WELVINIAError(WELVINIAErrorStyle.Error, environ.Error.Type, environ.GetErrorDescription()));
             }
             
             WELVINIAFunction function;
