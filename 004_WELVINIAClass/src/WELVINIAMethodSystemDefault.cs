@@ -65,7 +65,7 @@ namespace WELVINIAClass
             // first execution.
             if (node.Method == null)
             {
-                if ((node.NodeType == WELVINIANodeType.RefMethod) || (node.NodeType == WELVINIANodeType.RefAttribute))
+                if ((node.NodeType == WELVINIANodeType.RefMethod) || (node.NodeType == WELVINIANodeType.URef))
                 {
                     WELVINIAVar val;
                     
@@ -78,10 +78,10 @@ namespace WELVINIAClass
 
                     if (node.Method == null)
                     {
-                        return shell.ThrowError(node, WELVINIAErrorType.Method , node.Ref);
+                        return shell.ThrowError(node, WELVINIAErrorType.Define , node.Ref);
                     }
                 }
-                else if (node.NodeType == WELVINIANodeType.String)
+                else if (node.NodeType == WELVINIANodeType.RefReturn)
                 {
                     // For a string node, the method is looked up on the current return value's
                     // class by the node's value.
@@ -89,7 +89,7 @@ namespace WELVINIAClass
 
                     if (node.Method == null)
                     {
-                        return shell.ThrowError(node, WELVINIAErrorType.Method, node.Value);
+                        return shell.ThrowError(node, WELVINIAErrorType.Define, node.Value);
                     }
                 }
             }

@@ -62,25 +62,25 @@ namespace WELVINIAClass
 		{
             // A Ref node returns the named variable itself; every other node type returns its
             // literal value.
-            if (node.NodeType == WELVINIANodeType.Ref)
+            if (node.NodeType == WELVINIANodeType.Variable)
             {
                 WELVINIAVar var;
 
                 if (shell.Var.TryGetValue(node.Value, out var))
                 {
                     node.SetReturnValue(shell, var);
-                    return WELVINIAReturn.OK;
+                    return WELVINIAReturn.Continue;
                 }
                 else
                 {
                     // An undefined variable is reported with its name.
-                    return shell.ThrowError(node, WELVINIAErrorType.Var, node.Value);
+                    return shell.ThrowError(node, WELVINIAErrorType.Define, node.Value);
                 }
             }
             else
             {
                 node.SetReturnValue(shell, node.Value);
-                return WELVINIAReturn.OK;
+                return WELVINIAReturn.Continue;
             }
 		}
 	}
