@@ -15,23 +15,39 @@ namespace WELVINIA.Tests
 	{
 		static EngineTests()
 		{
-			// Welneza 的 Program.RegisterClass 注册的 004 类
-			XMLSIClass[] classes = {
-				new WELVINIAClassSystem(), new WELVINIAClassShell(), new WELVINIAClassNull(), new WELVINIAClassEmpty(),
-				new WELVINIAClassVar(), new WELVINIAClassCalculate(), new WELVINIAClassIf(), new WELVINIAClassElseif(),
-				new WELVINIAClassElse(), new WELVINIAClassIif(), new WELVINIAClassWhile(), new WELVINIAClassBreak(),
-				new WELVINIAClassReturn(), new WELVINIAClassContinue(), new WELVINIAClassEnd(), new WELVINIAClassCase(),
-				new WELVINIAClassDefault(), new WELVINIAClassSwitch(), new WELVINIAClassTry(), new WELVINIAClassCatch(),
-				new WELVINIAClassString(), new WELVINIAClassNumber(), new WELVINIAClassList(), new WELVINIAClassArray(),
-				new WELVINIAClassMap(), new WELVINIAClassFormat(), new WELVINIAClassWrite(), new WELVINIAClassCall()
-			};
+			// Welneza 的 Program.RegisterClass 的顺序：switch 构造时取已注册的 case、default
 			lock (WELVINIAScript.ClassFactory)
 			{
-				foreach (XMLSIClass cls in classes)
-				{
-					if (WELVINIAScript.GetClass(cls.Name) == null)
-						WELVINIAScript.Add(cls);
-				}
+				if (WELVINIAScript.GetClass("system") != null)
+					return;
+				WELVINIAScript.Add(new WELVINIAClassSystem());
+				WELVINIAScript.Add(new WELVINIAClassShell());
+				WELVINIAScript.Add(new WELVINIAClassNull());
+				WELVINIAScript.Add(new WELVINIAClassEmpty());
+				WELVINIAScript.Add(new WELVINIAClassVar());
+				WELVINIAScript.Add(new WELVINIAClassCalculate());
+				WELVINIAScript.Add(new WELVINIAClassIf());
+				WELVINIAScript.Add(new WELVINIAClassElseif());
+				WELVINIAScript.Add(new WELVINIAClassElse());
+				WELVINIAScript.Add(new WELVINIAClassIif());
+				WELVINIAScript.Add(new WELVINIAClassWhile());
+				WELVINIAScript.Add(new WELVINIAClassBreak());
+				WELVINIAScript.Add(new WELVINIAClassReturn());
+				WELVINIAScript.Add(new WELVINIAClassContinue());
+				WELVINIAScript.Add(new WELVINIAClassEnd());
+				WELVINIAScript.Add(new WELVINIAClassCase());
+				WELVINIAScript.Add(new WELVINIAClassDefault());
+				WELVINIAScript.Add(new WELVINIAClassSwitch());
+				WELVINIAScript.Add(new WELVINIAClassTry());
+				WELVINIAScript.Add(new WELVINIAClassCatch());
+				WELVINIAScript.Add(new WELVINIAClassString());
+				WELVINIAScript.Add(new WELVINIAClassNumber());
+				WELVINIAScript.Add(new WELVINIAClassList());
+				WELVINIAScript.Add(new WELVINIAClassArray());
+				WELVINIAScript.Add(new WELVINIAClassMap());
+				WELVINIAScript.Add(new WELVINIAClassFormat());
+				WELVINIAScript.Add(new WELVINIAClassWrite());
+				WELVINIAScript.Add(new WELVINIAClassCall());
 			}
 		}
 
@@ -42,8 +58,9 @@ namespace WELVINIA.Tests
 		{
 			string app = "engine" + Guid.NewGuid().ToString("N");
 			string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "application", app);
-			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, file), text);
+			string path = Path.Combine(dir, file);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, text);
 
 			WELVINIALocation location = new WELVINIALocation(WELVINIAMode.Standard);
 			location.PATH = "about:" + app;
@@ -85,6 +102,126 @@ namespace WELVINIA.Tests
 				"}\r\n");
 
 			Assert.Equal("Hello World, n=10 bye World", output);
+		}
+
+		[Fact]
+		public void PageRendersTemplatesServerScriptAndLinks()
+		{
+			string output = Run("news/page.html",
+				"<script runat=\"server\">\r\n" +
+				"@title = News;\r\n" +
+				"$function greet(who)\r\n" +
+				"{\r\n" +
+				"\t$return([\"hello {@who}\"]);\r\n" +
+				"}\r\n" +
+				"</script>\r\n" +
+				"<h1>{@title}</h1>\r\n" +
+				"<p>{@title} {$greet(Bob)} \\{@title}</p>\r\n" +
+				"<a href=\"item.html&id=5\">i</a><a href=\"../list.welvinia&p=2\">l</a><img src=\"a.png\"/>{~show.welvinia}");
+
+			// 链接按 Standard 方式改写，.welvinia 的扩展名完整
+			Assert.Equal("\r\n<h1>News</h1>\r\n" +
+				"<p>News hello Bob {@title}</p>\r\n" +
+				"<a href=\"?welvinia=news/item.html&id=5\">i</a><a href=\"?welvinia=list.welvinia&p=2\">l</a><img src=\"a.png\"/>?welvinia=news/show.welvinia", output);
+		}
+
+		[Fact]
+		public void BlocksFollowIfElseifElseLoopsAndSwitch()
+		{
+			string output = Run("flow.welvinia",
+				"$sub main()\r\n" +
+				"{\r\n" +
+				"\t$test(10);\r\n" +
+				"\t$test(11);\r\n" +
+				"\t$test(12);\r\n" +
+				"\t@i = 0;\r\n" +
+				"\t$while($if.<(@i,9)) { @i = (@i+1); $if($if.==(@i,4)) { $break(); } $write(@i); }\r\n" +
+				"\t$switch(b) { $case(a) { $write(A); } $case(b) { $write(B); } $default { $write(D); } }\r\n" +
+				"\t$switch(z) { $case(a) { $write(A); } $default { $write(D); } }\r\n" +
+				"}\r\n" +
+				"$sub test(n)\r\n" +
+				"{\r\n" +
+				"\t$if($if.==(@n,10)) { $write(ten); }\r\n" +
+				"\t$elseif($if.==(@n,11)) { $write(eleven); }\r\n" +
+				"\t$else { $write(other); }\r\n" +
+				"\t$write(|);\r\n" +
+				"}\r\n");
+
+			Assert.Equal("ten|eleven|other|123BD", output);
+		}
+
+		[Fact]
+		public void ExpressionsMembersAndIndexes()
+		{
+			string output = Run("expr.welvinia",
+				"$sub main()\r\n" +
+				"{\r\n" +
+				"\t@a = (5);\r\n" +
+				"\t@b = (1+2*3*4-(8-2)/3);\r\n" +
+				"\t@c = (@a*-2);\r\n" +
+				"\t@s = abc;\r\n" +
+				"\t@n = @s.length();\r\n" +
+				"\t@list = $array();\r\n" +
+				"\t@list.add(x);\r\n" +
+				"\t@list.add(y);\r\n" +
+				"\t$write([\"{@a} {@b} {@c} {@n} {@s.toUpper()} \"]);\r\n" +
+				"\t$write(@list[1]);\r\n" +
+				"\t$write($twice(@a));\r\n" +
+				"}\r\n" +
+				"$function twice(v)\r\n" +
+				"{\r\n" +
+				"\t$return((@v*2));\r\n" +
+				"}\r\n");
+
+			Assert.Equal("5 23 -10 3 ABC y10", output);
+		}
+
+		[Fact]
+		public void ParseErrorsGiveTheErrorPage()
+		{
+			WELVINIAEnviron environ;
+			string output = Run("bad.welvinia", "$sub main()\r\n{\r\n\t$write.nothing(x);\r\n}\r\n", out environ);
+
+			Assert.Equal(WELVINIAErrorType.Define, environ.Error.Type);
+			Assert.Contains("<title>未定义</title>", output);
+			Assert.Contains("<div class=\"content\">write.nothing</div>", output);
+			Assert.Contains("<span class=\"bad\">write.nothing(x);", output);
+
+			output = Run("open.welvinia", "$sub main()\r\n{\r\n\t$write(a);\r\n", out environ);
+			Assert.Equal(WELVINIAErrorType.Match, environ.Error.Type);
+			Assert.Contains("<title>不匹配</title>", output);
+
+			output = Run("semicolon.html", "<p>{$write(a) x}</p>", out environ);
+			Assert.Equal(WELVINIAErrorType.Grammar, environ.Error.Type);
+			Assert.Contains("<title>语法错误</title>", output);
+		}
+
+		[Fact]
+		public void RunTimeErrorsGiveTheErrorPageUnlessCaught()
+		{
+			WELVINIAEnviron environ;
+			string script = "$sub main()\r\n{\r\n\t$write(a);\r\n\t$write(@missing);\r\n\t$write(b);\r\n}\r\n";
+			string output = Run("run.welvinia", script, out environ);
+
+			Assert.Equal(WELVINIAErrorType.Exist, environ.Error.Type);
+			Assert.Contains("<title>不存在</title>", output);
+			Assert.Contains("<div class=\"method\">Method:write(", output);
+			Assert.Contains("<span class=\"bad\">write(@missing);", output);
+			Assert.Equal("不存在:missing", environ.GetErrorMessage());
+
+			output = Run("catch.welvinia", "$sub main()\r\n{\r\n\t$try { $write(@missing); }\r\n\t$catch(e) { $write([\"caught {@e}\"]); }\r\n}\r\n");
+			Assert.Equal("caught missing", output);
+
+			WELVINIAGlobal.Error = false;
+			try
+			{
+				output = Run("run.welvinia", script);
+			}
+			finally
+			{
+				WELVINIAGlobal.Error = true;
+			}
+			Assert.Contains("<h1>页面出现错误</h1>", output);
 		}
 	}
 }
