@@ -234,7 +234,7 @@ namespace WELVINIA
 		#region Methods for WELVINIAUrl
 		/// <summary>
 		/// Builds a friendly path from a query string. The "?..." argument gives the page name with
-		/// its last five characters cut off, and every other name=value pair is appended as
+		/// its extension (".html" or ".welvinia") cut off, and every other name=value pair is appended as
 		/// "name_value_". For example, root "/", "?welvinia=news.welvinia&amp;id=5" gives "/news_id_5" plus
 		/// WELVINIAGlobal.VirtualWelvinia.
 		/// </summary>

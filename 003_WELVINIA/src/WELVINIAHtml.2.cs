@@ -6,14 +6,11 @@ namespace WELVINIA
 	/// <summary>
 	/// 页面模板解析：文本为 Value 节点；{@var}、{$call()} 为 Variable、Method 节点，
 	/// {#cmd(args)} 为 Command，{*field} 为 Symbol，{~link} 和 href/src/background 中
-	/// 指向 .html、.welvinia 的链接为 Path；&lt;script runat="server"&gt; 的内容是脚本，
+	/// 指向 .html、.welvinia 的链接为 Path；{% ... %} 的内容是脚本，
 	/// 其中的函数加入 Method，语句成为一个内联函数 (Script 节点)。
 	/// </summary>
 	public partial class WELVINIAHtml
 	{
-		const string ScriptBegin = "<script runat=\"server\">";
-		const string ScriptEnd = "</script>";
-
 		public unsafe WELVINIAError Parse(string file, string text)
 		{
 			WELVINIAFunction function = new WELVINIAFunction();
@@ -39,15 +36,44 @@ namespace WELVINIA
 						AddValue(function, text, last, i);
 						last = ++i;
 					}
-					else if (c == '{' && i + 1 < text.Length && "@$#*~".IndexOf(text[i + 1]) >= 0)
+					else if (c == '{' && i + 1 < text.Length && text[i + 1] == '%')
 					{
-						int end = text.IndexOf('}', i);
+						// {% ... %} 是脚本，"%\}" 为转义
+						int begin = i + 2;
+						int end = begin;
+						while ((end = text.IndexOf("%}", end)) > 0 && text[end - 1] == '\\')
+							end++;
 						WELVINIANode item = new WELVINIANode(function.Node);
 						item.Position = i;
 						if (end < 0)
 							return Error(parse, WELVINIAErrorType.Match, item);
 						AddValue(function, text, last, i);
-						string value = text.Substring(i + 2, end - i - 2);
+						WELVINIAFunction script = new WELVINIAFunction();
+						script.Type = WELVINIAFunctionType.Sub;
+						script.FileName = file;
+						script.Position = begin;
+						script.Node = new WELVINIANode(script);
+						script.Node.Position = begin;
+						item.NodeType = WELVINIANodeType.Script;
+						item.Ref = GetUniqueName();
+						Method[item.Ref] = script;
+						if (!parse.Parse(script.Node, begin, end, WELVINIANodeType.Script))
+							return parse.Error;
+						items.Add(item);
+						last = end + 2;
+						i = end + 1;
+					}
+					else if (c == '{' && i + 1 < text.Length && "@$#*~".IndexOf(text[i + 1]) >= 0)
+					{
+						int end = i;
+						while ((end = text.IndexOf('}', end)) > 0 && text[end - 1] == '\\')
+							end++;
+						WELVINIANode item = new WELVINIANode(function.Node);
+						item.Position = i;
+						if (end < 0)
+							return Error(parse, WELVINIAErrorType.Match, item);
+						AddValue(function, text, last, i);
+						string value = WELVINIAEncode.DecodeTagChar(text.Substring(i + 2, end - i - 2));
 						switch (text[i + 1])
 						{
 							case '@':
@@ -103,30 +129,6 @@ namespace WELVINIA
 							last = end;
 							i = end - 1;
 						}
-					}
-					else if (c == '<' && String.CompareOrdinal(text, i, ScriptBegin, 0, ScriptBegin.Length) == 0)
-					{
-						int begin = i + ScriptBegin.Length;
-						int end = text.IndexOf(ScriptEnd, begin);
-						WELVINIANode item = new WELVINIANode(function.Node);
-						item.Position = i;
-						if (end < 0)
-							return Error(parse, WELVINIAErrorType.Match, item);
-						AddValue(function, text, last, i);
-						WELVINIAFunction script = new WELVINIAFunction();
-						script.Type = WELVINIAFunctionType.Sub;
-						script.FileName = file;
-						script.Position = begin;
-						script.Node = new WELVINIANode(script);
-						script.Node.Position = begin;
-						item.NodeType = WELVINIANodeType.Script;
-						item.Ref = GetUniqueName();
-						Method[item.Ref] = script;
-						if (!parse.Parse(script.Node, begin, end, WELVINIANodeType.Script))
-							return parse.Error;
-						items.Add(item);
-						last = end + ScriptEnd.Length;
-						i = last - 1;
 					}
 				}
 			}

@@ -108,13 +108,13 @@ namespace WELVINIA.Tests
 		public void PageRendersTemplatesServerScriptAndLinks()
 		{
 			string output = Run("news/page.html",
-				"<script runat=\"server\">\r\n" +
+				"{%\r\n" +
 				"@title = News;\r\n" +
 				"$function greet(who)\r\n" +
 				"{\r\n" +
 				"\t$return([\"hello {@who}\"]);\r\n" +
 				"}\r\n" +
-				"</script>\r\n" +
+				"%}\r\n" +
 				"<h1>{@title}</h1>\r\n" +
 				"<p>{@title} {$greet(Bob)} \\{@title}</p>\r\n" +
 				"<a href=\"item.html&id=@title\">i</a><a href=\"../list.welvinia&p=2\">l</a><img src=\"a.png\"/>{~show.welvinia}");
