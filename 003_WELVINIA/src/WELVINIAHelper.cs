@@ -93,7 +93,7 @@ namespace WELVINIA
 		public static bool IsDateTime(string text)
 		{
 			DateTime dt;
-			return text != null && text.IndexOf('\'') < 0 && DateTime.TryParse(text, out dt);
+			return text != null && DateTime.TryParse(text, out dt);
 		}
 
 		/// <summary>
