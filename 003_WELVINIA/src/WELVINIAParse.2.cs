@@ -186,6 +186,10 @@ namespace WELVINIA
             else
                 return ThrowError(WELVINIAErrorType.Grammar, n, Index);
             SkipSpace();
+            // 成员方法后面的 { ... } 是它的语句块 (如 @list.foreach() { ... })
+            WELVINIANode last = block.Chlidren[block.Chlidren.Count - 1];
+            if (Index < End && Content[Index] == '{' && last.Chlidren == null && last.Method != WELVINIAScript.System.GetMethod("set"))
+                return ParseBlock(last);
             if (Index >= End || Content[Index] != ';')
                 return ThrowError(WELVINIAErrorType.Match, n, Index);
             Index++;

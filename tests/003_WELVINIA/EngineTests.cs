@@ -126,7 +126,7 @@ namespace WELVINIA.Tests
 		}
 
 		[Fact]
-		public void BlocksFollowIfElseifElseLoopsAndSwitch()
+		public void BlocksFollowIfElseifElseLoopsSwitchAndMembers()
 		{
 			string output = Run("flow.welvinia",
 				"$sub main()\r\n" +
@@ -138,6 +138,10 @@ namespace WELVINIA.Tests
 				"\t$while($if.<(@i,9)) { @i = (@i+1); $if($if.==(@i,4)) { $break(); } $write(@i); }\r\n" +
 				"\t$switch(b) { $case(a) { $write(A); } $case(b) { $write(B); } $default { $write(D); } }\r\n" +
 				"\t$switch(z) { $case(a) { $write(A); } $default { $write(D); } }\r\n" +
+				"\t@list = $array();\r\n" +
+				"\t@list.add(x);\r\n" +
+				"\t@list.add(y);\r\n" +
+				"\t@list.foreach() { $write([\"{*value},\"]); }\r\n" +
 				"}\r\n" +
 				"$sub test(n)\r\n" +
 				"{\r\n" +
@@ -147,7 +151,7 @@ namespace WELVINIA.Tests
 				"\t$write(|);\r\n" +
 				"}\r\n");
 
-			Assert.Equal("ten|eleven|other|123BD", output);
+			Assert.Equal("ten|eleven|other|123BDx,y,", output);
 		}
 
 		[Fact]
