@@ -1012,9 +1012,9 @@ namespace WELVINIAClass
                 if (ret == WELVINIAReturn.Break)
                     break;
 
-                // Any other result is passed up unchanged once the previous entry is back in
-                // place.
-                if (ret != WELVINIAReturn.Continue)
+                // Next (continue) moves on to the next item. Any other result is passed up
+                // unchanged once the previous entry is back in place.
+                if (ret != WELVINIAReturn.Continue && ret != WELVINIAReturn.Next)
                 {
                     shell.SetEntry(entry);
                     return ret;
@@ -1109,7 +1109,7 @@ namespace WELVINIAClass
                         // ends the loop after a Break from the body.
                         i = nvc.Count;
                         break;
-                    // Repeat skips this item. Nothing is appended to the output and the loop moves
+                    // Next (continue) skips this item. Nothing is appended to the output and the loop moves
                     // on to the next index.
                     case WELVINIAReturn.Next:
                         break;
@@ -1118,7 +1118,10 @@ namespace WELVINIAClass
                         // to the same builder in list order.
                         ret = textFormat.Run(shell, node, value);
                         if (ret != WELVINIAReturn.Continue)
+                        {
+                            shell.SetEntry(entry);
                             return ret;
+                        }
                         break;
                     default:
                         shell.SetEntry(entry);

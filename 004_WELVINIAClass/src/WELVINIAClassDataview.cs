@@ -21,7 +21,7 @@ namespace WELVINIAClass
         public WELVINIAClassDataview()
         {
             Add(new WELVINIAMethodDataviewAdd());
-            Add(new WELVINIAMethodDatarowGet());
+            Add(new WELVINIAMethodDataviewGet());
             Add(new WELVINIAClassDataviewDefault());
             Add(new WELVINIAMethodDataviewRemove());
             Add(new WELVINIAMethodDataviewSave());
@@ -29,6 +29,10 @@ namespace WELVINIAClass
             Add(new WELVINIAMethodDataviewCount());
             Add(new WELVINIAMethodDataviewGetAttribute());
             Add(new WELVINIAMethodDataviewSetAttribute());
+            Add(new WELVINIAMethodDataviewAddColumn());
+            Add(new WELVINIAMethodDataviewDropColumn());
+            Add(new WELVINIAMethodDataviewDropTable());
+            Add(new WELVINIAMethodDataviewGetByIndex());
         }
 
         private void Add(WELVINIA.XMLSIMethod method)

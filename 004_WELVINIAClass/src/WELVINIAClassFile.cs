@@ -51,6 +51,7 @@ namespace WELVINIAClass
             Add(new WELVINIAMethodFileReadText());
             Add(new WELVINIAMethodFileSaveText());
             Add(new WELVINIAMethodFileGetSafeName());
+            Add(new WELVINIAMethodFileToBase64());
         }
         /// <summary>
         /// The parent link is set before registering. Dictionary.Add throws on a duplicate Name, so

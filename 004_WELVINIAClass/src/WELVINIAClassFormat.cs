@@ -30,6 +30,7 @@ namespace WELVINIAClass
             Add(new WELVINIAMethodFormatDefault());
             Add(new WELVINIAMethodFormatGet());
             Add(new WELVINIAMethodFormatSelect());
+            Add(new WELVINIAMethodFormatToString());
         }
 
         void Add(XMLSIMethod method)

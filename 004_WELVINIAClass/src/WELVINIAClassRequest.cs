@@ -447,8 +447,17 @@ namespace WELVINIAClass
             // "*encode". The optional encoding is therefore read from position 2.
             if (!node.TryGetAttribute(shell, 1, out queryString))
             { return WELVINIAReturn.Error; }
-            // Only a NameValueCollection is accepted as form data. Any other value raises a
-            // wrong-type error pointing at argument 1.
+            // A script map becomes the form's fields. Only a NameValueCollection is accepted as
+            // form data. Any other value raises a wrong-type error pointing at argument 1.
+            if (queryString is System.Collections.Hashtable)
+            {
+                System.Collections.Specialized.NameValueCollection form = new System.Collections.Specialized.NameValueCollection();
+                foreach (System.Collections.DictionaryEntry pair in (System.Collections.Hashtable)queryString)
+                {
+                    form.Add(Convert.ToString(pair.Key), Convert.ToString(pair.Value));
+                }
+                queryString = form;
+            }
             if (!(queryString is System.Collections.Specialized.NameValueCollection))
             {
                 return shell.ThrowError(node, WELVINIAErrorType.Type, 1);

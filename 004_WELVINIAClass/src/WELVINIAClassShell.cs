@@ -64,6 +64,8 @@ namespace WELVINIAClass
             Add(new WELVINIAMethodShellGet());
             Add(new WELVINIAMethodShellSet());
             Add(new WELVINIAMethodShellWait());
+            Add(new WELVINIAMethodShellLocal());
+            Add(new WELVINIAMethodShellGetAllDataview());
         }
 
         /// <summary>

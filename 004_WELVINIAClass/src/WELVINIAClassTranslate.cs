@@ -100,7 +100,7 @@ namespace WELVINIAClass
                         {
                             break;
                         }
-                        else if (r != WELVINIAReturn.Continue)
+                        else if (r != WELVINIAReturn.Continue && r != WELVINIAReturn.Next)
                         {
                             return r;
                         }

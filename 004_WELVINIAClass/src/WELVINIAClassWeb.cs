@@ -55,6 +55,8 @@ namespace WELVINIAClass
 			Add(new WELVINIAMethodWebUserControl());
 			Add(new WELVINIAMethodWebWaterImage());
 			Add(new WELVINIAMethodWebThumbnail());
+			Add(new WELVINIAMethodWebCombine());
+			Add(new WELVINIAMethodWebConvertImage());
 		}
 
 		private void Add(XMLSIMethod method)

@@ -70,7 +70,7 @@ namespace WELVINIAClass
 			// 繰り返し
 			WELVINIAReturn ret;
 			StringBuilder builder = new StringBuilder();
-			// Continue skips the text for that element. Break stops early but keeps the text built
+			// Next (continue) skips the text for that element. Break stops early but keeps the text built
 			// so far. An empty list gives an empty string.
 			for(int i = 0; i < list.Count; i++)
 			{
@@ -87,7 +87,7 @@ namespace WELVINIAClass
 				{
 					// 書式に従って文字列化
 					ret = text.Run(shell, node, builder);
-					if(ret != WELVINIAReturn.Continue) { return ret; }
+					if(ret != WELVINIAReturn.Continue) { shell.SetEntry(entry); return ret; }
 				}
 				else { shell.SetEntry(entry); return ret; }
 			}

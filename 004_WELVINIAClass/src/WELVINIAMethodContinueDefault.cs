@@ -27,8 +27,8 @@ namespace WELVINIAClass
 
 		public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
 		{
-			// This returns the Default signal, not a value. The list format loop reacts to it by
-			// skipping the current control without writing any text.
+			// This returns the Next signal, not a value. The loops react to it by moving on to
+			// their next item without writing any text.
 			return WELVINIAReturn.Next;
 		}
 	}

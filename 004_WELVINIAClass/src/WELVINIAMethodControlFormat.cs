@@ -54,8 +54,8 @@ namespace WELVINIAClass
 				r = WELVINIAScript.Run(shell, node);
 				switch (r)
 				{
-					// Return ends the loop without formatting this control.
-					case WELVINIAReturn.Return: stop = true; break;
+					// Break ends the loop without formatting this control.
+					case WELVINIAReturn.Break: stop = true; break;
 					// Inside a switch, continue moves to the next control and skips the format
 					// step.
 					case WELVINIAReturn.Next: continue;

@@ -352,7 +352,7 @@ namespace WELVINIAClass {
 				// status is passed up after the entry is restored.
 				if (rt == WELVINIAReturn.Break) {
 					break;
-				}else if (rt != WELVINIAReturn.Continue) {
+				}else if (rt != WELVINIAReturn.Continue && rt != WELVINIAReturn.Next) {
 					shell.SetEntry(et);
 					return rt;
 				}

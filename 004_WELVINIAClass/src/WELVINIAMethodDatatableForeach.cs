@@ -41,7 +41,7 @@ namespace WELVINIAClass
 				// Break ends the loop with Success. Any other non-Success result restores the
 				// entry and is passed up.
 				if (iter == WELVINIAReturn.Break) { break; }
-				if (iter != WELVINIAReturn.Continue)
+				if (iter != WELVINIAReturn.Continue && iter != WELVINIAReturn.Next)
 				{
 					shell.SetEntry(entry);
 					return iter;

@@ -15,9 +15,9 @@ namespace WELVINIAClass
         /// </summary>
         public XMLSIClass Parent { get { return this._Parent; } set { this._Parent = value; } }
         /// <summary>
-        /// 回傳實際型態，若無則為 WELVINIAScript.Null
+        /// 回傳實際型態: datetime
         /// </summary>
-        public XMLSIClass Return { get { return WELVINIAScript.Null; } }
+        public XMLSIClass Return { get { return this._Parent; } }
         public string Name
         {
             get

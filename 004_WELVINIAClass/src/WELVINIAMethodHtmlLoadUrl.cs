@@ -64,7 +64,7 @@ namespace WELVINIAClass
             }
             // No try/catch surrounds this call, so load failures are not turned into script errors
             // here as they are in loadHtml.
-            document.Load(url);
+            document = new HtmlWeb().Load(url);
             node.SetReturnValue(shell, document.DocumentNode);
             return WELVINIAReturn.Continue;
         }

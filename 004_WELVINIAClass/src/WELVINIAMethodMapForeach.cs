@@ -57,12 +57,12 @@ namespace WELVINIAClass
 
                 ret = WELVINIAScript.Run(shell, node);
 
-                // BREAK ends the loop as a normal completion. Any other non-NORMAL result,
-                // including CONTINUE, stops the loop and is passed up.
+                // Break ends the loop as a normal completion, Next moves on to the next entry. Any
+                // other result stops the loop and is passed up.
                 if (ret == WELVINIAReturn.Break)
                     break;
 
-                if (ret != WELVINIAReturn.Continue)
+                if (ret != WELVINIAReturn.Continue && ret != WELVINIAReturn.Next)
                 {
                     shell.SetEntry(prve);
                     return ret;

@@ -70,8 +70,8 @@ namespace WELVINIAClass
                 if (ret == WELVINIAReturn.Break)
                     break;
 
-                // CONTINUE skips the template for this entry only, which lets the body filter
-                // entries out. BREAK stops the loop but keeps the text written so far.
+                // Next (continue) skips the template for this entry only, which lets the body filter
+                // entries out. Break stops the loop but keeps the text written so far.
                 if (ret == WELVINIAReturn.Next)
                     continue;
 
@@ -84,7 +84,10 @@ namespace WELVINIAClass
                 // The template runs after the body with the same entry provider, so it reads the
                 // same key and value.
                 if ((ret = format.Run(shell, node, output)) != WELVINIAReturn.Continue)
+                {
+                    shell.SetEntry(prve);
                     return ret;
+                }
             }
 
             shell.SetEntry(prve);

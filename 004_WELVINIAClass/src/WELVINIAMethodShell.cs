@@ -622,7 +622,7 @@ namespace WELVINIAClass
         {
             get
             {
-                return new string[] { "key" };
+                return new string[] { "key", "value" };
             }
         }
         #endregion
@@ -639,8 +639,7 @@ namespace WELVINIAClass
             if (!node.TryGetAttribute(shell, 0, out key))
             { return WELVINIAReturn.Error; }
             Object value;
-            // The value is read from attribute 0, the same as the key.
-            if (!node.TryGetAttribute(shell, 0, out value))
+            if (!node.TryGetAttribute(shell, 1, out value))
             { return WELVINIAReturn.Error; }
             shell.Environ.Location.Data[key] = value;
 

@@ -67,7 +67,7 @@ namespace WELVINIAClass
             // mode.
             node.SetReturnValue(shell, shell.Environ.Location.Mode.ToString());
 
-            if (node.ContainsAttribute(1))
+            if (node.ContainsAttribute(0))
             {
                 string val;
 

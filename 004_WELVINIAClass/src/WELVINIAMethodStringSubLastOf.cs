@@ -27,7 +27,7 @@ namespace WELVINIAClass {
 
             int op = str.LastIndexOf(val);
             if(op >= 0)
-                node.SetReturnValue(shell, str.Substring(op + 1));
+                node.SetReturnValue(shell, str.Substring(op + val.Length));
             else if(node.ContainsAttribute(1)) {
                 string str2;
                 if(!node.TryGetAttribute(shell, 1, out str2))

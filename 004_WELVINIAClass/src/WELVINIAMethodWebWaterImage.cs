@@ -59,16 +59,16 @@ namespace WELVINIAClass
 
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
         {
+            string type;
+            if (!node.TryGetAttribute(shell, 0, out type))
+                return WELVINIAReturn.Error;
+
             string src;
-            if (!node.TryGetAttribute(shell, 0, out src))
+            if (!node.TryGetAttribute(shell, 1, out src))
                 return WELVINIAReturn.Error;
 
             string target;
-            if (!node.TryGetAttribute(shell, 1, out target))
-                return WELVINIAReturn.Error;
-
-            string type;
-            if (!node.TryGetAttribute(shell, 2, out type))
+            if (!node.TryGetAttribute(shell, 2, out target))
                 return WELVINIAReturn.Error;
 
             string text;
@@ -80,13 +80,6 @@ namespace WELVINIAClass
             if (node.ContainsAttribute(4))
             {
                 if (!node.TryGetAttribute(shell, 4, out alpha))
-                    return WELVINIAReturn.Error;
-            }
-
-            int quality = 100;
-            if (node.ContainsAttribute(5))
-            {
-                if (!node.TryGetAttribute(shell, 5, out quality))
                     return WELVINIAReturn.Error;
             }
 

@@ -30,6 +30,7 @@ namespace WELVINIAClass
         switch (type)
         {
           case WELVINIAReturn.Continue: continue;
+          case WELVINIAReturn.Next: continue;
           // This break only leaves the switch; the break after the switch then ends the loop.
           case WELVINIAReturn.Break: break;
           // Error and any other result stop the loop and are passed up to the caller.

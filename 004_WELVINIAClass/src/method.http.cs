@@ -132,8 +132,8 @@ namespace WELVINIAClass
 			}
 			// Create Map
 			String key;
-			// With attributes, each attribute names one key. Without any, every key of the current
-			// request form is used. Keys absent from "$post" map to null, and a duplicate key
+			// With attributes, each attribute names one key. Without any, every key of "$post" is
+			// used. Keys absent from "$post" map to null, and a duplicate key
 			// keeps a single entry.
 			Hashtable map = new Hashtable();
 			// If has Attributes
@@ -151,11 +151,9 @@ namespace WELVINIAClass
 			else
 			{
 				// Get All Post Keys
-				for (int i = 0; i < HttpContext.Current.Request.Form.Count; i++)
+				for (int i = 0; i < post.Count; i++)
 				{
-					// Keys are enumerated from HttpContext.Current, while the values still come
-					// from "$post".
-					key = HttpContext.Current.Request.Form.GetKey(i);
+					key = post.GetKey(i);
 					// Get Map Value
 					map[key] = post.Get(key);
 				}
@@ -218,9 +216,9 @@ namespace WELVINIAClass
 			else
 			{
 				// Get All Query Keys
-				for (int i = 0; i < HttpContext.Current.Request.QueryString.Count; i++)
+				for (int i = 0; i < get.Count; i++)
 				{
-					key = HttpContext.Current.Request.QueryString.GetKey(i);
+					key = get.GetKey(i);
 					// Get Map Value
 					map[key] = get[key];
 				}

@@ -316,7 +316,7 @@ namespace WELVINIAControls
             int PREV = page - 1 < 1 ? 1 : page - 1; // prev page
 
             string vlink; // output link 
-            NameValueCollection req = HttpContext.Current.Request.QueryString; // parameters
+            NameValueCollection req = shell.Environ.Location.Data["$get"] as NameValueCollection ?? new NameValueCollection(); // parameters
 
             // get controller file
 

@@ -177,6 +177,7 @@ namespace Welneza
             WELVINIAScript.Add(new WELVINIAClassFtp());
             WELVINIAScript.Add(new WELVINIAClassTranslate());
             WELVINIAScript.Add(new WELVINIAClassHtml());
+            WELVINIAScript.Add(new WELVINIAClassCollector());
         }
 
         private static void RegisterControl()
