@@ -470,6 +470,10 @@ namespace WELVINIAClass
                 pLast += 1;
             }
 
+            if (pIndex < pEnd)
+            {
+                row.Add(new string(pIndex, 0, Convert.ToInt32(pEnd - pIndex)));
+            }
             this.RowAll.Add(row.ToArray());
             return pEnd;
         }
