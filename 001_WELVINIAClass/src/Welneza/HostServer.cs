@@ -35,6 +35,10 @@ namespace Welneza
 
         public static void Execute(ResponseData responseData)
         {
+            if (responseData.Asynchronous)
+            {
+                CurrentThreads++;
+            }
             Thread thread = new Thread(new ParameterizedThreadStart(DoWork));
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start(responseData);
@@ -80,9 +84,13 @@ namespace Welneza
 
             Program.MainWindow.BeginInvoke(new MainForm.CallOutput(Program.MainWindow.SetStatusText), new object[] { responseData.URL.Url });
 
-            Uri uri = new Uri(responseData.URL.Url);
+            Uri uri;
 
-            if (uri.Scheme == "about" && uri.AbsolutePath!="blank")
+            if (!Uri.TryCreate(responseData.URL.Url, UriKind.Absolute, out uri))
+            {
+                Program.MainWindow.BeginInvoke(new MainForm.CallOutput(Program.MainWindow.Output), new object[] { responseData.URL.Url });
+            }
+            else if (uri.Scheme == "about" && uri.AbsolutePath!="blank")
             {
                 //动态URL
                 NameValueCollection getParams = WELVINIAHelper.GetQueryString(uri.Query, true);
@@ -127,7 +135,8 @@ namespace Welneza
 
                 if (responseData.Script)
                 {
-                    Program.MainWindow.BeginInvoke(new ApplicationWindow.CallRequest(responseData.Window.Request), new object[] { environ.Write() });
+                    if (responseData.Window != null)
+                        Program.MainWindow.BeginInvoke(new ApplicationWindow.CallRequest(responseData.Window.Request), new object[] { environ.Write() });
                     
                     if (environ.Error != null)
                     {
@@ -177,7 +186,7 @@ namespace Welneza
             else
             {
                 //静态URL
-                if (responseData.Window.Mode > 0)
+                if (responseData.Window != null && responseData.Window.Mode > 0)
                 {
                     Program.MainWindow.BeginInvoke(new ApplicationWindow.CallNavigate(responseData.Window.Navigate), new object[1] { responseData.URL });
                 }

@@ -599,7 +599,7 @@ namespace Welneza
             }
             // "about:blank" and "_blank" targets get a tick value so they never match a named
             // window.
-            if (urlData.Target == "about:blank")
+            if (urlData.Target == null || urlData.Target == "about:blank")
             {
                 urlData.Target = DateTime.Now.Ticks.ToString();
             }
@@ -1144,7 +1144,7 @@ namespace Welneza
             DirectoryInfo appRoot = new DirectoryInfo(new Uri(AppDomain.CurrentDomain.BaseDirectory + "application").LocalPath);
             foreach (DirectoryInfo appDir in appRoot.GetDirectories())
             {
-                string dataFile = appDir.FullName + "\\data\\global.data" + WELVINIAGlobal.Extension;
+                string dataFile = Path.Combine(appDir.FullName, "data", "global.data" + WELVINIAGlobal.Extension);
                 if (File.Exists(dataFile))
                 {
                     try
@@ -1183,7 +1183,7 @@ namespace Welneza
                                 // The index is taken before Add, so it is the position the new
                                 // image receives.
                                 urlData.ImageIndex = this.imageListTools.Images.Count;
-                                this.imageListTools.Images.Add(new Bitmap(appDir.FullName + "\\" + icon));
+                                this.imageListTools.Images.Add(new Bitmap(Path.Combine(appDir.FullName, icon)));
                                 menu.Image = this.imageListTools.Images[urlData.ImageIndex];
                             }
                             catch
@@ -1207,7 +1207,7 @@ namespace Welneza
 
         private void toolStripMenuAppsOpen_Click(object sender, EventArgs e)
         {
-            Process.Start("explorer.exe", new Uri(AppDomain.CurrentDomain.BaseDirectory + "application").LocalPath);
+            Process.Start(new Uri(AppDomain.CurrentDomain.BaseDirectory + "application").LocalPath);
         }
 
 
@@ -1821,7 +1821,7 @@ namespace Welneza
             {
                 // Each app folder is zipped to application\<folder>.zip, replacing any older zip.
                 // The zips sit beside the folders, and LoadApps scans only folders.
-                string app = hm.FullName + "\\" + adf.Name + ".zip";
+                string app = Path.Combine(hm.FullName, adf.Name + ".zip");
                 if (File.Exists(app))
                 {
                     File.Delete(app);
@@ -1859,7 +1859,7 @@ namespace Welneza
             {
                 // The app folder is named after the zip file, so "crm.zip" installs to
                 // application\crm. An existing folder needs Yes before extraction continues.
-                string app = AppDomain.CurrentDomain.BaseDirectory + "application\\" + Path.GetFileNameWithoutExtension(ofile.FileName);
+                string app = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "application", Path.GetFileNameWithoutExtension(ofile.FileName));
                 if (Directory.Exists(app))
                 {
                     DialogResult info = MessageBox.Show("当前应用已存在，是否继续？", "提示信息", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);

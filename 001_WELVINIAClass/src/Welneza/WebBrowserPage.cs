@@ -66,6 +66,24 @@ namespace Welneza
             LoadWebBrowser();
         }
         /// <summary>
+        /// Creates the browser and wires the events that the handlers below are written for.
+        /// </summary>
+        private void LoadWebBrowser()
+        {
+            webBrowser1 = new WebBrowser();
+            webBrowser1.Dock = DockStyle.Fill;
+            webBrowser1.ScriptErrorsSuppressed = !Program.ShowScriptError;
+            webBrowser1.ObjectForScripting = SE;
+            webBrowser1.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(webBrowser1_DocumentCompleted);
+            webBrowser1.StatusTextChanged += new EventHandler(webBrowser1_StatusTextChanged);
+            webBrowser1.ProgressChanged += new WebBrowserProgressChangedEventHandler(webBrowser1_ProgressChanged);
+            this.Controls.Add(webBrowser1);
+            SHDocVw.WebBrowser browser = (SHDocVw.WebBrowser)webBrowser1.ActiveXInstance;
+            browser.BeforeNavigate2 += new DWebBrowserEvents2_BeforeNavigate2EventHandler(webBrowser1_BeforeNavigate2);
+            browser.TitleChange += new DWebBrowserEvents2_TitleChangeEventHandler(webBrowser1_TitleChange);
+            ((WebBrowser_V1)webBrowser1.ActiveXInstance).NewWindow += new DWebBrowserEvents_NewWindowEventHandler(Web_V1_NewWindow);
+        }
+        /// <summary>
         /// 关闭浏览器
         /// </summary>
         public void CloseBrowser()
@@ -560,10 +578,10 @@ namespace Welneza
                     {
                         // Scrolls down px pixels at a time until the scroll height measured before
                         // the loop is reached. DoEvents lets the page render and load between
-                        // steps.
+                        // steps. A step of 0 or less scrolls nothing.
                         int height = webBrowser1.Document.Body.ScrollRectangle.Height;
 
-                        for (int height2 = px; height2 < height; height2 += px)
+                        for (int height2 = px; px > 0 && height2 < height; height2 += px)
                         {
                             Application.DoEvents();
                             webBrowser1.Document.Window.ScrollTo(0, height2);
