@@ -313,8 +313,8 @@ namespace WELVINIADatabase
 			WELVINIADbProvider connString = GetAtFromFile(fullPath, conectionName);
 			if(connString != null)
 			{
-				// Only MSSql and OleDb providers are built; any other type, including the default
-				// for an unknown providerName, returns null.
+				// Only MSSql, OleDb and SQLite providers are built; any other type, including the
+				// default for an unknown providerName, returns null.
 				switch (connString.DbType)
 				{
 					case WELVINIADbType.MSSql:
@@ -327,6 +327,11 @@ namespace WELVINIADatabase
 						oTemp.Connect = connString.ConnectionStrings;
 						oTemp.ConnectName = conectionName;
 						return oTemp;
+					case WELVINIADbType.SQLite:
+						WELVINIASQLite lTemp = new WELVINIASQLite();
+						lTemp.Connect = connString.ConnectionStrings;
+						lTemp.ConnectName = conectionName;
+						return lTemp;
 
 				}
 			}
@@ -358,6 +363,12 @@ namespace WELVINIADatabase
 						oTemp.Connect = connString.ConnectionStrings;
 						oTemp.ConnectName = conectionName;
 						return oTemp;
+
+					case WELVINIADbType.SQLite:
+						WELVINIASQLite lTemp = new WELVINIASQLite();
+						lTemp.Connect = connString.ConnectionStrings;
+						lTemp.ConnectName = conectionName;
+						return lTemp;
 						
 				}
 			}
@@ -425,6 +436,9 @@ namespace WELVINIADatabase
 				case "OleDb":
 					_connectionType = WELVINIADbType.OleDb;
 					break;				
+				case "SQLite":
+					_connectionType = WELVINIADbType.SQLite;
+					break;
 
 			}
 		}

@@ -79,8 +79,8 @@ namespace WELVINIADatabase
 	}
 
 	/// <summary>
-	/// Create builds helpers only for MSSql and OleDb; SQL is the default value, and providerName
-	/// strings map only to those two.
+	/// Create builds helpers only for MSSql, OleDb and SQLite; SQL is the default value, and
+	/// providerName strings map only to those three.
 	/// </summary>
 	public enum WELVINIADbType
 	{
@@ -107,6 +107,14 @@ namespace WELVINIADatabase
 		/// <summary>
 		/// DB2数据库接口
 		/// </summary>
-		DB2
+		DB2,
+		/// <summary>
+		/// Access (Jet) 数据库接口
+		/// </summary>
+		Access,
+		/// <summary>
+		/// SQLite数据库接口
+		/// </summary>
+		SQLite
 	}
 }

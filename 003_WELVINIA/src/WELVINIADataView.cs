@@ -240,13 +240,13 @@ namespace WELVINIA
 					// An identity size is given as the seed argument, e.g. Size 100 gives
 					// IDENTITY(100) on SQL Server; otherwise (1,1) is used.
 					if (db.DbType == WELVINIADbType.SQLite) {
-						cmd.AppendFormat (" [{0}] {1}({2}) primary key", field.Name, "autoincrement", field.Size);
+						cmd.AppendFormat (" [{0}] integer primary key {1}", field.Name, "autoincrement");
 					} else {
 						cmd.AppendFormat (" [{0}]  integer not null {1}({2}) primary key", field.Name, "IDENTITY", field.Size);
 					}
 				} else {
 					if (db.DbType == WELVINIADbType.SQLite) {
-						cmd.AppendFormat (" [{0}] {1}(1,1) primary key", field.Name, "autoincrement");
+						cmd.AppendFormat (" [{0}] integer primary key {1}", field.Name, "autoincrement");
 					} else {
 						cmd.AppendFormat (" [{0}] integer not null {1}(1,1) primary key", field.Name, "IDENTITY");
 					}
@@ -280,10 +280,10 @@ namespace WELVINIA
 					cmd.AppendFormat (" [{0}] {1}", field.Name, field.DataType);
 				} else {
 					if (db.DbType == WELVINIADbType.SQLite) {
-						cmd.AppendFormat (" [{0}] {1} default {2}", field.Name, field.DataType, field.Default);
+						cmd.AppendFormat (" [{0}] {1} default {2}", field.Name, field.DataType, field.Default == "now()" ? "(datetime('now','localtime'))" : field.Default);
 					} else {
-						// The "now()" default is written as getdate() on SQL Server; on SQLite
-						// every default is passed through unchanged.
+						// The "now()" default is written as getdate() on SQL Server and as
+						// datetime('now','localtime') on SQLite; other SQLite defaults pass unchanged.
 						if (field.Default == "now()") {
 							cmd.AppendFormat (" [{0}] {1} default {2}", field.Name, field.DataType, "getdate()");
 						} else {
@@ -307,8 +307,7 @@ namespace WELVINIA
 			// be dropped.
 			if ((field.Extend & WELVINIAFieldExtend.Index) == WELVINIAFieldExtend.Index) {
 				if (db.DbType == WELVINIADbType.SQLite) {
-					db.ExecuteNonQuery ("drop index IDX_" + app.ConvertName (Name) + "_" + field.Name + " on " +
-					app.ConvertName (Name));
+					db.ExecuteNonQuery ("drop index IDX_" + app.ConvertName (Name) + "_" + field.Name);
 				} else {
 					db.ExecuteNonQuery ("drop index " + app.ConvertName (Name) + ".IDX_" + app.ConvertName (Name) + "_" + field.Name);
 				}
@@ -357,13 +356,13 @@ namespace WELVINIA
 				case "identity":
 					if (field.Size > 0) {
 						if (db.DbType == WELVINIADbType.SQLite) {
-							cmd.AppendFormat (" [{0}] {1}({2}) primary key,", field.Name, "autoincrement", field.Size);
+							cmd.AppendFormat (" [{0}] integer primary key {1},", field.Name, "autoincrement");
 						} else {
 							cmd.AppendFormat (" [{0}] integer not null {1}({2}) primary key,", field.Name, "IDENTITY", field.Size);
 						}
 					} else {
 						if (db.DbType == WELVINIADbType.SQLite) {
-							cmd.AppendFormat (" [{0}] {1}(1,1) primary key ,", field.Name, "autoincrement");
+							cmd.AppendFormat (" [{0}] integer primary key {1},", field.Name, "autoincrement");
 						} else {
 							cmd.AppendFormat (" [{0}] integer not null {1}(1,1) primary key ,", field.Name, "IDENTITY");
 						}
@@ -395,7 +394,7 @@ namespace WELVINIA
 						cmd.AppendFormat (" [{0}] {1},", field.Name, field.DataType);
 					} else {
 						if (db.DbType == WELVINIADbType.SQLite) {
-							cmd.AppendFormat (" [{0}]  {1} default {2},", field.Name, field.DataType, field.Default);
+							cmd.AppendFormat (" [{0}]  {1} default {2},", field.Name, field.DataType, field.Default == "now()" ? "(datetime('now','localtime'))" : field.Default);
 						} else {
 							if (field.Default == "now()") {
 								cmd.AppendFormat (" [{0}] {1} default {2},", field.Name, field.DataType, "getdate()");

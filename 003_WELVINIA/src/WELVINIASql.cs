@@ -91,7 +91,7 @@ namespace WELVINIA
 
         public static string Pager(WELVINIADbType dbType, string table, string columns, string condition, string order, int totleNumber, int pageSize, int startIndex)
         {
-            if (dbType == WELVINIADbType.MySql)
+            if (dbType == WELVINIADbType.MySql || dbType == WELVINIADbType.SQLite)
             {
                 string sql = "select " + columns + " FROM " + table;
                 if (condition != "")
@@ -160,7 +160,7 @@ namespace WELVINIA
         public static string Select(WELVINIADbType dbType, string table, string columns, string condition, string order, string top)
         {
             string sql = "select ";
-            if (dbType != WELVINIADbType.MySql)
+            if (dbType != WELVINIADbType.MySql && dbType != WELVINIADbType.SQLite)
             {
                 if (top != "" && top != "")
                 {
@@ -176,7 +176,7 @@ namespace WELVINIA
             {
                 sql += " ORDER BY " + order;
             }
-            if (dbType == WELVINIADbType.MySql)
+            if (dbType == WELVINIADbType.MySql || dbType == WELVINIADbType.SQLite)
             {
                 if (top != "")
                 {

@@ -643,7 +643,7 @@ namespace WELVINIAClass
             if (r != WELVINIAReturn.Ok)
                 return r;
 
-            // The count must run before the page, because CreatePage takes it as an argument. It
+            // The count must run before the page, because Pager takes it as an argument. It
             // is stored in countVar before the page query runs, so the variable holds the total
             // even if the page query then fails.
             int count = Convert.ToInt32(method.Db.ExecuteScalar(WELVINIASql.CreateCount(table, where)));
@@ -652,7 +652,7 @@ namespace WELVINIAClass
             try
             {
                 // Only Tables[0] of the returned DataSet is handed to the script.
-                node.SetReturnValue(shell, method.Db.DataSet(WELVINIASql.CreatePage(table, columns, where, order, count, size, page)).Tables[0]);
+                node.SetReturnValue(shell, method.Db.DataSet(WELVINIASql.Pager(method.Db.DbType, table, columns, where, order, count, size, page)).Tables[0]);
             }
             catch (Exception e)
             {

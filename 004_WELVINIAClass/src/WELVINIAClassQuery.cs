@@ -305,7 +305,7 @@ namespace WELVINIAClass
             {
                 // The total count, page size and page number all go to the page builder; only the
                 // first table of the result is returned.
-                node.SetReturnValue(shell, db.Db.DataSet(WELVINIASql.CreatePage(sql_temp, columns, where, order, count, size, page)).Tables[0]);
+                node.SetReturnValue(shell, db.Db.DataSet(WELVINIASql.Pager(db.Db.DbType, sql_temp, columns, where, order, count, size, page)).Tables[0]);
             }
             catch (System.Exception ex)
             {
