@@ -29,7 +29,7 @@ namespace WELVINIAClass
         {
             get
             {
-                return WELVINIAClassType.Object;
+                return WELVINIAClassType.Method;
             }
         }
         public Dictionary<string, XMLSIMethod> Methods

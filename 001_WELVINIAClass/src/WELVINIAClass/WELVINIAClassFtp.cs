@@ -24,7 +24,7 @@ namespace WELVINIAClass
         {
             get
             {
-                return WELVINIAClassType.Sealed;
+                return WELVINIAClassType.Method;
             }
         }
         /// <summary>

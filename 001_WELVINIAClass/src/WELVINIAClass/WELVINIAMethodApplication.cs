@@ -67,7 +67,7 @@ namespace WELVINIAClass
             Process pro = new Process();
             pro.StartInfo.FileName = url;
             pro.Start();
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
 
         #endregion
@@ -127,7 +127,7 @@ namespace WELVINIAClass
             // call blocks until it returns.
             FtpManager th = new FtpManager(Welneza.Program.MainWindow.SiteManage);
             Welneza.Program.MainWindow.Invoke(th);
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
         public delegate void FtpManager();
         #endregion

@@ -77,7 +77,7 @@ namespace WELVINIAClass
             // anything is closed.
             WELVINIAMethodBrowser browser = refer as WELVINIAMethodBrowser;
             browser.Close(ret);
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
 
         #endregion

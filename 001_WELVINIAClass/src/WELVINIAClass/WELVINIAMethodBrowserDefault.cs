@@ -92,7 +92,7 @@ namespace WELVINIAClass
             {
                 node.SetReturnValue(shell, new WELVINIAMethodBrowser());
             }
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
 
         #endregion

@@ -64,22 +64,22 @@ namespace WELVINIAClass
             object obj;
             if (!node.TryGetRef(shell, out obj))
             {
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             }
             // A call on a non-browser object raises a method error.
             if (!(obj is WELVINIAMethodBrowser))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.MethodError);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             WELVINIAMethodBrowser browser = obj as WELVINIAMethodBrowser;
 
             string name;
             // Only the name at index 0 is read. The call ends with Failed if it is missing.
             if (!node.TryGetAttribute(shell, 0, out name))
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
 
             node.SetReturnValue(shell,browser.GetValue(name));
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -81,7 +81,7 @@ namespace WELVINIAClass
             {
                 node.SetReturnValue(shell, Convert.ToInt32(browser.GetActive()));
             }
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
 
         #endregion

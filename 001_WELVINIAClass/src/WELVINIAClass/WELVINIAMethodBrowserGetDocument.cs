@@ -67,16 +67,16 @@ namespace WELVINIAClass
             // the script.
             if (!node.TryGetRef(shell, out obj))
             {
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             }
             // Non-browser targets raise a method error instead of ending with Failed.
             if (!(obj is WELVINIAMethodBrowser))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.MethodError);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             WELVINIAMethodBrowser method = obj as WELVINIAMethodBrowser;
             node.SetReturnValue(shell, method.GetDocument());
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -66,18 +66,18 @@ namespace WELVINIAClass
             // Ends with Failed when the object the call is made on cannot be resolved.
             if (!node.TryGetRef(shell, out obj))
             {
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             }
             // Any other type of target raises a method error, so getName works only on browser
             // objects.
             if (!(obj is WELVINIAMethodBrowser))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.MethodError);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             WELVINIAMethodBrowser method = obj as WELVINIAMethodBrowser;
             node.SetReturnValue(shell,method.GetName());
 
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

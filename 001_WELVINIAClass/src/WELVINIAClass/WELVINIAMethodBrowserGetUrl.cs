@@ -68,7 +68,7 @@ namespace WELVINIAClass
             // Reads Host.Url directly on the script thread, unlike the calls that go through
             // Invoke.
             node.SetReturnValue(shell, browser.GetUrl());
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
         #endregion
     }

@@ -93,7 +93,7 @@ namespace WELVINIAClass
                 }
                 node.SetReturnValue(shell, browser.InvokeScript(method, args));
             }
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
 
         #endregion

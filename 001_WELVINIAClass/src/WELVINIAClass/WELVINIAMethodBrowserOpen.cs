@@ -74,7 +74,7 @@ namespace WELVINIAClass
                 return WELVINIAReturn.Error;
             }
             browser.Open(url);
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
 
         #endregion

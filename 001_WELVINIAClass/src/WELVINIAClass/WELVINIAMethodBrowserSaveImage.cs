@@ -66,11 +66,11 @@ namespace WELVINIAClass
             object obj;
             if (!node.TryGetRef(shell, out obj))
             {
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             }
             if (!(obj is WELVINIAMethodBrowser))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.MethodError);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             WELVINIAMethodBrowser method = obj as WELVINIAMethodBrowser;
 
@@ -78,19 +78,19 @@ namespace WELVINIAClass
             // Width and height are read as int and path as string. A missing or unreadable
             // argument ends the call with Failed before SaveImage runs.
             if (!node.TryGetAttribute(shell, 0, out width))
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             int height;
             if (!node.TryGetAttribute(shell, 1, out height))
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             string path;
             if (!node.TryGetAttribute(shell, 2, out path))
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
 
             // The SaveImage result is handed to the script as an integer. For example, a true
             // result becomes 1 and a false result becomes 0.
             node.SetReturnValue(shell, Convert.ToInt32(method.SaveImage(width, height, path)));
 
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -65,23 +65,23 @@ namespace WELVINIAClass
             object obj;
             if (!node.TryGetRef(shell, out obj))
             {
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             }
             // The target is checked before the argument is read, so a wrong target reports a
             // method error even when the count is missing.
             if (!(obj is WELVINIAMethodBrowser))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.MethodError);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             int times = 0;
             // The count at index 0 is required, and without it no scrolling happens. The initial 0
             // is always overwritten by the out parameter.
             if (!node.TryGetAttribute(shell, 0, out times))
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             WELVINIAMethodBrowser method = obj as WELVINIAMethodBrowser;
             method.ScrollBottom(times);
 
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -64,28 +64,28 @@ namespace WELVINIAClass
             object obj;
             if (!node.TryGetRef(shell, out obj))
             {
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             }
             // A call on anything but a browser object raises a method error before any argument is
             // read.
             if (!(obj is WELVINIAMethodBrowser))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.MethodError);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             WELVINIAMethodBrowser browser = obj as WELVINIAMethodBrowser;
 
             string name;
             // Arguments are positional, and index 0 is the name, read as a string.
             if (!node.TryGetAttribute(shell, 0, out name))
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
 
             object value;
             // The value at index 1 is read as a plain object and passed on without conversion, so
             // its type is up to SetValue.
             if (!node.TryGetAttribute(shell, 1, out value))
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             browser.SetValue(name, value);
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

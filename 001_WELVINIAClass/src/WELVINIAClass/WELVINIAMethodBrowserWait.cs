@@ -85,7 +85,7 @@ namespace WELVINIAClass
                 }
             }
             browser.Wait(min, max);
-            return WELVINIAReturn.OK;
+            return WELVINIAReturn.Continue;
         }
         #endregion
     }

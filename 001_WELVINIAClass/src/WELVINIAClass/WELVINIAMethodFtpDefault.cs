@@ -67,23 +67,23 @@ namespace WELVINIAClass
             // one is missing, the call ends with Failed before the FtpSite is created.
             if (!node.TryGetAttribute(shell, 0, out address))
             {
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             }
             string user;
             if (!node.TryGetAttribute(shell, 1, out user))
             {
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             }
             string password;
             if (!node.TryGetAttribute(shell, 2, out password))
             {
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             }
             // The new FtpSite becomes the script value. Return names the ftp class, so upload,
             // download and delete can be called on it.
             FtpSite ftp = new FtpSite(address, user, password, true);
             node.SetReturnValue(shell,ftp);
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -65,15 +65,15 @@ namespace WELVINIAClass
             object obj;
             if (!node.TryGetRef(shell, out obj))
             {
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             }
             if (!(obj is FtpSite))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.MethodError);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             string remote;
             if (!node.TryGetAttribute(shell, 0, out remote))
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             FtpSite ftp = obj as FtpSite;
             // Returns 1 on success and 0 on any exception. The exception itself is dropped, and
             // Execute returns Success in both cases.
@@ -92,7 +92,7 @@ namespace WELVINIAClass
                 node.SetReturnValue(shell,0);
             }
 
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -66,20 +66,20 @@ namespace WELVINIAClass
             object obj;
             if (!node.TryGetRef(shell, out obj))
             {
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             }
             if (!(obj is FtpSite))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.MethodError);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             string local;
             // local is argument 0 and remote is argument 1. A missing one ends the call with
             // Failed before anything is fetched.
             if (!node.TryGetAttribute(shell, 0, out local))
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             string remote;
             if (!node.TryGetAttribute(shell, 1, out remote))
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             FtpSite ftp = obj as FtpSite;
             // Any exception from Download is turned into its message as the script value, and
             // success gives null. Execute still returns Success, so a failed download shows only
@@ -94,7 +94,7 @@ namespace WELVINIAClass
                 node.SetReturnValue(shell,ex.Message);
             }
 
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -65,20 +65,20 @@ namespace WELVINIAClass
             object obj;
             if (!node.TryGetRef(shell, out obj))
             {
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             }
             if (!(obj is FtpSite))
             {
-                return shell.ThrowRef(node, WELVINIAErrorType.MethodError);
+                return shell.ThrowRef(node, WELVINIAErrorType.Type);
             }
             string local;
             // local is argument 0 and remote is argument 1. Both must be present, or the call ends
             // with Failed before any transfer.
             if (!node.TryGetAttribute(shell, 0, out local))
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             string remote;
             if (!node.TryGetAttribute(shell, 1, out remote))
-                return WELVINIAReturn.Failed;
+                return WELVINIAReturn.Error;
             FtpSite ftp = obj as FtpSite;
             // Transfer errors do not stop the script. The value is null on success and the
             // exception message otherwise, and Execute reports Success either way, so scripts must
@@ -93,7 +93,7 @@ namespace WELVINIAClass
                 node.SetReturnValue(shell,ex.Message);
             }
             
-            return WELVINIAReturn.Success;
+            return WELVINIAReturn.Continue;
         }
     }
 }

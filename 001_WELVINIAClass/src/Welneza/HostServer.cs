@@ -114,7 +114,7 @@ namespace Welneza
                     postParams = new NameValueCollection();
                 }
 
-                WELVINIALocation location = new WELVINIALocation(WELVINIAMode.Relative);
+                WELVINIALocation location = new WELVINIALocation(WELVINIAMode.Standard);
                 location.PATH = "about:" + uri.AbsolutePath;
                 location.ROOT = "application/" + uri.AbsolutePath + "/";
 
