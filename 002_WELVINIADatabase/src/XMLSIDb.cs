@@ -79,8 +79,8 @@ namespace WELVINIADatabase
 	}
 
 	/// <summary>
-	/// Create builds helpers only for MSSql and OleDb; SQL is the default value, and providerName
-	/// strings map only to those two.
+	/// Create builds helpers only for MSSql, OleDb and SQLite; SQL is the default value, and
+	/// providerName strings map only to those three.
 	/// </summary>
 	public enum WELVINIADbType
 	{
