@@ -214,6 +214,36 @@ namespace WELVINIA.Tests
         }
 
         [Fact]
+        public void TheSitesMenuListsFtpXmlSitesAndOpensOnePassiveWithItsLockOwner()
+        {
+            string local;
+            string remote = server.NewFolder(out local);
+            // safe and mirror left out: the site still loads
+            File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + "ftp.xml",
+                "<x><site name=\"menu\" url=\"http://127.0.0.1/menu/\" ip=\"" + server.Address + "\" user=\"" + FtpServer.User
+                + "\" password=\"" + FtpServer.Password + "\" passive=\"1\" local=\"" + local + "\" remote=\"" + remote + "\" key=\"\" id=\"owner1\" /></x>");
+
+            FormsThread.Run(delegate
+            {
+                using (MainForm main = new MainForm())
+                {
+                    ToolStripDropDownButton sites = FormsThread.Field<ToolStripDropDownButton>(main, "toolStripButtonSite");
+                    typeof(MainForm).GetMethod("LoadSite", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(main, new object[] { sites.DropDownItems });
+                    ToolStripMenuItem site = sites.DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Text == "menu");
+                    site.DropDownItems[0].PerformClick();
+
+                    FlatTabControl tabs = FormsThread.Field<FlatTabControl>(main, "tabControlMain");
+                    FtpList list = (FtpList)tabs.SelectedTab.Tag;
+                    Assert.True(list.FM.FileSite.Passive);
+                    Assert.Equal("owner1", list.FM.FileSite.ftpId);
+                    Assert.Equal("ftp://" + server.Address + "/", list.FM.FileSite.ftpURI);
+                    Assert.Equal(remote, list.FM.RemotePath);
+                }
+            });
+        }
+
+        [Fact]
         public void ListRecordsParseInUnixAndWindowsStyle()
         {
             FileStruct f;
