@@ -244,6 +244,34 @@ namespace WELVINIA.Tests
         }
 
         [Fact]
+        public void OpenCurrentSiteOpensTheAddressFolderWithTheDecryptedRemotePath()
+        {
+            string local;
+            string remote = server.NewFolder(out local);
+            Directory.CreateDirectory(local + "sub");
+            string key = "k3y4site";
+            Func<string, string> enc = v => WELVINIA.WELVINIASecurity.EncryptDES(v, key);
+            File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + "ftp.xml",
+                "<x><site name=\"crypt\" url=\"http://127.0.0.1/crypt/\" ip=\"" + enc(server.Address) + "\" user=\"" + enc(FtpServer.User)
+                + "\" password=\"" + enc(FtpServer.Password) + "\" passive=\"1\" safe=\"0\" mirror=\"0\" local=\"" + local + "\" remote=\"" + enc(remote)
+                + "\" key=\"" + key + "\" id=\"u1\" /></x>");
+
+            FormsThread.Run(delegate
+            {
+                using (MainForm main = new MainForm())
+                {
+                    FormsThread.Field<ToolStripComboBox>(main, "toolStripComboBoxAddress").Text = "http://127.0.0.1/crypt/sub/a.htm";
+                    FormsThread.Click(main, "MenuItemOpenFtp_Click");
+
+                    FtpList list = (FtpList)FormsThread.Field<FlatTabControl>(main, "tabControlMain").SelectedTab.Tag;
+                    Assert.Equal("ftp://" + server.Address + "/", list.FM.FileSite.ftpURI);
+                    Assert.Equal(remote + "sub/", list.FM.RemotePath);
+                    Assert.Equal(local + "sub/", list.FM.LocalPath);
+                }
+            });
+        }
+
+        [Fact]
         public void ListRecordsParseInUnixAndWindowsStyle()
         {
             FileStruct f;

@@ -1,5 +1,6 @@
 # FTP test peer for the Welneza FTP tests: pyftpdlib (Debian's python3-pyftpdlib) on 127.0.0.1.
-# Usage: /usr/bin/python3 ftpserver.py <root dir> <user> <password>; prints the port it listens on.
+# Usage: /usr/bin/python3 ftpserver.py <root dir> <user> <password> [port]; prints the port it listens on
+# (a free one when no port is given).
 # Mono's FtpWebRequest sends SIZE before TYPE I, so SIZE is answered in ASCII mode too.
 import sys
 from pyftpdlib.authorizers import DummyAuthorizer
@@ -19,7 +20,6 @@ class Handler(FTPHandler):
 authorizer = DummyAuthorizer()
 authorizer.add_user(sys.argv[2], sys.argv[3], sys.argv[1], perm='elradfmwMT')
 Handler.authorizer = authorizer
-Handler.passive_ports = None
-server = FTPServer(('127.0.0.1', 0), Handler)
+server = FTPServer(('127.0.0.1', int(sys.argv[4]) if len(sys.argv) > 4 else 0), Handler)
 print(server.socket.getsockname()[1], flush=True)
 server.serve_forever()

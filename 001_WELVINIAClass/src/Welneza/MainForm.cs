@@ -2039,7 +2039,7 @@ namespace Welneza
                     return;
                 }
                 string path = urlAddress.Substring(args["url"].ToString().Length);
-                string relative = path.Replace("/", "\\");
+                string relative = path.Replace('/', Path.DirectorySeparatorChar);
                 if (!StaysInFolder(args["local"].ToString(), relative))
                 {
                     MessageBox.Show("站点或文件不存在，请正确设置FTP站点或确认文件是否存在！");
@@ -2131,8 +2131,8 @@ namespace Welneza
         {
             try
             {
-                string root = Path.GetFullPath(folder == "" ? "." : folder).TrimEnd('\\') + "\\";
-                string full = Path.GetFullPath(root + relative.TrimStart('\\'));
+                string root = Path.GetFullPath(folder == "" ? "." : folder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                string full = Path.GetFullPath(root + relative.TrimStart(Path.DirectorySeparatorChar));
                 return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
             }
             catch
@@ -2496,12 +2496,12 @@ namespace Welneza
                     path = path.Substring(0, Index + 1);
                 else
                     path = "";
-                if (!StaysInFolder(site["local"].ToString(), path.Replace("/", "\\")))
+                if (!StaysInFolder(site["local"].ToString(), path.Replace('/', Path.DirectorySeparatorChar)))
                 {
                     MessageBox.Show("站点或文件不存在，请正确设置FTP站点或确认文件是否存在！");
                     return;
                 }
-                site["openLocal"] = site["local"].ToString() + path.Replace("/", "\\");
+                site["openLocal"] = site["local"].ToString() + path.Replace('/', Path.DirectorySeparatorChar);
                 site["openRemote"] = SiteRemote(site) + path;
                 string name = site["name"].ToString();
                 // An FtpList tab whose text equals the site name is reused and pointed at the
