@@ -244,6 +244,34 @@ namespace WELVINIA.Tests
         }
 
         [Fact]
+        public void TheSiteManagerWritesASiteToFtpXmlThatTheSitesMenuThenLists()
+        {
+            File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + "ftp.xml", "<x></x>");
+            FormsThread.Run(delegate
+            {
+                Hashtable site = Site("/tmp/", "/", "u9");
+                site["name"] = "managed";
+                using (FtpOption option = new FtpOption())
+                {
+                    option.SetSite(site);
+                    FormsThread.Click(option, "buttonOK_Click");
+                    Assert.Equal(DialogResult.OK, option.DialogResult);
+                    Assert.Equal("1", option.SiteArgs["pass"]);
+                }
+                using (MainForm main = new MainForm())
+                {
+                    ToolStripDropDownButton sites = FormsThread.Field<ToolStripDropDownButton>(main, "toolStripButtonSite");
+                    typeof(MainForm).GetMethod("LoadSite", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(main, new object[] { sites.DropDownItems });
+                    Hashtable loaded = (Hashtable)sites.DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Text == "managed").DropDownItems[0].Tag;
+                    Assert.Equal("1", loaded["pass"]);
+                    Assert.Equal("u9", loaded["id"]);
+                    Assert.Equal(server.Address, loaded["ip"]);
+                }
+            });
+        }
+
+        [Fact]
         public void OpenCurrentSiteOpensTheAddressFolderWithTheDecryptedRemotePath()
         {
             string local;
