@@ -101,9 +101,19 @@ namespace Welneza
             Process[] processes = Process.GetProcesses(".");
             for (int i = 0; i < processes.Length; i++)
             {
+                // A process that ends while the list is read has no name any more and is skipped.
+                string name;
+                try
+                {
+                    name = processes[i].ProcessName;
+                }
+                catch (InvalidOperationException)
+                {
+                    continue;
+                }
                 // The name match ignores case, and the first match wins even if its
                 // MainWindowHandle is zero.
-                if (string.Equals(processName, processes[i].ProcessName, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(processName, name, StringComparison.OrdinalIgnoreCase))
                 {
                     return processes[i].MainWindowHandle;
                 }
