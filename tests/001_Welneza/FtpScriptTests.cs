@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
-using System.Reflection;
 using WELVINIA;
 using WELVINIAClass;
 using Xunit;
@@ -10,25 +9,17 @@ using Xunit;
 namespace WELVINIA.Tests
 {
     /// <summary>
-    /// The script class ftp (registered by Welneza's Program.RegisterClass) against the test server.
+    /// Issue 9: the script class ftp against the test server.
     /// </summary>
-    [Collection("ftp")]
-    public class FtpScriptTests
+    [Collection("Welneza")]
+    public class FtpScriptTests : IClassFixture<FtpServer>
     {
         private readonly FtpServer server;
 
-        public FtpScriptTests(FtpServer server)
+        // The running program (WelnezaUi) has registered the classes through Program.Init.
+        public FtpScriptTests(WelnezaUi ui, FtpServer server)
         {
             this.server = server;
-            // Welneza's own registration, unless another test has put the 004 classes there already
-            lock (WELVINIAScript.ClassFactory)
-            {
-                if (WELVINIAScript.GetClass("system") == null)
-                    typeof(Welneza.MainForm).Assembly.GetType("Welneza.Program")
-                        .GetMethod("RegisterClass", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-                else if (WELVINIAScript.GetClass("ftp") == null)
-                    WELVINIAScript.Add(new WELVINIAClassFtp());
-            }
         }
 
         /// <summary>

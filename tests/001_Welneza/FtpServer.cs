@@ -1,11 +1,6 @@
 using System;
-using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
-using System.Threading;
-using System.Windows.Forms;
-using Xunit;
 
 namespace WELVINIA.Tests
 {
@@ -60,92 +55,6 @@ namespace WELVINIA.Tests
             }
             process.WaitForExit();
             Directory.Delete(Root, true);
-        }
-    }
-
-    [CollectionDefinition("ftp")]
-    public class FtpCollection : ICollectionFixture<FtpServer>
-    {
-    }
-
-    /// <summary>
-    /// Runs forms scenarios one after another on one thread of their own (Mono's forms keep to the
-    /// thread that made the first form), where the first form installs the forms synchronization
-    /// context that FtpCtrl raises its callbacks on.
-    /// </summary>
-    public static class FormsThread
-    {
-        private static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
-
-        static FormsThread()
-        {
-            Thread thread = new Thread(delegate ()
-            {
-                foreach (Action action in queue.GetConsumingEnumerable())
-                {
-                    action();
-                }
-            });
-            thread.IsBackground = true;
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-        }
-
-        public static void Run(Action action)
-        {
-            Exception error = null;
-            using (ManualResetEvent done = new ManualResetEvent(false))
-            {
-                queue.Add(delegate
-                {
-                    try
-                    {
-                        action();
-                    }
-                    catch (Exception ex)
-                    {
-                        error = ex;
-                    }
-                    done.Set();
-                });
-                done.WaitOne();
-            }
-            if (error != null)
-            {
-                throw new Exception(error.Message, error);
-            }
-        }
-
-        /// <summary>
-        /// Pumps messages until the condition holds (at most 30 s).
-        /// </summary>
-        public static bool Until(Func<bool> condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(30);
-            while (!condition())
-            {
-                if (DateTime.Now > end)
-                {
-                    return false;
-                }
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return true;
-        }
-
-        public static T Field<T>(object target, string name)
-        {
-            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-        }
-
-        /// <summary>
-        /// Invokes a form's own event handler, as its menu item does.
-        /// </summary>
-        public static void Click(object target, string handler)
-        {
-            target.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                .Invoke(target, new object[] { null, EventArgs.Empty });
         }
     }
 }

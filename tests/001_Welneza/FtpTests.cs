@@ -10,16 +10,51 @@ using Xunit;
 namespace WELVINIA.Tests
 {
     /// <summary>
-    /// FtpList and FtpTree against the pyftpdlib test server, driven through their own handlers.
+    /// Issue 9: FtpList, FtpTree and the Sites menu of the running program against the pyftpdlib
+    /// test server, driven through their own handlers on the program's UI thread.
     /// </summary>
-    [Collection("ftp")]
-    public class FtpTests
+    [Collection("Welneza")]
+    public class FtpTests : IClassFixture<FtpServer>
     {
+        private readonly WelnezaUi ui;
         private readonly FtpServer server;
 
-        public FtpTests(FtpServer server)
+        public FtpTests(WelnezaUi ui, FtpServer server)
         {
+            this.ui = ui;
             this.server = server;
+        }
+
+        /// <summary>
+        /// On the UI thread: pumps its messages (FtpCtrl's callbacks) until the condition holds.
+        /// </summary>
+        private static bool Until(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                {
+                    return false;
+                }
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return true;
+        }
+
+        private static void Click(object target, string handler)
+        {
+            WelnezaUi.Call(target, handler, null, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Opens the site as the Sites menu does (a list, or the mirror tree when mirror is 1).
+        /// </summary>
+        private T Open<T>(Hashtable site) where T : Form
+        {
+            ui.Main.OpenFtp(site);
+            return (T)(typeof(T) == typeof(FtpList) ? (Form)ui.Main.ActiveFtpList(site) : ui.Main.ActiveFtpTree(site));
         }
 
         private Hashtable Site(string local, string remote, string id)
@@ -62,36 +97,29 @@ namespace WELVINIA.Tests
             File.WriteAllText(local + "ldir/l.txt", "l");
             File.WriteAllText(local + "up.txt", "up");
 
-            FormsThread.Run(delegate
+            ui.UI(delegate
             {
-                using (Form host = new Form())
-                {
-                    FtpList list = new FtpList();
-                    list.SetSite(Site(local, remote, "u1"));
-                    host.Controls.Add(list);
-                    list.Show();
-                    host.Show();
-                    ListView ftp = FormsThread.Field<ListView>(list, "listFtp");
-                    ListView loc = FormsThread.Field<ListView>(list, "listLocal");
+                FtpList list = Open<FtpList>(Site(local, remote, "u1"));
+                ListView ftp = WelnezaUi.Field<ListView>(list, "listFtp");
+                ListView loc = WelnezaUi.Field<ListView>(list, "listLocal");
 
-                    // folders before files, the local pane lists the local folder
-                    Assert.True(FormsThread.Until(() => ftp.Items.Count == 2));
-                    Assert.Equal(new[] { "rdir", "down.txt" }, Names(ftp));
-                    Assert.Equal(new[] { "ldir", "up.txt" }, Names(loc));
+                // folders before files, the local pane lists the local folder
+                Assert.True(Until(() => ftp.Items.Count == 2));
+                Assert.Equal(new[] { "rdir", "down.txt" }, Names(ftp));
+                Assert.Equal(new[] { "ldir", "up.txt" }, Names(loc));
 
-                    Select(loc, "ldir", "up.txt");
-                    FormsThread.Click(list, "menuLocalUpload_Click");
-                    Assert.True(FormsThread.Until(() => ftp.Items.Count == 4));
-                    Assert.Equal("l", File.ReadAllText(server.Remote(remote + "ldir/l.txt")));
-                    Assert.Equal("up", File.ReadAllText(server.Remote(remote + "up.txt")));
+                Select(loc, "ldir", "up.txt");
+                Click(list, "menuLocalUpload_Click");
+                Assert.True(Until(() => ftp.Items.Count == 4));
+                Assert.Equal("l", File.ReadAllText(server.Remote(remote + "ldir/l.txt")));
+                Assert.Equal("up", File.ReadAllText(server.Remote(remote + "up.txt")));
 
-                    Select(ftp, "rdir", "down.txt");
-                    FormsThread.Click(list, "menuFtpDownload_Click");
-                    Assert.True(FormsThread.Until(() => loc.Items.Count == 4));
-                    Assert.Equal("r", File.ReadAllText(local + "rdir/r.txt"));
-                    Assert.Equal("down", File.ReadAllText(local + "down.txt"));
-                    Assert.Empty(list.FM.ErrorList);
-                }
+                Select(ftp, "rdir", "down.txt");
+                Click(list, "menuFtpDownload_Click");
+                Assert.True(Until(() => loc.Items.Count == 4));
+                Assert.Equal("r", File.ReadAllText(local + "rdir/r.txt"));
+                Assert.Equal("down", File.ReadAllText(local + "down.txt"));
+                Assert.Empty(list.FM.ErrorList);
             });
         }
 
@@ -100,22 +128,15 @@ namespace WELVINIA.Tests
         {
             string local;
             string remote = server.NewFolder(out local);
-            FormsThread.Run(delegate
+            ui.UI(delegate
             {
-                using (Form host = new Form())
-                {
-                    FtpList list = new FtpList();
-                    list.SetSite(Site(local, remote, "u1"));
-                    host.Controls.Add(list);
-                    list.Show();
-                    host.Show();
-                    ToolStripStatusLabel status = FormsThread.Field<ToolStripStatusLabel>(list, "toolStripStatusLabel1");
-                    status.Text = "";
-                    list.OpenRemote(remote + "missing/");
-                    Assert.True(FormsThread.Until(() => status.Text != ""));
-                    Assert.Contains("550", status.Text);
-                    Assert.Empty(FormsThread.Field<ListView>(list, "listFtp").Items);
-                }
+                FtpList list = Open<FtpList>(Site(local, remote, "u1"));
+                ToolStripStatusLabel status = WelnezaUi.Field<ToolStripStatusLabel>(list, "toolStripStatusLabel1");
+                status.Text = "";
+                list.OpenRemote(remote + "missing/");
+                Assert.True(Until(() => status.Text != ""));
+                Assert.Contains("550", status.Text);
+                Assert.Empty(WelnezaUi.Field<ListView>(list, "listFtp").Items);
             });
         }
 
@@ -127,38 +148,31 @@ namespace WELVINIA.Tests
             File.WriteAllText(server.Remote(remote + "a.txt"), "a");
             File.WriteAllText(server.Remote(remote + "b.txt"), "b");
 
-            FormsThread.Run(delegate
+            ui.UI(delegate
             {
-                using (Form host = new Form())
-                {
-                    FtpList list = new FtpList();
-                    list.SetSite(Site(local, remote, "u1"));
-                    host.Controls.Add(list);
-                    list.Show();
-                    host.Show();
-                    ListView ftp = FormsThread.Field<ListView>(list, "listFtp");
-                    Assert.True(FormsThread.Until(() => ftp.Items.Count == 2));
+                FtpList list = Open<FtpList>(Site(local, remote, "u1"));
+                ListView ftp = WelnezaUi.Field<ListView>(list, "listFtp");
+                Assert.True(Until(() => ftp.Items.Count == 2));
 
-                    Select(ftp, "a.txt");
-                    FormsThread.Click(list, "lockToolStripMenuItem_Click");
-                    Assert.Equal("a.txt,u1\r\n", File.ReadAllText(server.Remote(remote + "_index.lock")));
-                    Assert.True(FormsThread.Until(() => ftp.Items.Count == 3));
-                    // the listing reads the owner back into the lock column
-                    Func<string, string> owner = name => ftp.Items.Cast<ListViewItem>().Where(i => i.Text == name).Select(i => i.SubItems[3].Text).FirstOrDefault();
-                    Assert.True(FormsThread.Until(() => owner("a.txt") == "u1"));
-                    Assert.Equal("", owner("b.txt"));
+                Select(ftp, "a.txt");
+                Click(list, "lockToolStripMenuItem_Click");
+                Assert.Equal("a.txt,u1\r\n", File.ReadAllText(server.Remote(remote + "_index.lock")));
+                Assert.True(Until(() => ftp.Items.Count == 3));
+                // the listing reads the owner back into the lock column
+                Func<string, string> owner = name => ftp.Items.Cast<ListViewItem>().Where(i => i.Text == name).Select(i => i.SubItems[3].Text).FirstOrDefault();
+                Assert.True(Until(() => owner("a.txt") == "u1"));
+                Assert.Equal("", owner("b.txt"));
 
-                    list.FM.FileSite.ftpId = "u2";
-                    Select(ftp, "a.txt");
-                    FormsThread.Click(list, "unlockToolStripMenuItem_Click");
-                    Assert.Equal("a.txt,u1\r\n", File.ReadAllText(server.Remote(remote + "_index.lock")));
-                    Assert.True(FormsThread.Until(() => ftp.Items.Count == 3));
+                list.FM.FileSite.ftpId = "u2";
+                Select(ftp, "a.txt");
+                Click(list, "unlockToolStripMenuItem_Click");
+                Assert.Equal("a.txt,u1\r\n", File.ReadAllText(server.Remote(remote + "_index.lock")));
+                Assert.True(Until(() => ftp.Items.Count == 3));
 
-                    list.FM.FileSite.ftpId = "u1";
-                    Select(ftp, "a.txt");
-                    FormsThread.Click(list, "unlockToolStripMenuItem_Click");
-                    Assert.Equal("", File.ReadAllText(server.Remote(remote + "_index.lock")));
-                }
+                list.FM.FileSite.ftpId = "u1";
+                Select(ftp, "a.txt");
+                Click(list, "unlockToolStripMenuItem_Click");
+                Assert.Equal("", File.ReadAllText(server.Remote(remote + "_index.lock")));
             });
         }
 
@@ -181,35 +195,30 @@ namespace WELVINIA.Tests
             File.WriteAllText(server.Remote(remote + "rfile.txt"), "r");
             File.WriteAllText(server.Remote(remote + "_index.lock"), "locked.txt,u2\r\n");
 
-            FormsThread.Run(delegate
+            ui.UI(delegate
             {
-                using (Form host = new Form())
-                {
-                    FtpTree tree = new FtpTree();
-                    tree.SetSite(Site(local, remote, "u1"));
-                    host.Controls.Add(tree);
-                    tree.Show();
-                    host.Show();
-                    TreeView view = FormsThread.Field<TreeView>(tree, "treeViewFtp");
-                    Assert.True(FormsThread.Until(() => view.Nodes.Count == 1 && view.Nodes[0].Nodes.Count > 1));
-                    TreeNode root = view.Nodes[0];
-                    Func<string, int> icon = name => root.Nodes.Cast<TreeNode>().First(n => n.Text == name).ImageIndex;
-                    int txt = FormsThread.Field<ImageList>(tree, "imageFtp").Images.IndexOfKey(".txt");
+                Hashtable site = Site(local, remote, "u1");
+                site["mirror"] = "1";
+                FtpTree tree = Open<FtpTree>(site);
+                TreeView view = WelnezaUi.Field<TreeView>(tree, "treeViewFtp");
+                Assert.True(Until(() => view.Nodes.Count == 1 && view.Nodes[0].Nodes.Count > 1));
+                TreeNode root = view.Nodes[0];
+                Func<string, int> icon = name => root.Nodes.Cast<TreeNode>().First(n => n.Text == name).ImageIndex;
+                int txt = WelnezaUi.Field<ImageList>(tree, "imageFtp").Images.IndexOfKey(".txt");
 
-                    Assert.Equal(6, icon("both"));
-                    Assert.Equal(3, icon("lonly"));
-                    Assert.Equal(2, icon("ronly"));
-                    Assert.Equal(5, icon("lfile.txt"));
-                    Assert.Equal(4, icon("rfile.txt"));
-                    Assert.Equal(9, icon("locked.txt"));
-                    Assert.Equal(txt, icon("same.txt"));
-                    Assert.Equal(txt, icon("diff.txt"));
+                Assert.Equal(6, icon("both"));
+                Assert.Equal(3, icon("lonly"));
+                Assert.Equal(2, icon("ronly"));
+                Assert.Equal(5, icon("lfile.txt"));
+                Assert.Equal(4, icon("rfile.txt"));
+                Assert.Equal(9, icon("locked.txt"));
+                Assert.Equal(txt, icon("same.txt"));
+                Assert.Equal(txt, icon("diff.txt"));
 
-                    // compare files downloads each remote file of the folder and marks the ones that differ
-                    view.SelectedNode = root;
-                    FormsThread.Click(tree, "toolStripMenuTreeCompare_Click");
-                    Assert.True(FormsThread.Until(() => icon("diff.txt") == 7 && icon("same.txt") == txt));
-                }
+                // compare files downloads each remote file of the folder and marks the ones that differ
+                view.SelectedNode = root;
+                Click(tree, "toolStripMenuTreeCompare_Click");
+                Assert.True(Until(() => icon("diff.txt") == 7 && icon("same.txt") == txt));
             });
         }
 
@@ -223,23 +232,18 @@ namespace WELVINIA.Tests
                 "<x><site name=\"menu\" url=\"http://127.0.0.1/menu/\" ip=\"" + server.Address + "\" user=\"" + FtpServer.User
                 + "\" password=\"" + FtpServer.Password + "\" passive=\"1\" local=\"" + local + "\" remote=\"" + remote + "\" key=\"\" id=\"owner1\" /></x>");
 
-            FormsThread.Run(delegate
+            ui.UI(delegate
             {
-                using (MainForm main = new MainForm())
-                {
-                    ToolStripDropDownButton sites = FormsThread.Field<ToolStripDropDownButton>(main, "toolStripButtonSite");
-                    typeof(MainForm).GetMethod("LoadSite", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                        .Invoke(main, new object[] { sites.DropDownItems });
-                    ToolStripMenuItem site = sites.DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Text == "menu");
-                    site.DropDownItems[0].PerformClick();
+                ToolStripDropDownButton sites = WelnezaUi.Field<ToolStripDropDownButton>(ui.Main, "toolStripButtonSite");
+                WelnezaUi.Call(ui.Main, "LoadSite", sites.DropDownItems);
+                ToolStripMenuItem site = sites.DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Text == "menu");
+                site.DropDownItems[0].PerformClick();
 
-                    FlatTabControl tabs = FormsThread.Field<FlatTabControl>(main, "tabControlMain");
-                    FtpList list = (FtpList)tabs.SelectedTab.Tag;
-                    Assert.True(list.FM.FileSite.Passive);
-                    Assert.Equal("owner1", list.FM.FileSite.ftpId);
-                    Assert.Equal("ftp://" + server.Address + "/", list.FM.FileSite.ftpURI);
-                    Assert.Equal(remote, list.FM.RemotePath);
-                }
+                FtpList list = (FtpList)ui.Tabs.SelectedTab.Tag;
+                Assert.True(list.FM.FileSite.Passive);
+                Assert.Equal("owner1", list.FM.FileSite.ftpId);
+                Assert.Equal("ftp://" + server.Address + "/", list.FM.FileSite.ftpURI);
+                Assert.Equal(remote, list.FM.RemotePath);
             });
         }
 
@@ -247,27 +251,23 @@ namespace WELVINIA.Tests
         public void TheSiteManagerWritesASiteToFtpXmlThatTheSitesMenuThenLists()
         {
             File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + "ftp.xml", "<x></x>");
-            FormsThread.Run(delegate
+            ui.UI(delegate
             {
                 Hashtable site = Site("/tmp/", "/", "u9");
                 site["name"] = "managed";
                 using (FtpOption option = new FtpOption())
                 {
                     option.SetSite(site);
-                    FormsThread.Click(option, "buttonOK_Click");
+                    Click(option, "buttonOK_Click");
                     Assert.Equal(DialogResult.OK, option.DialogResult);
                     Assert.Equal("1", option.SiteArgs["pass"]);
                 }
-                using (MainForm main = new MainForm())
-                {
-                    ToolStripDropDownButton sites = FormsThread.Field<ToolStripDropDownButton>(main, "toolStripButtonSite");
-                    typeof(MainForm).GetMethod("LoadSite", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                        .Invoke(main, new object[] { sites.DropDownItems });
-                    Hashtable loaded = (Hashtable)sites.DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Text == "managed").DropDownItems[0].Tag;
-                    Assert.Equal("1", loaded["pass"]);
-                    Assert.Equal("u9", loaded["id"]);
-                    Assert.Equal(server.Address, loaded["ip"]);
-                }
+                ToolStripDropDownButton sites = WelnezaUi.Field<ToolStripDropDownButton>(ui.Main, "toolStripButtonSite");
+                WelnezaUi.Call(ui.Main, "LoadSite", sites.DropDownItems);
+                Hashtable loaded = (Hashtable)sites.DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Text == "managed").DropDownItems[0].Tag;
+                Assert.Equal("1", loaded["pass"]);
+                Assert.Equal("u9", loaded["id"]);
+                Assert.Equal(server.Address, loaded["ip"]);
             });
         }
 
@@ -284,18 +284,16 @@ namespace WELVINIA.Tests
                 + "\" password=\"" + enc(FtpServer.Password) + "\" passive=\"1\" safe=\"0\" mirror=\"0\" local=\"" + local + "\" remote=\"" + enc(remote)
                 + "\" key=\"" + key + "\" id=\"u1\" /></x>");
 
-            FormsThread.Run(delegate
+            ui.UI(delegate
             {
-                using (MainForm main = new MainForm())
-                {
-                    FormsThread.Field<ToolStripComboBox>(main, "toolStripComboBoxAddress").Text = "http://127.0.0.1/crypt/sub/a.htm";
-                    FormsThread.Click(main, "MenuItemOpenFtp_Click");
+                WelnezaUi.Call(ui.Main, "LoadSite", WelnezaUi.Field<ToolStripDropDownButton>(ui.Main, "toolStripButtonSite").DropDownItems);
+                WelnezaUi.Field<ToolStripComboBox>(ui.Main, "toolStripComboBoxAddress").Text = "http://127.0.0.1/crypt/sub/a.htm";
+                Click(ui.Main, "MenuItemOpenFtp_Click");
 
-                    FtpList list = (FtpList)FormsThread.Field<FlatTabControl>(main, "tabControlMain").SelectedTab.Tag;
-                    Assert.Equal("ftp://" + server.Address + "/", list.FM.FileSite.ftpURI);
-                    Assert.Equal(remote + "sub/", list.FM.RemotePath);
-                    Assert.Equal(local + "sub/", list.FM.LocalPath);
-                }
+                FtpList list = (FtpList)ui.Tabs.SelectedTab.Tag;
+                Assert.Equal("ftp://" + server.Address + "/", list.FM.FileSite.ftpURI);
+                Assert.Equal(remote + "sub/", list.FM.RemotePath);
+                Assert.Equal(local + "sub/", list.FM.LocalPath);
             });
         }
 
