@@ -210,12 +210,15 @@ namespace Welneza
         /// </summary>
         bool Go(string url, byte[] postData, string target)
         {
+            Uri uri;
+            if (!Uri.TryCreate(url, UriKind.Absolute, out uri))
+                url = "http://" + url;
             object urlValue = url, flags = 0, targetValue = target ?? "", post = postData, headers = "";
             bool cancel = false;
             BeforeNavigate2?.Invoke(this, ref urlValue, ref flags, ref targetValue, ref post, ref headers, ref cancel);
             if (cancel)
                 return false;
-            Uri uri = new Uri(url);
+            uri = new Uri(url);
             int load = ++Loads;
             ReadyState = WebBrowserReadyState.Loading;
             SetStatus(url);

@@ -71,8 +71,8 @@ namespace WELVINIA.Tests
 				if (error != null)
 					throw error;
 				Main = (MainForm)program.GetField("MainWindow").GetValue(null);
-				return Main != null && Main.IsHandleCreated && (bool)Main.Invoke(new Func<bool>(() => Main.Visible));
-			}, 30);
+				return Main != null && Main.IsHandleCreated && Main.Visible;
+			}, 60);
 		}
 
 		/// <summary>

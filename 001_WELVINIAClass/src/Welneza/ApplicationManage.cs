@@ -61,12 +61,22 @@ namespace Welneza
                 window = CreateWindow(url);
                 window.OwnThread = true;
                 created.Set();
-                Application.Run();
+                // A message loop of its own that ends with the window (Mono's ExitThread would end
+                // every loop of the process).
+                while (!window.IsDisposed)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
             thread.Start();
-            created.WaitOne();
+            // The new thread may ask this one to handle window messages while it makes its windows.
+            while (!created.WaitOne(10))
+            {
+                Application.DoEvents();
+            }
             return window;
         }
 

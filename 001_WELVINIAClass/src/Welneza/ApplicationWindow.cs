@@ -83,7 +83,8 @@ namespace Welneza
         }
 
         /// <summary>
-        /// Closes the page and forgets the window; a window with its own thread ends that thread.
+        /// Closes the page and forgets the window; a window with its own thread is disposed, which ends
+        /// that thread.
         /// </summary>
         public void Close()
         {
@@ -97,7 +98,7 @@ namespace Welneza
                 BeginInvoke(new MethodInvoker(() =>
                 {
                     Page.Close();
-                    Application.ExitThread();
+                    Dispose();
                 }));
             }
             else if (!Page.IsDisposed)

@@ -102,10 +102,17 @@ namespace Welneza
             for (int i = 0; i < processes.Length; i++)
             {
                 // The name match ignores case, and the first match wins even if its
-                // MainWindowHandle is zero.
-                if (string.Equals(processName, processes[i].ProcessName, StringComparison.OrdinalIgnoreCase))
+                // MainWindowHandle is zero. A process that has ended since the list was taken
+                // has no name and is skipped.
+                try
                 {
-                    return processes[i].MainWindowHandle;
+                    if (string.Equals(processName, processes[i].ProcessName, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return processes[i].MainWindowHandle;
+                    }
+                }
+                catch (InvalidOperationException)
+                {
                 }
             }
             return IntPtr.Zero;
