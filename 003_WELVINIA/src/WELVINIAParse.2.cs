@@ -180,17 +180,8 @@ namespace WELVINIA
                     if (!ParseRef(n, true))
                         return false;
                 }
-                else
-                {
-                    if (!ParseSingleRef(block))
-                        return false;
-                    // @var.foreach() { ... }: the block belongs to the last member call
-                    int index = Index;
-                    SkipSpace();
-                    if (Index < End && Content[Index] == '{')
-                        return ParseBlock(block.Chlidren[block.Chlidren.Count - 1]);
-                    Index = index;
-                }
+                else if (!ParseSingleRef(block))
+                    return false;
             }
             else
                 return ThrowError(WELVINIAErrorType.Grammar, n, Index);
