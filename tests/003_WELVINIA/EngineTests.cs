@@ -108,25 +108,25 @@ namespace WELVINIA.Tests
 		public void PageRendersTemplatesServerScriptAndLinks()
 		{
 			string output = Run("news/page.html",
-				"<script runat=\"server\">\r\n" +
+				"{%\r\n" +
 				"@title = News;\r\n" +
 				"$function greet(who)\r\n" +
 				"{\r\n" +
 				"\t$return([\"hello {@who}\"]);\r\n" +
 				"}\r\n" +
-				"</script>\r\n" +
+				"%}\r\n" +
 				"<h1>{@title}</h1>\r\n" +
 				"<p>{@title} {$greet(Bob)} \\{@title}</p>\r\n" +
-				"<a href=\"item.html&id=5\">i</a><a href=\"../list.welvinia&p=2\">l</a><img src=\"a.png\"/>{~show.welvinia}");
+				"<a href=\"item.html&id=@title\">i</a><a href=\"../list.welvinia&p=2\">l</a><img src=\"a.png\"/>{~show.welvinia}");
 
 			// 链接按 Standard 方式改写，.welvinia 的扩展名完整
 			Assert.Equal("\r\n<h1>News</h1>\r\n" +
 				"<p>News hello Bob {@title}</p>\r\n" +
-				"<a href=\"?welvinia=news/item.html&id=5\">i</a><a href=\"?welvinia=list.welvinia&p=2\">l</a><img src=\"a.png\"/>?welvinia=news/show.welvinia", output);
+				"<a href=\"?welvinia=news/item.html&id=News\">i</a><a href=\"?welvinia=list.welvinia&p=2\">l</a><img src=\"a.png\"/>?welvinia=news/show.welvinia", output);
 		}
 
 		[Fact]
-		public void BlocksFollowIfElseifElseLoopsAndSwitch()
+		public void BlocksFollowIfElseifElseLoopsSwitchAndMembers()
 		{
 			string output = Run("flow.welvinia",
 				"$sub main()\r\n" +
@@ -138,6 +138,10 @@ namespace WELVINIA.Tests
 				"\t$while($if.<(@i,9)) { @i = (@i+1); $if($if.==(@i,4)) { $break(); } $write(@i); }\r\n" +
 				"\t$switch(b) { $case(a) { $write(A); } $case(b) { $write(B); } $default { $write(D); } }\r\n" +
 				"\t$switch(z) { $case(a) { $write(A); } $default { $write(D); } }\r\n" +
+				"\t@list = $array();\r\n" +
+				"\t@list.add(x);\r\n" +
+				"\t@list.add(y);\r\n" +
+				"\t@list.foreach() { $write([\"{*value},\"]); }\r\n" +
 				"}\r\n" +
 				"$sub test(n)\r\n" +
 				"{\r\n" +
@@ -147,7 +151,7 @@ namespace WELVINIA.Tests
 				"\t$write(|);\r\n" +
 				"}\r\n");
 
-			Assert.Equal("ten|eleven|other|123BD", output);
+			Assert.Equal("ten|eleven|other|123BDx,y,", output);
 		}
 
 		[Fact]
