@@ -96,6 +96,7 @@ namespace WELVINIAClass
                 byte[] data=Encoding.UTF8.GetBytes(result.ToString());      //定义想要发送的数据的 字节数组
                 ns.Write(data, 0, data.Length); //把指定字节写入此流
                 ns.Flush();                     //清空该流的缓冲区，使得所有缓冲数据都被写入到基础设备
+                tc.Close();
             }
             catch (Exception)
             {

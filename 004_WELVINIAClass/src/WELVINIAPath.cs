@@ -403,6 +403,7 @@ namespace WELVINIAClass
 			WELVINIAReturn b=t.Run(shell,node,o1);
 			if(b!=WELVINIAReturn.Continue)
 				return b;
+			node.SetReturnValue(shell,o1.ToString());
 			return WELVINIAReturn.Continue;
 		}
 	}

@@ -111,7 +111,7 @@ namespace WELVINIAClass
 		}
 		public XMLSIClass Return
 		{
-			get { return (WELVINIAScript.String); }
+			get { return (WELVINIAScript.GetClass("map")); }
 		}
 		public String Name
 		{
@@ -179,7 +179,7 @@ namespace WELVINIAClass
 		}
 		public XMLSIClass Return
 		{
-			get { return (WELVINIAScript.String); }
+			get { return (WELVINIAScript.GetClass("map")); }
 		}
 		public String Name
 		{

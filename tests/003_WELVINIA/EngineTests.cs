@@ -16,23 +16,7 @@ namespace WELVINIA.Tests
 		static EngineTests()
 		{
 			// Welneza 的 Program.RegisterClass 注册的 004 类
-			XMLSIClass[] classes = {
-				new WELVINIAClassSystem(), new WELVINIAClassShell(), new WELVINIAClassNull(), new WELVINIAClassEmpty(),
-				new WELVINIAClassVar(), new WELVINIAClassCalculate(), new WELVINIAClassIf(), new WELVINIAClassElseif(),
-				new WELVINIAClassElse(), new WELVINIAClassIif(), new WELVINIAClassWhile(), new WELVINIAClassBreak(),
-				new WELVINIAClassReturn(), new WELVINIAClassContinue(), new WELVINIAClassEnd(), new WELVINIAClassCase(),
-				new WELVINIAClassDefault(), new WELVINIAClassSwitch(), new WELVINIAClassTry(), new WELVINIAClassCatch(),
-				new WELVINIAClassString(), new WELVINIAClassNumber(), new WELVINIAClassList(), new WELVINIAClassArray(),
-				new WELVINIAClassMap(), new WELVINIAClassFormat(), new WELVINIAClassWrite(), new WELVINIAClassCall()
-			};
-			lock (WELVINIAScript.ClassFactory)
-			{
-				foreach (XMLSIClass cls in classes)
-				{
-					if (WELVINIAScript.GetClass(cls.Name) == null)
-						WELVINIAScript.Add(cls);
-				}
-			}
+			ScriptHost.Register();
 		}
 
 		/// <summary>
