@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+namespace WELVINIA.Tests
+{
+	/// <summary>
+	/// request, html and collector against an HTTP server the test starts on 127.0.0.1.
+	/// </summary>
+	public class WebClassTests : IDisposable
+	{
+		const string Page = "<html><body><div class=\"a\"><a href=\"/x.html\">X</a><a href=\"y.html\">Y</a></div><p id=\"p1\">Para</p></body></html>";
+
+		readonly HttpListener listener = new HttpListener();
+		readonly string root;
+
+		public WebClassTests()
+		{
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			root = "http://127.0.0.1:" + port + "/";
+			listener.Prefixes.Add(root);
+			listener.Start();
+			new Thread(Serve) { IsBackground = true }.Start();
+		}
+
+		/// <summary>
+		/// GET gives the page, POST gives back its body.
+		/// </summary>
+		void Serve()
+		{
+			while (listener.IsListening)
+			{
+				HttpListenerContext context;
+				try
+				{
+					context = listener.GetContext();
+				}
+				catch
+				{
+					return;
+				}
+				string text = Page;
+				if (context.Request.HttpMethod == "POST")
+				{
+					using (StreamReader reader = new StreamReader(context.Request.InputStream))
+						text = reader.ReadToEnd();
+				}
+				byte[] data = Encoding.UTF8.GetBytes(text);
+				context.Response.ContentType = "text/html; charset=utf-8";
+				context.Response.OutputStream.Write(data, 0, data.Length);
+				context.Response.Close();
+			}
+		}
+
+		public void Dispose()
+		{
+			listener.Stop();
+		}
+
+		[Fact]
+		public void RequestGetsPostsAndDownloads()
+		{
+			string output = ScriptHost.Main("@q = $request();", "@t = @q.getData(['" + root + "index.html']);", "$write(@t.length());",
+				"@m = $map();", "@m.set(a,1);", "@r = @q.postData(['" + root + "post'],@m);", "$write([\"|{@r}|\"]);",
+				"@f = $file.getMapPath(d.html);", "@q.download(['" + root + "d.html'],@f);", "$write($file.readText(@f).length());");
+			Assert.Equal(Page.Length + "|a=1|" + Page.Length, output);
+		}
+
+		[Fact]
+		public void HtmlLoadsAUrlAndSelectsAndEditsNodes()
+		{
+			Assert.Equal("Para\r\n x<div><b id=\"y\">bold</b></div>", ScriptHost.Main(
+				"@d = $html.loadUrl(['" + root + "index.html']);", "@p = @d.selectSingle(['//p']);", "$write(@p.innerText());", "$write([' ']);",
+				"@h = $html(['<div><b id=\"x\">bold</b></div>']);", "@b = @h.selectSingle(['//b']);", "$write(@b.getAttribute(id));",
+				"@b.setAttribute(id,y);", "$write(@h.outerHtml());"));
+		}
+
+		[Fact]
+		public void CollectorPicksFieldsAndLinksFromAPage()
+		{
+			Assert.Equal("Para /x.html " + root + "x.html," + root + "y.html", ScriptHost.Main(
+				"@c = $collector(['[{\"name\":\"para\",\"path\":\"p.id=p1\",\"begin\":\"\",\"end\":\"\",\"method\":\"text\"}," +
+				"{\"name\":\"links\",\"path\":\"div.class=a\",\"begin\":\"\",\"end\":\"\",\"method\":\"\"}," +
+				"{\"name\":\"href\",\"path\":\"div\",\"begin\":\"\",\"end\":\"\",\"method\":\"attribute:href\"}]'],utf-8);",
+				"@m = @c.getData(['" + root + "index.html']);", "$write(@m.get(para));", "$write([' ']);", "$write(@m.get(href));", "$write([' ']);",
+				"@l = @c.getLinks(['" + root + "index.html'],links);", "$write(@l.toString([',']));"));
+		}
+	}
+}
