@@ -651,6 +651,7 @@ namespace WELVINIAClass
 
                     if (WELVINIAReturn.Error == WELVINIAScript.Run(shell, function.Node))
                     {
+                        shell.Environ = environ.Parent;
                         return shell.ThrowError(new WELVINIAError(environ.Error.Type, environ.GetErrorDescription()));
                     }
 

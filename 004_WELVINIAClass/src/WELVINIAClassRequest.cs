@@ -341,21 +341,19 @@ namespace WELVINIAClass
             if (!node.TryGetAttribute(shell, 0, out url))
             { return WELVINIAReturn.Error; }
 
-            Encoding encoding = null;
             // The encoding argument is optional. When it is absent, encoding stays null and Get
             // detects the charset from the response bytes.
+            string encodestring = null;
             if (node.ContainsAttribute(1))
             {
-                string encodestring;
                 if (!node.TryGetAttribute(shell, 1, out encodestring))
                 { return WELVINIAReturn.Error; }
-                // An unknown encoding name makes Encoding.GetEncoding throw here, outside the try
-                // block below, so it is not turned into a script error by this method.
-                encoding = Encoding.GetEncoding(encodestring);
             }
 
             try
             {
+                // An unknown encoding name throws here and becomes a script error.
+                Encoding encoding = encodestring == null ? null : Encoding.GetEncoding(encodestring);
                 WELVINIAWebRequest self = (WELVINIAWebRequest)refObj;
                 node.SetReturnValue(shell, self.Get(url, encoding));
             }
@@ -463,18 +461,17 @@ namespace WELVINIAClass
                 return shell.ThrowError(node, WELVINIAErrorType.Type, 1);
             }
 
-            Encoding encoding = null;
+            string encodestring = null;
             if (node.ContainsAttribute(2))
             {
-                string encodestring;
                 if (!node.TryGetAttribute(shell, 2, out encodestring))
                 { return WELVINIAReturn.Error; }
-                // As in getData, a bad encoding name throws outside the try block.
-                encoding = Encoding.GetEncoding(encodestring);
             }
 
             try
             {
+                // As in getData, a bad encoding name becomes a script error.
+                Encoding encoding = encodestring == null ? null : Encoding.GetEncoding(encodestring);
                 WELVINIAWebRequest self = (WELVINIAWebRequest)refObj;
                 node.SetReturnValue(shell, self.Post(url, (System.Collections.Specialized.NameValueCollection)queryString, encoding));
             }

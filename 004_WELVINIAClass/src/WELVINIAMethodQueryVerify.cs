@@ -58,7 +58,8 @@ namespace WELVINIAClass
                     {
                         return WELVINIAReturn.Error;
                     }
-                    WELVINIAField field = method.Parameters[name];
+                    WELVINIAField field;
+                    method.Parameters.TryGetValue(name, out field);
                     if (field != null)
                     {
                         err = field.Verify();
