@@ -76,6 +76,15 @@ namespace WELVINIA.Tests
 		}
 
 		[Fact]
+		public void AnErrorInALoadedScriptsSubReachesTheCallersTryAndTheCallerGoesOn()
+		{
+			Assert.Equal("caught after", ScriptHost.Script("$sub main()\r\n{\r\n\t@l = $call(lib.welvinia);\r\n" +
+				"\t$try() { @l.bad(); $write(no); }\r\n\t$catch() { $write(caught); }\r\n\t$after();\r\n}\r\n" +
+				"$sub after()\r\n{\r\n\t$write([' after']);\r\n}\r\n",
+				"lib.welvinia", "$sub bad()\r\n{\r\n\t@n = $number.abs(abc);\r\n}\r\n"));
+		}
+
+		[Fact]
 		public void AnErrorOutsideTryStopsTheScript()
 		{
 			WELVINIAEnviron environ;
