@@ -180,21 +180,16 @@ namespace WELVINIA
                     if (!ParseRef(n, true))
                         return false;
                 }
-                else
-                {
-                    if (!ParseSingleRef(block))
-                        return false;
-                    // @var.foreach() { ... }: the block belongs to the last member call
-                    int index = Index;
-                    SkipSpace();
-                    if (Index < End && Content[Index] == '{')
-                        return ParseBlock(block.Chlidren[block.Chlidren.Count - 1]);
-                    Index = index;
-                }
+                else if (!ParseSingleRef(block))
+                    return false;
             }
             else
                 return ThrowError(WELVINIAErrorType.Grammar, n, Index);
             SkipSpace();
+            // 成员方法后面的 { ... } 是它的语句块 (如 @list.foreach() { ... })
+            WELVINIANode last = block.Chlidren[block.Chlidren.Count - 1];
+            if (Index < End && Content[Index] == '{' && last.Chlidren == null && last.Method != WELVINIAScript.System.GetMethod("set"))
+                return ParseBlock(last);
             if (Index >= End || Content[Index] != ';')
                 return ThrowError(WELVINIAErrorType.Match, n, Index);
             Index++;
