@@ -39,7 +39,7 @@ namespace WELVINIA.Tests
 		public void CallRunsTheExecuteFunctionOfAnAppScript()
 		{
 			Assert.Equal("<p>Hi Ann</p>", Page(
-				"<script runat=\"server\">@m = $map();\r\n@m.set(call,call);\r\n@m.set(app,demo);\r\n@m.set(name,greet);\r\n@m.set(who,Ann);\r\n</script>" +
+				"{%@m = $map();\r\n@m.set(call,call);\r\n@m.set(app,demo);\r\n@m.set(name,greet);\r\n@m.set(who,Ann);\r\n%}" +
 				"<p>{$control.run(@m)}</p>", null,
 				"apps/demo/call/greet.welvinia", "$function execute(who)\r\n{\r\n\t$return([\"Hi {@who}\"]);\r\n}\r\n"));
 		}
@@ -50,7 +50,7 @@ namespace WELVINIA.Tests
 			NameValueCollection get = new NameValueCollection();
 			get["a"] = "1";
 			get["page"] = "2";
-			string output = Page("<script runat=\"server\">@p = $format(['{?option}[{*text}]{?selected}<{*text}>{?pager}{*list}|{*prev}|{*next}|{*total}']);\r\n</script>" +
+			string output = Page("{%@p = $format(['{?option}[{*text}]{?selected}<{*text}>{?pager}{*list}|{*prev}|{*next}|{*total}']);\r\n%}" +
 				"{$control.execute(pager,@p,10,45,2,page,1)}", get);
 			Assert.Equal("[1]<2>[3]|?welvinia=page.html&amp;a=1&amp;page=1|?welvinia=page.html&amp;a=1&amp;page=3|5", output);
 		}
