@@ -412,6 +412,7 @@ namespace WELVINIAControls
                 if (!format.SetIndex("option"))
                 {
                     shell.ThrowError(new WELVINIAError(WELVINIAErrorType.Exist, "option"));
+                    shell.SetEntry(enter);
                     return shell.Environ.GetErrorMessage();
                 }
 
@@ -433,6 +434,7 @@ namespace WELVINIAControls
                     {
                         if (format.Run(shell, listpage) != WELVINIAReturn.Continue)
                         {
+                            shell.SetEntry(enter);
                             return shell.Environ.GetErrorMessage();
                         }
                     }
@@ -441,11 +443,13 @@ namespace WELVINIAControls
                         if (!format.SetIndex("selected"))
                         {
                             shell.ThrowError(new WELVINIAError(WELVINIAErrorType.Exist, "selected"));
-                            return shell.Environ.GetErrorDescription();
+                            shell.SetEntry(enter);
+                            return shell.Environ.GetErrorMessage();
                         }
 
                         if (format.Run(shell, listpage) != WELVINIAReturn.Continue)
                         {
+                            shell.SetEntry(enter);
                             return shell.Environ.GetErrorMessage();
                         }
                         
@@ -468,6 +472,7 @@ namespace WELVINIAControls
 
             if (format.Run(shell, stringbuilder) != WELVINIAReturn.Continue)
             {
+                shell.SetEntry(enter);
                 return shell.Environ.GetErrorMessage();
             }
 
