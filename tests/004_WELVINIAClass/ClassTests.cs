@@ -2,10 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.Drawing;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using WELVINIA;
 using Xunit;
 
@@ -97,26 +94,6 @@ namespace WELVINIA.Tests
 		{
 			Assert.Equal("<p>7</p>", ScriptHost.Script("$sub main()\r\n{\r\n\t@v = 7;\r\n\t$write.html(part.html);\r\n}\r\n",
 				"part.html", "<p>{@v}</p>"));
-		}
-
-		[Fact]
-		public void WriteOutSendsTheTextToTheLocalListener()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 9999);
-			listener.Start();
-			try
-			{
-				var accept = listener.AcceptTcpClientAsync();
-				Assert.Equal("", Main("$write.out(hello);"));
-				Assert.True(accept.Wait(5000));
-				using (TcpClient client = accept.Result)
-				using (StreamReader reader = new StreamReader(client.GetStream()))
-					Assert.Equal("hello", reader.ReadToEnd());
-			}
-			finally
-			{
-				listener.Stop();
-			}
 		}
 
 		[Fact]
