@@ -4,7 +4,7 @@ namespace WELVINIAClass
 {
 	/// <summary>
 	/// Else-if branch: runs its body only when the compare attribute is exactly 1. Values such as
-	/// 0, 2 or 0.5 all skip the body and return OK.
+	/// 0, 2 or 0.5 all skip the body and return Continue.
 	/// </summary>
 	public class WELVINIAMethodElseifDefault : XMLSIMethod
 	{
@@ -36,7 +36,7 @@ namespace WELVINIAClass
 			if (compare == 1)
 			{
 				WELVINIAReturn run = WELVINIAScript.Run(shell, node);
-				// A body that completes with OK is reported as BREAK. ERROR or any other result is
+				// A body that completes with Continue is reported as Jump, so the following elseif and else are skipped. Error or any other result is
 				// passed up unchanged.
 				if (run == WELVINIAReturn.Continue) return (WELVINIAReturn.Jump);
 				else return (run);
@@ -47,8 +47,8 @@ namespace WELVINIAClass
 	}
 
 	/// <summary>
-	/// Else branch: always runs its body and passes the result up as it is, without turning OK into
-	/// BREAK.
+	/// Else branch: always runs its body and passes the result up as it is, without turning Continue into
+	/// Jump.
 	/// </summary>
 	public class WELVINIAMethodElseDefault : XMLSIMethod
 	{
