@@ -36,8 +36,8 @@ namespace WELVINIAClass
 			if (compare == 1)
 			{
 				WELVINIAReturn run = WELVINIAScript.Run(shell, node);
-				// A body that completes with Continue is reported as Jump, so the following elseif and else are skipped. Error or any other result is
-				// passed up unchanged.
+				// A body that completes with Continue is reported as Jump, so the following elseif
+				// and else are skipped. Error or any other result is passed up unchanged.
 				if (run == WELVINIAReturn.Continue) return (WELVINIAReturn.Jump);
 				else return (run);
 			}
