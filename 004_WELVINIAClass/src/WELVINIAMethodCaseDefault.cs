@@ -31,7 +31,7 @@ namespace WELVINIAClass
 
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
         {
-            // Ignores shell and node and always returns None.
+            // Ignores shell and node and always returns Continue.
             return WELVINIAReturn.Continue;
         }
     }

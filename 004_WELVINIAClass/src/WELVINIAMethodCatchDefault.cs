@@ -46,7 +46,7 @@ namespace WELVINIAClass
 
 		public WELVINIA.WELVINIAReturn Execute(WELVINIA.WELVINIAShell shell, WELVINIA.WELVINIANode node)
 		{
-			 // With no pending error the body is skipped and DONE is returned.
+			 // With no pending error the body is skipped and Continue is returned.
 			 if (shell.Environ.Error != null)
 			 {
 				string d;

@@ -35,7 +35,7 @@ namespace WELVINIAClass
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
         {
             String str;
-            // Exit is returned when the text attribute cannot be read, and nothing is written.
+            // Error is returned when the text attribute cannot be read, and nothing is written.
             if (!node.TryGetAttribute(shell, 0, out str))
                 return WELVINIAReturn.Error;
             shell.Environ.Location.Buffer.Append(str);
