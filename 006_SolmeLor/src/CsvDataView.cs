@@ -174,7 +174,7 @@ namespace SolmeLor
             {
                 // The end index may pass the row total on the last block; SaveFile receives it
                 // unchanged.
-                Csv.SaveFile(path+"\\"+ sName +(i+1)+".csv", start, start + count, (Encoding)null);
+                Csv.SaveFile(Path.Combine(path, sName +(i+1)+".csv"), start, start + count, (Encoding)null);
                 start += count;
             }
         }
@@ -257,6 +257,7 @@ namespace SolmeLor
 
                 if (res == DialogResult.OK)
                 { 
+                  SM.Fields.RemoveAt(CurrentCell.ColumnIndex);
                   Csv.DeleteFields(CurrentCell.ColumnIndex);
                   ReLoad();
                 }
@@ -287,8 +288,7 @@ namespace SolmeLor
                 str = Csv.RowAll[i][nOld];
                 str2 = Csv.RowAll[i][nNew];
                 str = field.GetFile(str, SM);
-                // The target path is resolved with the source column's settings, not with field2.
-                str2 = field.GetFile(str2, SM);
+                str2 = field2.GetFile(str2, SM);
                 if (str != null && str2!=null &&File.Exists(str)&&!File.Exists(str2))
                 {
 
@@ -460,8 +460,8 @@ namespace SolmeLor
             // positions of entries still to be visited.
             for (int i = SelectedRows.Count; i > 0; i--)
             {
-                // A selected row at index 0 is never removed by this loop.
-                if (SelectedRows[i - 1].Index > 0)
+                // The blank entry row has no record to remove.
+                if (SelectedRows[i - 1].Index < Csv.RowAll.Count)
                 {
                     // The record and the grid row are removed by the same index so the two stay
                     // aligned.
@@ -501,11 +501,15 @@ namespace SolmeLor
             csv.FieldNames = Csv.FieldNames;
             if (SelectedRows.Count > 0)
             {
-                for (int i = 0; i < SelectedRows.Count; i++)
+                // The rows are copied in table order, whatever the order they were selected in.
+                DataGridViewRow[] selected = new DataGridViewRow[SelectedRows.Count];
+                SelectedRows.CopyTo(selected, 0);
+                Array.Sort(selected, (x, y) => x.Index - y.Index);
+                for (int i = 0; i < selected.Length; i++)
                 {
                     // GetRow can return null, for the blank entry row for instance; such rows are
                     // skipped.
-                    rows = Csv.GetRow(SelectedRows[i].Index);
+                    rows = Csv.GetRow(selected[i].Index);
                     if (rows != null)
                     {
                         csv.RowAll.Add(rows);
@@ -544,8 +548,8 @@ namespace SolmeLor
             {
                 if (csv.RowAll.Count == 0)
                     return false;
-                // Whole rows are inserted at the current row; each insert goes at the same index,
-                // so the rows follow the order InertMap gives them.
+                // Whole rows are inserted at the current row, one after another, in their copied
+                // order.
                 if (csv.IsAll)
                 {
                     if (CurrentRow != null)
@@ -553,7 +557,7 @@ namespace SolmeLor
                         int nRow = CurrentRow.Index;
                         for (int y = 0; y < csv.RowAll.Count; y++)
                         {
-                            Csv.InertMap(nRow,csv.GetMap(y));
+                            Csv.InertMap(nRow + y,csv.GetMap(y));
                         }
                         RowCount = Csv.RowAll.Count + 1;
                         Rows[RowCount - 1].HeaderCell.Value = RowCount.ToString();
@@ -720,7 +724,7 @@ namespace SolmeLor
                 // Growing RowCount here keeps a fresh blank row below the one just added.
                 RowCount = Csv.RowAll.Count + 1;
             }
-           
+            SetModify(true);
         }
         protected void myRowStateChanged(Object sender, DataGridViewRowStateChangedEventArgs e)
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Welneza;
 
 namespace SolmeLor
 {
@@ -247,7 +248,7 @@ namespace SolmeLor
         /// </summary>
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == (int)Win32.WindowsMessages.WM_COPYDATA)
+            if (m.Msg == Win32.WM_COPYDATA)
             {
                 if (m.WParam == (IntPtr)1045)
                 {

@@ -186,6 +186,9 @@ namespace SolmeLor
 				case "file":
 					DataType = FieldType.File;
 					break;
+				case "float":
+					DataType = FieldType.Float;
+					break;
 				default:
 					DataType = FieldType.Text;
 					break;

@@ -3,20 +3,19 @@ using System.Windows.Forms;
 using System.IO;
 using System.Diagnostics;
 using HtmlAgilityPack;
+using HtmlDocument = HtmlAgilityPack.HtmlDocument;
 namespace SolmeLor
 {
     public class SiteManger
     {
         /// <summary>
-        /// Kept lowercase and ending in a backslash, so the lowercase prefix tests and the
-        /// Substring(ROOT.Length) cuts below line up.
+        /// Ends in a directory separator, so the prefix tests and the Substring(ROOT.Length) cuts
+        /// below line up.
         /// </summary>
-        public string ROOT = AppDomain.CurrentDomain.BaseDirectory.ToLower() + "wwwroot\\";
+        public string ROOT = AppDomain.CurrentDomain.BaseDirectory + "wwwroot" + Path.DirectorySeparatorChar;
         public string GetSiteFile(string fileName)
         {
-            // Lowercased to match ROOT, so the returned site path is also lowercase.
-            fileName = fileName.ToLower();
-            if (fileName.StartsWith(ROOT))
+            if (fileName.StartsWith(ROOT, StringComparison.OrdinalIgnoreCase))
             {
                 return "/" + fileName.Substring(ROOT.Length).Replace("\\", "/");
             }
@@ -55,7 +54,7 @@ namespace SolmeLor
             if(fileName.StartsWith("/"))
             {
                 Process process = new Process();
-                process.StartInfo.FileName = ROOT + fileName.Replace("/", "\\");
+                process.StartInfo.FileName = ROOT + fileName.Replace('/', Path.DirectorySeparatorChar);
                 process.Start();
             }
         }
@@ -79,7 +78,7 @@ namespace SolmeLor
                     string src = imgs[i].GetAttributeValue("src","").ToLower();
                     if(src.StartsWith("/"))
                     {
-                        src = ROOT + src.Substring(1).Replace("/","\\");
+                        src = ROOT + src.Substring(1).Replace('/', Path.DirectorySeparatorChar);
                         imgs[i].SetAttributeValue("src", src);
                     }
                 }
@@ -92,7 +91,7 @@ namespace SolmeLor
                     string src = imgs[i].GetAttributeValue("href", "").ToLower();
                     if (src.StartsWith("/"))
                     {
-                        src = ROOT + src.Substring(0).Replace("/", "\\");
+                        src = ROOT + src.Substring(1).Replace('/', Path.DirectorySeparatorChar);
                         imgs[i].SetAttributeValue("href", src);
                     }
                 }

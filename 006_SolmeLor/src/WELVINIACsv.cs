@@ -1065,10 +1065,11 @@ namespace SolmeLor
                 char* pHead = p + this.Index;
 
                 // The header is read from the very start of the text, not from Index. RowAll.Clear
-                // also drops any rows loaded before. Without a header, new rows are appended to
-                // what RowAll already holds.
+                // drops any rows loaded before, so the header is the row just read. Without a
+                // header, new rows are appended to what RowAll already holds.
                 if (this.FieldFirst)
                 {
+                    this.RowAll.Clear();
                     pHead = this.ParseLine(p, pEnd);
                     if (this.RowAll.Count > 0)
                     {
@@ -1186,21 +1187,19 @@ namespace SolmeLor
         private unsafe char* ParseLine(char* pIndex, char* pEnd)
         {
             List<string> row = new List<string>();
-            // A line that starts with a lone '\r' becomes one empty field, and two characters are
-            // skipped.
+            // An empty line adds no row. A line that starts with a lone '\r' skips two
+            // characters.
             if (CharAt(pIndex, pEnd) == '\r' && CharAt(pIndex + 1, pEnd) != '\n')
             {
-                row.Add("");
-                this.RowAll.Add(row.ToArray());
                 return pIndex + 2;
             }
             else if (CharAt(pIndex, pEnd) == '\n')
             {
-                // An empty line becomes a row with a single "" field rather than being dropped.
-                // Rows can therefore be shorter than FieldNames.
-                row.Add("");
-                this.RowAll.Add(row.ToArray());
                 return pIndex + 1;
+            }
+            else if (CharAt(pIndex, pEnd) == '\r' && CharAt(pIndex + 1, pEnd) == '\n')
+            {
+                return pIndex + 2;
             }
             char* cur = pIndex;
             while (cur < pEnd)
@@ -1228,10 +1227,11 @@ namespace SolmeLor
                                     break;
                                 }
                             }
-                            // A closing quote is one not preceded by a quote and followed by a
-                            // separator or line break. The text between the quotes is kept with
-                            // doubled quotes collapsed, e.g. "a""b", gives a"b.
-                            if (CharAt(cur, pEnd) == '\"' && CharAt(cur - 1, pEnd) != '\"')
+                            // A closing quote ends an odd run of quotes (the others are doubled
+                            // quotes) and is followed by a separator or line break. The text
+                            // between the quotes is kept with doubled quotes collapsed, e.g.
+                            // "a""b", gives a"b.
+                            if (CharAt(cur, pEnd) == '\"' && IsClosingQuote(pIndex, cur, pEnd))
                             {
                                 if (CharAt(cur + 1, pEnd) == Split || CharAt(cur + 1, pEnd) == '\r' || CharAt(cur + 1, pEnd) == '\n')
                                 {
@@ -1307,9 +1307,29 @@ namespace SolmeLor
                 }
                 cur = cur + 1;
             }
-            // A last line with no line break is still stored.
+            // A last line with no line break is still stored, with its last field.
+            string last = new string(pIndex, 0, Convert.ToInt32(pEnd - pIndex));
+            if (last.Length > 1 && last[0] == '\"' && last[last.Length - 1] == '\"')
+            {
+                last = last.Substring(1, last.Length - 2).Replace("\"\"", "\"");
+            }
+            row.Add(last);
             this.RowAll.Add(row.ToArray());
             return pEnd;
+        }
+
+        /// <summary>
+        /// A quote inside a quoted field opened at pOpen closes it only when it ends an odd run of
+        /// quotes; the others pair up as doubled quotes.
+        /// </summary>
+        private unsafe bool IsClosingQuote(char* pOpen, char* cur, char* pEnd)
+        {
+            int n = 0;
+            while (cur - n > pOpen && CharAt(cur - n, pEnd) == '\"')
+            {
+                n++;
+            }
+            return n % 2 == 1;
         }
 
         /// <summary>
@@ -1347,7 +1367,7 @@ namespace SolmeLor
                                     break;
                                 }
                             }
-                            if (CharAt(cur, pEnd) == '\"' && CharAt(cur - 1, pEnd) != '\"')
+                            if (CharAt(cur, pEnd) == '\"' && IsClosingQuote(pIndex, cur, pEnd))
                             {
                                 if (CharAt(cur + 1, pEnd) == Split || CharAt(cur + 1, pEnd) == '\r' || CharAt(cur + 1, pEnd) == '\n')
                                 {
