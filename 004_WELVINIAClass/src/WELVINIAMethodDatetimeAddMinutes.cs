@@ -14,14 +14,14 @@ namespace WELVINIAClass
         /// </summary>
         public XMLSIClass Parent { get { return this._Parent; } set { this._Parent = value; } }
         /// <summary>
-        /// 回傳實際型態，若無則為 WELVINIAScript.Null
+        /// 回傳實際型態: datetime
         /// </summary>
-        public XMLSIClass Return { get { return WELVINIAScript.Null; } }
+        public XMLSIClass Return { get { return this._Parent; } }
         public string Name
         {
             get
             {
-                return "addMinutes ";
+                return "addMinutes";
             }
         }
         public string[] Parameters
@@ -36,10 +36,10 @@ namespace WELVINIAClass
             int value;
             // If the count or the target cannot be read, Paused is returned before any result is
             // set.
-            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetAttribute(shell, 0, out value) == false) return WELVINIAReturn.Error;
 
             object obj;
-            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Paused;
+            if (node.TryGetRef(shell, out obj) == false) return WELVINIAReturn.Error;
 
             if (obj is DateTime)
                 node.SetReturnValue(shell, ((DateTime)obj).AddMinutes(value));
@@ -57,7 +57,7 @@ namespace WELVINIAClass
                     return shell.ThrowRef(node, WELVINIAErrorType.Type);
                 }
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

@@ -599,7 +599,7 @@ namespace Welneza
             }
             // "about:blank" and "_blank" targets get a tick value so they never match a named
             // window.
-            if (urlData.Target == "about:blank")
+            if (urlData.Target == null || urlData.Target == "about:blank")
             {
                 urlData.Target = DateTime.Now.Ticks.ToString();
             }
@@ -1144,7 +1144,7 @@ namespace Welneza
             DirectoryInfo appRoot = new DirectoryInfo(new Uri(AppDomain.CurrentDomain.BaseDirectory + "application").LocalPath);
             foreach (DirectoryInfo appDir in appRoot.GetDirectories())
             {
-                string dataFile = appDir.FullName + "\\data\\global.data" + WELVINIAGlobal.Extension;
+                string dataFile = Path.Combine(appDir.FullName, "data", "global.data" + WELVINIAGlobal.Extension);
                 if (File.Exists(dataFile))
                 {
                     try
@@ -1183,7 +1183,7 @@ namespace Welneza
                                 // The index is taken before Add, so it is the position the new
                                 // image receives.
                                 urlData.ImageIndex = this.imageListTools.Images.Count;
-                                this.imageListTools.Images.Add(new Bitmap(appDir.FullName + "\\" + icon));
+                                this.imageListTools.Images.Add(new Bitmap(Path.Combine(appDir.FullName, icon)));
                                 menu.Image = this.imageListTools.Images[urlData.ImageIndex];
                             }
                             catch
@@ -1207,7 +1207,7 @@ namespace Welneza
 
         private void toolStripMenuAppsOpen_Click(object sender, EventArgs e)
         {
-            Process.Start("explorer.exe", new Uri(AppDomain.CurrentDomain.BaseDirectory + "application").LocalPath);
+            Process.Start(new Uri(AppDomain.CurrentDomain.BaseDirectory + "application").LocalPath);
         }
 
 
@@ -1216,6 +1216,24 @@ namespace Welneza
         {
             SiteList = null;
             LoadFtp();
+            // The designer's four items stay; the upload item and one item per site follow them.
+            while (parent.Count > 4)
+            {
+                parent.RemoveAt(parent.Count - 1);
+            }
+            parent.Add(new ToolStripMenuItem("上传当前文件", null, toolStripButton1_Click_1));
+            parent.Add(new ToolStripSeparator());
+            foreach (Hashtable site in SiteList)
+            {
+                ToolStripMenuItem item = new ToolStripMenuItem(site["name"].ToString());
+                ToolStripMenuItem ftp = new ToolStripMenuItem("FTP", null, SiteFtp_Click);
+                ftp.Tag = site;
+                ToolStripMenuItem http = new ToolStripMenuItem(site["url"].ToString(), null, SiteHttp_Click);
+                http.Tag = site;
+                item.DropDownItems.Add(ftp);
+                item.DropDownItems.Add(http);
+                parent.Add(item);
+            }
         }
 
 
@@ -1821,7 +1839,7 @@ namespace Welneza
             {
                 // Each app folder is zipped to application\<folder>.zip, replacing any older zip.
                 // The zips sit beside the folders, and LoadApps scans only folders.
-                string app = hm.FullName + "\\" + adf.Name + ".zip";
+                string app = Path.Combine(hm.FullName, adf.Name + ".zip");
                 if (File.Exists(app))
                 {
                     File.Delete(app);
@@ -1859,7 +1877,7 @@ namespace Welneza
             {
                 // The app folder is named after the zip file, so "crm.zip" installs to
                 // application\crm. An existing folder needs Yes before extraction continues.
-                string app = AppDomain.CurrentDomain.BaseDirectory + "application\\" + Path.GetFileNameWithoutExtension(ofile.FileName);
+                string app = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "application", Path.GetFileNameWithoutExtension(ofile.FileName));
                 if (Directory.Exists(app))
                 {
                     DialogResult info = MessageBox.Show("当前应用已存在，是否继续？", "提示信息", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
@@ -2028,7 +2046,7 @@ namespace Welneza
                     return;
                 }
                 args["openLocal"] = args["local"].ToString() + relative;
-                args["openRemote"] = args["remote"].ToString() + path;
+                args["openRemote"] = SiteRemote(args) + path;
                 args["address"] = urlAddress;
 
                 // For the page itself, an existing local copy goes straight to the edit menu
@@ -2083,7 +2101,7 @@ namespace Welneza
             {
                 string path = urlAddress.Substring(args["url"].ToString().Length);
                 args["openLocal"] = strFileName;
-                args["openRemote"] = args["remote"].ToString() + path;
+                args["openRemote"] = SiteRemote(args) + path;
                 args["address"] = urlAddress;
 
                 Thread myThread = new Thread(new ParameterizedThreadStart(StartUpload));
@@ -2188,7 +2206,6 @@ namespace Welneza
             }
 
             ToolStripMenuItem ls = new ToolStripMenuItem("先使用本地编辑");
-            cs.Items.Add(ts);
             tmp = new ToolStripMenuItem(url);
             tmp.Tag = url;
             tmp.Click += LocalEdit_Click;
@@ -2235,8 +2252,7 @@ namespace Welneza
         {
 
             // Loaded once and cached; LoadSite sets SiteList to null so the next call rereads
-            // ftp.xml. Each site element needs numeric passive, safe and mirror attributes,
-            // because Convert.ToInt32 throws on an empty string.
+            // ftp.xml. The passive attribute is kept under "pass", the key every reader uses.
             if (SiteList == null)
             {
                 SiteList = new ArrayList();
@@ -2252,9 +2268,10 @@ namespace Welneza
                     node["password"] = ((XmlElement)(child)).GetAttribute("password");
                     node["ip"] = ((XmlElement)(child)).GetAttribute("ip");
                     node["user"] = ((XmlElement)(child)).GetAttribute("user");
-                    node["passive"] = Convert.ToInt32(((XmlElement)(child)).GetAttribute("passive"));
-                    node["safe"] = Convert.ToInt32(((XmlElement)(child)).GetAttribute("safe"));
-                    node["mirror"] = Convert.ToInt32(((XmlElement)(child)).GetAttribute("mirror"));
+                    node["pass"] = ((XmlElement)(child)).GetAttribute("passive");
+                    node["safe"] = ((XmlElement)(child)).GetAttribute("safe");
+                    node["mirror"] = ((XmlElement)(child)).GetAttribute("mirror");
+                    node["id"] = ((XmlElement)(child)).GetAttribute("id");
                     node["local"] = ((XmlElement)(child)).GetAttribute("local");
                     node["remote"] = ((XmlElement)(child)).GetAttribute("remote");
                     node["url"] = ((XmlElement)(child)).GetAttribute("url");
@@ -2404,7 +2421,7 @@ namespace Welneza
             }
 
             string localPath = Convert.ToString(args["local"]);
-            string remotePath = Convert.ToString(args["remote"]);
+            string remotePath = remote;
 
             FtpCtrl ControlSite = new FtpCtrl();
             ControlSite.Create(url, ip, user, password, pass, localPath, remotePath, local, remote, mirror, Convert.ToString(args["id"]));
@@ -2440,6 +2457,15 @@ namespace Welneza
 
         }
         public delegate void CallMenu(string baseUrl, string fileName, string url);
+
+        /// <summary>
+        /// The site's remote folder, decrypted when the site has a key.
+        /// </summary>
+        private static string SiteRemote(Hashtable site)
+        {
+            string key = Convert.ToString(site["key"]);
+            return key == "" ? site["remote"].ToString() : WELVINIASecurity.DecryptDES(site["remote"].ToString(), key);
+        }
         private void MenuItemOpenFtp_Click(object sender, EventArgs e)
         {
             string urlAddress = this.toolStripComboBoxAddress.Text;
@@ -2476,7 +2502,7 @@ namespace Welneza
                     return;
                 }
                 site["openLocal"] = site["local"].ToString() + path.Replace("/", "\\");
-                site["openRemote"] = site["remote"] + path;
+                site["openRemote"] = SiteRemote(site) + path;
                 string name = site["name"].ToString();
                 // An FtpList tab whose text equals the site name is reused and pointed at the
                 // folder instead of opening another.
