@@ -456,17 +456,24 @@ namespace SolmeLor
         }
         public void Delete()
         {
-            // The selection is walked from its end so that removing a row does not shift the
-            // positions of entries still to be visited.
-            for (int i = SelectedRows.Count; i > 0; i--)
+            // The selected rows are taken first (removing a row may clear the selection) and
+            // walked from the last one so that removing a row does not shift the positions of
+            // rows still to be removed.
+            List<int> selected = new List<int>();
+            foreach (DataGridViewRow row in SelectedRows)
+            {
+                selected.Add(row.Index);
+            }
+            selected.Sort();
+            for (int i = selected.Count; i > 0; i--)
             {
                 // The blank entry row has no record to remove.
-                if (SelectedRows[i - 1].Index < Csv.RowAll.Count)
+                if (selected[i - 1] < Csv.RowAll.Count)
                 {
                     // The record and the grid row are removed by the same index so the two stay
                     // aligned.
-                    Csv.RowAll.RemoveAt(SelectedRows[i - 1].Index);
-                    Rows.RemoveAt(SelectedRows[i - 1].Index);
+                    Csv.RowAll.RemoveAt(selected[i - 1]);
+                    Rows.RemoveAt(selected[i - 1]);
                 }
             }
             RowCount = Csv.RowAll.Count + 1;
