@@ -119,11 +119,8 @@ namespace Welneza
         /// </summary>
         int Loads;
 
-        SynchronizationContext UI;
-
         public WebBrowser()
         {
-            UI = new WindowsFormsSynchronizationContext();
             BackColor = Color.White;
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
             Display("about:blank", "", Encoding.UTF8);
@@ -136,7 +133,7 @@ namespace Welneza
             {
                 int load = ++Loads;
                 ReadyState = WebBrowserReadyState.Loading;
-                UI.Post(s => Completed(load, new Uri("about:blank"), value ?? "", Encoding.UTF8), null);
+                BeginInvoke(new MethodInvoker(() => Completed(load, new Uri("about:blank"), value ?? "", Encoding.UTF8)));
             }
         }
 
@@ -226,13 +223,13 @@ namespace Welneza
                 {
                     Encoding encoding;
                     string html = Fetch(uri, postData, out encoding);
-                    UI.Post(p => Completed(load, uri, html, encoding), null);
+                    BeginInvoke(new MethodInvoker(() => Completed(load, uri, html, encoding)));
                 });
             }
             else
             {
                 string html = uri.IsFile ? File.ReadAllText(uri.LocalPath) : "";
-                UI.Post(p => Completed(load, uri, html, Encoding.UTF8), null);
+                BeginInvoke(new MethodInvoker(() => Completed(load, uri, html, Encoding.UTF8)));
             }
             return true;
         }
