@@ -234,7 +234,7 @@ namespace WELVINIA
 		#region Methods for WELVINIAUrl
 		/// <summary>
 		/// Builds a friendly path from a query string. The "?..." argument gives the page name with
-		/// its last five characters cut off, and every other name=value pair is appended as
+		/// its extension (".html" or ".welvinia") cut off, and every other name=value pair is appended as
 		/// "name_value_". For example, root "/", "?welvinia=news.welvinia&amp;id=5" gives "/news_id_5" plus
 		/// WELVINIAGlobal.VirtualWelvinia.
 		/// </summary>
@@ -270,7 +270,7 @@ namespace WELVINIA
 								{
 									if (argValue.EndsWith(".welvinia"))
 									{
-										extension.Append(argValue.Substring(0, argValue.Length - 5));
+										extension.Append(argValue.Substring(0, argValue.Length - 9));
 										// bWelvinia picks the suffix appended at the end, so the page
 										// type survives the round trip through DecodeUrl.
 										bWelvinia = true;
@@ -310,7 +310,7 @@ namespace WELVINIA
 						{
 							if (argValue.EndsWith(".welvinia"))
 							{
-								extension.Append(argValue.Substring(0, argValue.Length - 5));
+								extension.Append(argValue.Substring(0, argValue.Length - 9));
 								bWelvinia = true;
 							}
 							else

@@ -50,14 +50,14 @@ namespace WELVINIAClass
 			if(!node.TryGetRef(shell, out refA)) { return WELVINIAReturn.Error; }
 
 			// メソッドの実行
-			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Class); }
+			if(!(refA is ArrayList)) { return shell.ThrowRef(node, WELVINIAErrorType.Type); }
 
 			// 引数の取得
 			object valueC;
 			if(!node.TryGetAttribute(shell, 0, out valueC)) { return WELVINIAReturn.Error; }
 
 			// 書式指定の取得
-			if(!(valueC is WELVINIATextFormat)) { return shell.ThrowError(node, WELVINIAErrorType.Class, 0); }
+			if(!(valueC is WELVINIATextFormat)) { return shell.ThrowError(node, WELVINIAErrorType.Type, 0); }
 			WELVINIATextFormat text = (WELVINIATextFormat)valueC;
 
 			// 特殊エントリー設定
@@ -70,7 +70,7 @@ namespace WELVINIAClass
 			// 繰り返し
 			WELVINIAReturn ret;
 			StringBuilder builder = new StringBuilder();
-			// Continue skips the text for that element. Break stops early but keeps the text built
+			// Next (continue) skips the text for that element. Break stops early but keeps the text built
 			// so far. An empty list gives an empty string.
 			for(int i = 0; i < list.Count; i++)
 			{
@@ -82,12 +82,12 @@ namespace WELVINIAClass
 				
 				// 戻り値の判断
 				if(ret == WELVINIAReturn.Break) { break; }
-				else if(ret == WELVINIAReturn.Continue) { continue; }
-				else if(ret == WELVINIAReturn.Normal)
+				else if(ret == WELVINIAReturn.Next) { continue; }
+				else if(ret == WELVINIAReturn.Continue)
 				{
 					// 書式に従って文字列化
 					ret = text.Run(shell, node, builder);
-					if(ret != WELVINIAReturn.Normal) { return ret; }
+					if(ret != WELVINIAReturn.Continue) { shell.SetEntry(entry); return ret; }
 				}
 				else { shell.SetEntry(entry); return ret; }
 			}
@@ -96,7 +96,7 @@ namespace WELVINIAClass
 			shell.SetEntry(entry);
 			node.SetReturnValue(shell, builder.ToString());
 
-			return WELVINIAReturn.Normal;
+			return WELVINIAReturn.Continue;
 		}
 	}
 }
