@@ -15,40 +15,8 @@ namespace WELVINIA.Tests
 	{
 		static EngineTests()
 		{
-			// Welneza 的 Program.RegisterClass 的顺序：switch 构造时取已注册的 case、default
-			lock (WELVINIAScript.ClassFactory)
-			{
-				if (WELVINIAScript.GetClass("system") != null)
-					return;
-				WELVINIAScript.Add(new WELVINIAClassSystem());
-				WELVINIAScript.Add(new WELVINIAClassShell());
-				WELVINIAScript.Add(new WELVINIAClassNull());
-				WELVINIAScript.Add(new WELVINIAClassEmpty());
-				WELVINIAScript.Add(new WELVINIAClassVar());
-				WELVINIAScript.Add(new WELVINIAClassCalculate());
-				WELVINIAScript.Add(new WELVINIAClassIf());
-				WELVINIAScript.Add(new WELVINIAClassElseif());
-				WELVINIAScript.Add(new WELVINIAClassElse());
-				WELVINIAScript.Add(new WELVINIAClassIif());
-				WELVINIAScript.Add(new WELVINIAClassWhile());
-				WELVINIAScript.Add(new WELVINIAClassBreak());
-				WELVINIAScript.Add(new WELVINIAClassReturn());
-				WELVINIAScript.Add(new WELVINIAClassContinue());
-				WELVINIAScript.Add(new WELVINIAClassEnd());
-				WELVINIAScript.Add(new WELVINIAClassCase());
-				WELVINIAScript.Add(new WELVINIAClassDefault());
-				WELVINIAScript.Add(new WELVINIAClassSwitch());
-				WELVINIAScript.Add(new WELVINIAClassTry());
-				WELVINIAScript.Add(new WELVINIAClassCatch());
-				WELVINIAScript.Add(new WELVINIAClassString());
-				WELVINIAScript.Add(new WELVINIAClassNumber());
-				WELVINIAScript.Add(new WELVINIAClassList());
-				WELVINIAScript.Add(new WELVINIAClassArray());
-				WELVINIAScript.Add(new WELVINIAClassMap());
-				WELVINIAScript.Add(new WELVINIAClassFormat());
-				WELVINIAScript.Add(new WELVINIAClassWrite());
-				WELVINIAScript.Add(new WELVINIAClassCall());
-			}
+			// Welneza 的 Program.RegisterClass 注册的 004 类
+			ScriptHost.Register();
 		}
 
 		/// <summary>
