@@ -148,9 +148,8 @@ namespace WELVINIA
 					break;
 				}
 			}
-			// The test is id > 0, so a field at index 0 is never removed, and an unknown name (id
-			// -1) leaves Fields unchanged.
-			if (id > 0) {
+			// An unknown name (id -1) leaves Fields unchanged.
+			if (id >= 0) {
 				WELVINIAField[] f = new WELVINIAField[Fields.Length - 1];
 				for (int i = 0; i < f.Length; i++) {
 					if (i < id) {

@@ -13,7 +13,7 @@ namespace WELVINIA
 
         public string Name;
         public string Text;
-        public string Default;
+        public string Default = "";
         public int Size;
         public int Scale;
 
@@ -52,6 +52,7 @@ namespace WELVINIA
             field.Type = Type;
             field.Scale = Scale;
             field.Default = Default;
+            field.Extend = Extend;
             return field;
         }
 

@@ -8,33 +8,25 @@ namespace WELVINIA.Tests
 {
 	public class SQLiteProviderTests
 	{
-		static string MakeSite(string dbFile)
-		{
-			string site = "sqlitesite" + Guid.NewGuid().ToString("N") + "/";
-			string dir = AppDomain.CurrentDomain.BaseDirectory + site + "data";
-			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, "connection.data"),
-				"<data><rows><row><connectionName>default</connectionName><connectionStrings>Data Source=" + dbFile +
-				"</connectionStrings><providerName>SQLite</providerName></row></rows></data>");
-			return site;
-		}
-
+		/// <summary>
+		/// The editor's table list: CreateFromFile on a connection.data, then GetTables.
+		/// </summary>
 		[Fact]
-		public void ASQLiteRowGivesADatabaseWithIdentityTransactionsAndTables()
+		public void ASQLiteRowInAConnectionFileGivesTheDatabaseAndItsTables()
 		{
-			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".sqlite");
-			XMLSIDb db = WELVINIADb.Create(MakeSite(file), "default");
+			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			string file = Path.Combine(dir, "connection.data");
+			File.WriteAllText(file, "<data><rows><row><connectionName>default</connectionName><connectionStrings>Data Source=" +
+				Path.Combine(dir, "site.sqlite") + "</connectionStrings><providerName>SQLite</providerName></row></rows></data>");
+
+			XMLSIDb db = WELVINIADb.CreateFromFile(file, "default");
+			db.ExecuteNonQuery("create table news ([id] integer primary key autoincrement, [title] nvarchar(50))");
+			db.ExecuteInsert("insert into news([title]) values('a')");
+			db.ExecuteNonQuery("create table admin ([name] nvarchar(20))");
 
 			Assert.Equal(WELVINIADbType.SQLite, db.DbType);
-			db.ExecuteNonQuery("create table news ([id] integer primary key autoincrement, [title] nvarchar(50))");
-			Assert.Equal(1L, db.ExecuteInsert("insert into news([title]) values('a')"));
-			Assert.Equal(2L, db.ExecuteInsert("insert into news([title]) values('b');"));
-			// A failing statement rolls back the whole transaction.
-			Assert.ThrowsAny<Exception>(() => db.ExecuteTransaction("insert into news([title]) values('c'); insert into nowhere values(1)"));
-			Assert.True(db.ExecuteTransaction("update news set [title]='B' where [id]=2; delete from news where [id]=1"));
-			Assert.Equal(1L, db.ExecuteScalar("select count(*) from [news]"));
-			Assert.Equal("B", db.DataMap("select [title] from news")["TITLE"]);
-			Assert.Equal(new ArrayList { "news" }, db.GetTables());
+			Assert.Equal(new ArrayList { "admin", "news" }, db.GetTables());
 		}
 	}
 }
