@@ -646,11 +646,10 @@ namespace WELVINIAClass
             // The count must run before the page, because Pager takes it as an argument. It
             // is stored in countVar before the page query runs, so the variable holds the total
             // even if the page query then fails.
-            int count = Convert.ToInt32(method.Db.ExecuteScalar(WELVINIASql.CreateCount(table, where)));
-            shell.SetVar(countVar, new WELVINIAVar(WELVINIAScript.Number, count));
-
             try
             {
+                int count = Convert.ToInt32(method.Db.ExecuteScalar(WELVINIASql.CreateCount(table, where)));
+                shell.SetVar(countVar, new WELVINIAVar(WELVINIAScript.Number, count));
                 // Only Tables[0] of the returned DataSet is handed to the script.
                 node.SetReturnValue(shell, method.Db.DataSet(WELVINIASql.Pager(method.Db.DbType, table, columns, where, order, count, size, page)).Tables[0]);
             }

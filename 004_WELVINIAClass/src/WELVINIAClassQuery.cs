@@ -296,13 +296,12 @@ namespace WELVINIAClass
 
             // The total count runs first because the page query needs it, and the script variable
             // is set before the page is fetched.
-            int count = Convert.ToInt32(db.Db.ExecuteScalar(WELVINIASql.CreateCount(sql_temp,where)));
-            // The count is stored as a Number variable, so it stays set even if the page query
-            // then fails.
-            shell.SetVar(countVar, new WELVINIAVar(WELVINIAScript.Number,count));
-
             try
             {
+                int count = Convert.ToInt32(db.Db.ExecuteScalar(WELVINIASql.CreateCount(sql_temp,where)));
+                // The count is stored as a Number variable, so it stays set even if the page query
+                // then fails.
+                shell.SetVar(countVar, new WELVINIAVar(WELVINIAScript.Number,count));
                 // The total count, page size and page number all go to the page builder; only the
                 // first table of the result is returned.
                 node.SetReturnValue(shell, db.Db.DataSet(WELVINIASql.Pager(db.Db.DbType, sql_temp, columns, where, order, count, size, page)).Tables[0]);

@@ -92,6 +92,7 @@ namespace WELVINIA.Tests
 		public void AFailedStatementIsADatabaseError()
 		{
 			Assert.StartsWith("error Database:", Run(Create, "@db.nonQuery(['select * from nowhere']);"));
+			Assert.StartsWith("error Database:", Run(Create, "@db.dataPager(nowhere,*,,id,2,1);"));
 		}
 
 		const string View = "@v = $dataview(news);";
