@@ -4,9 +4,9 @@ using System.Data;
 using System.Text;
 using System.Windows.Forms;
  
-using WELVINIA;
 using System.Collections.Generic;
 using System.IO;
+using Welneza;
 
 namespace WELVINIAEditor
 {
