@@ -118,7 +118,8 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void QuerySelectsTablesRowsAndMaps()
 		{
-			Assert.Equal("c,b, b a 3", Run(View, Query, "@q.set(title,a);", "@q.insert();", "@q.set(title,b);", "@q.insert();",
+			// An empty day takes its now() default, written as the current culture writes it.
+			Assert.Equal("c,b, b a 3", Run(View, Query, "@q.set(day,['']);", "@q.set(title,a);", "@q.insert();", "@q.set(title,b);", "@q.insert();",
 				"@q.set(title,c);", "@q.insert();",
 				"$write(@q.table(title,,['[id] desc'],2).format([#{*title},#]));", "$write([' ']);",
 				"$write(@q.row(2).get(title));", "$write([' ']);",
