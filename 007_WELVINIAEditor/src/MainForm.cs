@@ -448,13 +448,13 @@ namespace WELVINIAEditor
                     DialogResult result = MessageBox.Show("一个或更多的文档已经被修改，是否保存后退出？", "提示信息", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
                     if (result == System.Windows.Forms.DialogResult.OK)
                     {
-                        e.Cancel = true;
-                        return;
+                        toolStripButtonSaveAll_Click(sender, e);
+                        break;
                     }
                     else if (result == System.Windows.Forms.DialogResult.Cancel)
                     {
-                        e.Cancel = false;
-                        break;
+                        e.Cancel = true;
+                        return;
                     }
                 }
             }
@@ -553,6 +553,7 @@ namespace WELVINIAEditor
                 SyntaxEditor rt = tabControlMain.SelectedTab.Tag as SyntaxEditor;
                 if (rt != null)
                 {
+                    rt.SelectTime = DateTime.Now;
                     SetTitle(rt.FileName);
                 }
             }
@@ -684,7 +685,7 @@ namespace WELVINIAEditor
             string root = Path.GetDirectoryName(file);
             do
             {
-                if (Directory.Exists(root + "\\apps"))
+                if (Directory.Exists(Path.Combine(root, "apps")))
                 {
                     break;
                 }
@@ -695,7 +696,7 @@ namespace WELVINIAEditor
             {
                 return "";
             }
-            return root + "\\apps\\" + app + "\\page\\" + src;
+            return Path.Combine(root, "apps", app, "page", src);
         }
 
         private void toolStripMenuEditorOpenDb_Click(object sender, EventArgs e)
@@ -735,7 +736,7 @@ namespace WELVINIAEditor
                         string root = Path.GetDirectoryName(rt.FileName);
                         do
                         {
-                            if (Directory.Exists(root + "\\apps"))
+                            if (Directory.Exists(Path.Combine(root, "apps")))
                             {
                                 break;
                             }
@@ -745,7 +746,7 @@ namespace WELVINIAEditor
                         // The referenced name selects an app folder; its database file is
                         // <root>\apps\<name>\data\default.db, with a ".config" fallback when that
                         // file is missing.
-                        dbName = root + "\\apps\\" + dbName + "\\data\\default.db";
+                        dbName = Path.Combine(root, "apps", dbName, "data", "default.db");
                         try
                         {
                             if (File.Exists(dbName))
@@ -993,15 +994,15 @@ namespace WELVINIAEditor
                         // The passive attribute is read as an integer and then converted to bool,
                         // so "0" means active mode and any other integer means passive.
                         // Non-numeric text throws.
-                        Upload(((XmlElement)site).GetAttribute("ip"), ((XmlElement)site).GetAttribute("user"), ((XmlElement)site).GetAttribute("password"), Convert.ToBoolean(Convert.ToInt32(((XmlElement)site).GetAttribute("passive"))), filename, ((XmlElement)site).GetAttribute("remote") + filename.Substring(local.Length));
-                        SetStatusText(rt.FileName + "-同步成功!");
+                        if (Upload(((XmlElement)site).GetAttribute("ip"), ((XmlElement)site).GetAttribute("user"), ((XmlElement)site).GetAttribute("password"), Convert.ToBoolean(Convert.ToInt32(((XmlElement)site).GetAttribute("passive"))), rt.FileName, ((XmlElement)site).GetAttribute("remote") + rt.FileName.Substring(local.Length)))
+                            SetStatusText(rt.FileName + "-同步成功!");
                         return;
                     }
                 }
                 MessageBox.Show("没有找到匹配站点！");
             }
         }
-        public void Upload(string ftpServerIP, string ftpUserID, string ftpPassword, bool Pass, string filename, string uploadFile)
+        public bool Upload(string ftpServerIP, string ftpUserID, string ftpPassword, bool Pass, string filename, string uploadFile)
         {
             FileInfo objFile = new FileInfo(filename);
 
@@ -1047,11 +1048,17 @@ namespace WELVINIAEditor
                 }
                 //relaestream资源
                 strm.Close();
-                fs.Close();
+                ftpClient.GetResponse().Close();
+                return true;
             }
             catch (Exception ex)
             {
                 MessageBox.Show(strFTPUrl + "/-->Upload Error --> " + ex.Message);
+                return false;
+            }
+            finally
+            {
+                fs.Close();
             }
         }
 
@@ -1427,7 +1434,7 @@ namespace WELVINIAEditor
                 root = Path.GetDirectoryName(strFileName);
                 do
                 {
-                    if (Directory.Exists(root + "\\apps"))
+                    if (Directory.Exists(Path.Combine(root, "apps")))
                     {
                         break;
                     }
@@ -1657,7 +1664,7 @@ namespace WELVINIAEditor
                 string root = Path.GetDirectoryName(rt.FileName);
                 do
                 {
-                    if (Directory.Exists(root + "\\apps"))
+                    if (Directory.Exists(Path.Combine(root, "apps")))
                     {
                         break;
                     }
@@ -1669,7 +1676,7 @@ namespace WELVINIAEditor
                     return;
                 }
                 // The connection file is looked for under <root>\data, not under apps.
-                string file = root + "\\data\\connection.data.config";
+                string file = Path.Combine(root, "data", "connection.data.config");
                 if (File.Exists(file))
                 {
                     try
@@ -1765,7 +1772,7 @@ namespace WELVINIAEditor
                 root = Path.GetDirectoryName(rt.FileName);
                 do
                 {
-                    if (Directory.Exists(root + "\\apps"))
+                    if (Directory.Exists(Path.Combine(root, "apps")))
                     {
                         break;
                     }
@@ -1776,7 +1783,7 @@ namespace WELVINIAEditor
                 {
                     return;
                 }
-                string file = root + "\\data\\connection.data.config";
+                string file = Path.Combine(root, "data", "connection.data.config");
                 if (File.Exists(file))
                 {
                     try {

@@ -852,7 +852,7 @@ namespace WELVINIAEditor
                             {
                                 this.SelectionStart = offset;
                                 this.SelectionLength = i - offset;
-                                SelectionColor = Color.FromArgb(0x2B91AF);
+                                SelectionColor = Color.FromArgb(255, Color.FromArgb(0x2B91AF));
                                 SelectionFont = this.Font;
                             }
                             else
@@ -909,7 +909,7 @@ namespace WELVINIAEditor
                         string t = buf.Substring(offset, i - offset);
                         this.SelectionStart = offset;
                         this.SelectionLength = i - offset;
-                        SelectionColor = Color.FromArgb(0xFF0000);
+                        SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF0000));
                         SelectionFont = this.Font;
                     }
                     offset = i + 1;
@@ -921,7 +921,7 @@ namespace WELVINIAEditor
                         string t = buf.Substring(offset, i - offset);
                         this.SelectionStart = offset;
                         this.SelectionLength = i - offset;
-                        SelectionColor = Color.FromArgb(0x0000FF);
+                        SelectionColor = Color.FromArgb(255, Color.FromArgb(0x0000FF));
                         SelectionFont = this.Font;
                     }
                     offset = i + 1;
@@ -934,7 +934,7 @@ namespace WELVINIAEditor
                         string t = buf.Substring(offset, i - offset);
                         this.SelectionStart = offset;
                         this.SelectionLength = i - offset;
-                        SelectionColor = Color.FromArgb(0x0000FF);
+                        SelectionColor = Color.FromArgb(255, Color.FromArgb(0x0000FF));
                         SelectionFont = this.Font;
                     }
                     offset = i + 1;
@@ -995,7 +995,7 @@ namespace WELVINIAEditor
                 }
                 else if (buf[i] == '/')
                 {
-                    if ((i == 0 || ((buf[i - 1] == '\n') && buf[i - 1] == '\t' && buf[i - 1] == ' '))
+                    if ((i == 0 || buf[i - 1] == '\n' || buf[i - 1] == '\t' || buf[i - 1] == ' ')
                         &&
                         (i < len - 1 && buf[i + 1] == '/')
                         )
@@ -1028,7 +1028,7 @@ namespace WELVINIAEditor
                     // "$" starts a template name only at the beginning of the text or after a
                     // separator; the name runs to ".", space, a bracket or a tag character, and
                     // the member after "." or space runs to "(" or the end of the line.
-                    if (i == 0 || (buf[i - 1] == 'r' || buf[i - 1] == '\n' || buf[i - 1] == '\t' || buf[i-1] == '=' || buf[i-1] == ' ' || buf[i-1] == '[' || buf[i-1] == '(' || buf[i-1] == ','))
+                    if (i == 0 || (buf[i - 1] == '\r' || buf[i - 1] == '\n' || buf[i - 1] == '\t' || buf[i-1] == '=' || buf[i-1] == ' ' || buf[i-1] == '[' || buf[i-1] == '(' || buf[i-1] == ','))
                     {
                         int j;
                         for (j = i; j < len; j++)
@@ -1066,7 +1066,7 @@ namespace WELVINIAEditor
 
                                         this.SelectionStart = j;
                                         this.SelectionLength = 1;
-                                        SelectionColor = Color.FromArgb(0xFF00FF);
+                                        SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF00FF));
                                         SelectionFont = this.Font;
 
                                         offset = j + 1;
@@ -1108,7 +1108,7 @@ namespace WELVINIAEditor
 
                                         this.SelectionStart = j;
                                         this.SelectionLength = 1;
-                                        SelectionColor = Color.FromArgb(0xFF00FF);
+                                        SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF00FF));
                                         SelectionFont = this.Font;
 
                                         offset = j + 1;
@@ -1146,7 +1146,7 @@ namespace WELVINIAEditor
 
                                 this.SelectionStart = j;
                                 this.SelectionLength = 1;
-                                SelectionColor = Color.FromArgb(0xFF00FF);
+                                SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF00FF));
                                 SelectionFont = this.Font;
 
                                 offset = j + 1;
@@ -1200,7 +1200,7 @@ namespace WELVINIAEditor
 
                                         this.SelectionStart = j;
                                         this.SelectionLength = 1;
-                                        SelectionColor = Color.FromArgb(0xFF00FF);
+                                        SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF00FF));
                                         SelectionFont = this.Font;
 
                                         offset = j + 1;
@@ -1238,7 +1238,7 @@ namespace WELVINIAEditor
 
                                 this.SelectionStart = j;
                                 this.SelectionLength = 1;
-                                SelectionColor = Color.FromArgb(0xFF00FF);
+                                SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF00FF));
                                 SelectionFont = this.Font;
 
                                 offset = j + 1;
@@ -1260,7 +1260,7 @@ namespace WELVINIAEditor
 
                     this.SelectionStart = i;
                     this.SelectionLength = 1;
-                    SelectionColor = Color.FromArgb(0xFF00FF);
+                    SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF00FF));
                     SelectionFont = this.Font;
 
                     offset = i + 1;
@@ -1283,7 +1283,7 @@ namespace WELVINIAEditor
 
                                 this.SelectionStart = i + 1;
                                 this.SelectionLength = j - i - 1;
-                                SelectionColor = Color.FromArgb(0x2175CF);
+                                SelectionColor = Color.FromArgb(255, Color.FromArgb(0x2175CF));
                                 SelectionFont = this.Font;
                                 offset = j;
                                 break;
@@ -1322,11 +1322,11 @@ namespace WELVINIAEditor
                             this.SelectionLength = j - pos-1;
                             if (pos != i)
                             {
-                                SelectionColor = Color.FromArgb(255);
+                                SelectionColor = Color.FromArgb(255, Color.FromArgb(255));
                             }
                             else
                             {
-                                SelectionColor = Color.FromArgb(0xA31515);
+                                SelectionColor = Color.FromArgb(255, Color.FromArgb(0xA31515));
                             }
                             SelectionFont = this.Font;
                             offset = j;
@@ -1336,7 +1336,7 @@ namespace WELVINIAEditor
                         {
                             this.SelectionStart = pos + 1;
                             this.SelectionLength = j - pos-1;
-                            SelectionColor = Color.FromArgb(0xFF0000);
+                            SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF0000));
                             SelectionFont = this.Font;
                             offset = j;
                             pos = offset;
@@ -1347,7 +1347,7 @@ namespace WELVINIAEditor
                             this.SelectionLength = j - pos-1;
                             if (pos != i)
                             {
-                                SelectionColor = Color.FromArgb(255);
+                                SelectionColor = Color.FromArgb(255, Color.FromArgb(255));
                             }
                             else
                             {
@@ -1355,7 +1355,7 @@ namespace WELVINIAEditor
                                 {
                                     mo = buf.Substring(pos + 1, j - i - 1);
                                 }
-                                SelectionColor = Color.FromArgb(0xA31515);
+                                SelectionColor = Color.FromArgb(255, Color.FromArgb(0xA31515));
                             }
                             SelectionFont = this.Font;
                             offset = j;
@@ -1395,7 +1395,7 @@ namespace WELVINIAEditor
                             {
                                 this.SelectionStart = i+1;
                                 this.SelectionLength = k - i-1;
-                                SelectionColor = Color.FromArgb(0x444444);
+                                SelectionColor = Color.FromArgb(255, Color.FromArgb(0x444444));
                                 SelectionFont = this.Font;
                                 i = k - 1;
                                 offset = i;
@@ -1426,9 +1426,9 @@ namespace WELVINIAEditor
     	    od.Filter = "所有文件|*.*|配置文件（*.config）|*.config|XMLS文档（*.welvinia）|*.welvinia|HTML文档（*.html）|*.html";
     	    if (od.ShowDialog() == DialogResult.OK)
 			{
+                BeginLock();
                 FileName = od.FileName;
                 Text = OpenTextFile(FileName);
-                BeginLock();
                 Coloration(0, Text.Length);
                 UndoRedoList.Add(new UndoRedo(Rtf, GetScrollPos(), this.SelectionStart));
                 UndoRedoIndex = UndoRedoList.Count - 1;
