@@ -1005,8 +1005,8 @@ namespace WELVINIAEditor
                         {
                             if (buf[j] == '\r' || buf[j] == '\n')
                             {
-                                this.SelectionStart = offset;
-                                this.SelectionLength = j - offset;
+                                this.SelectionStart = i;
+                                this.SelectionLength = j - i;
                                 SelectionColor = Color.Gray;
                                 SelectionFont = this.Font;
                                 break;
@@ -1014,12 +1014,12 @@ namespace WELVINIAEditor
                         }
                         if (j == len)
                         {
-                            this.SelectionStart = offset;
-                            this.SelectionLength = j - offset;
+                            this.SelectionStart = i;
+                            this.SelectionLength = j - i;
                             SelectionColor = Color.Gray;
                             SelectionFont = this.Font;
                         }
-                        offset = j;
+                        offset = j + 1;
                         i = j;
                     }
                 }
@@ -1831,6 +1831,31 @@ namespace WELVINIAEditor
                     ptr
             );
             return point;
+        }
+        /// <summary>
+        /// RichTextBox.Find selects the hit on Windows, and the editor's callers rely on that;
+        /// Mono's returns the index only, so the hit is selected here.
+        /// </summary>
+        public new int Find(string str, int start, int end, RichTextBoxFinds options)
+        {
+            int index = base.Find(str, start, end, options);
+            if (index != -1)
+            {
+                Select(index, str.Length);
+            }
+            return index;
+        }
+        public new int Find(string str, int start, RichTextBoxFinds options)
+        {
+            return Find(str, start, -1, options);
+        }
+        public new int Find(string str, RichTextBoxFinds options)
+        {
+            return Find(str, 0, -1, options);
+        }
+        public new int Find(string str)
+        {
+            return Find(str, 0, -1, RichTextBoxFinds.None);
         }
         private unsafe void SetScrollPos(Win32.POINT point)
         {

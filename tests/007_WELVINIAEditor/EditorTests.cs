@@ -1,0 +1,190 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using WELVINIAEditor;
+using Xunit;
+
+namespace WELVINIA.Tests
+{
+	[Collection("WELVINIAEditor")]
+	public class EditorTests
+	{
+		readonly EditorUi ui;
+
+		public EditorTests(EditorUi ui)
+		{
+			this.ui = ui;
+		}
+
+		[Fact]
+		public void OpenedFileIsColouredUnmodifiedAndSavedBack()
+		{
+			string path = ui.Write("open/page.html", "<html>\r\n<body>old</body>\r\n</html>\r\n");
+			SyntaxEditor editor = ui.Open(path);
+			ui.UI(() =>
+			{
+				Assert.False(editor.Modify);
+				// A tag name is drawn in its colour, opaque.
+				editor.Select(1, 4);
+				Assert.Equal(Color.FromArgb(255, 0xA3, 0x15, 0x15), editor.SelectionColor);
+				editor.Select(editor.Text.IndexOf("old"), 3);
+				editor.SelectedText = "new";
+				Assert.True(editor.Modify);
+			});
+			ui.Click("toolStripButtonSave");
+			Assert.Equal("<html>\r\n<body>new</body>\r\n</html>\r\n", File.ReadAllText(path));
+			Assert.False(ui.UI(() => editor.Modify));
+		}
+
+		[Fact]
+		public void CommentAndUncommentPageAndScript()
+		{
+			SyntaxEditor page = ui.Open(ui.Write("remark/page.html", "<p>a</p>\n<p>b</p>"));
+			ui.UI(() => page.Select(0, 8));
+			ui.Click("toolStripButtonRemark");
+			Assert.Equal("<!--<p>a</p>-->\n<p>b</p>", ui.UI(() => page.Text));
+			ui.UI(() => page.Select(0, 15));
+			ui.Click("toolStripButtonUnremark");
+			Assert.Equal("<p>a</p>\n<p>b</p>", ui.UI(() => page.Text));
+
+			SyntaxEditor script = ui.Open(ui.Write("remark/lib.welvinia", "a=1\n//b\nc=3"));
+			ui.UI(() =>
+			{
+				// A "//" after a line break is greyed as a comment.
+				script.Select(4, 3);
+				Assert.Equal(Color.Gray.ToArgb(), script.SelectionColor.ToArgb());
+				script.Select(0, 7);
+			});
+			ui.Click("toolStripMenuEditorRemark");
+			Assert.Equal("//a=1\n////b\nc=3", ui.UI(() => script.Text));
+			ui.UI(() => script.Select(0, 11));
+			ui.Click("toolStripMenuEditorUnremark");
+			Assert.Equal("a=1\n//b\nc=3", ui.UI(() => script.Text));
+		}
+
+		[Fact]
+		public void UndoAndRedoRestoreTheText()
+		{
+			SyntaxEditor editor = ui.Open(ui.Write("undo/a.html", "<p>a</p>"));
+			ui.UI(() =>
+			{
+				editor.Select(editor.TextLength, 0);
+				editor.SelectedText = "b";
+			});
+			// The snapshots are RTF, and Mono's RTF ends the text with a line break.
+			ui.Click("toolStripMenuItemUnDo");
+			Assert.Equal("<p>a</p>", ui.UI(() => editor.Text).TrimEnd('\n'));
+			Assert.False(ui.UI(() => editor.CanUndo()));
+			ui.Click("toolStripMenuItemReDo");
+			Assert.Equal("<p>a</p>b", ui.UI(() => editor.Text).TrimEnd('\n'));
+		}
+
+		[Fact]
+		public void FindWindowFindsReplacesAndHidesOnClose()
+		{
+			SyntaxEditor editor = ui.Open(ui.Write("find/a.html", "one two one two"));
+			ui.UI(() => editor.Select(4, 3));
+			ui.Click("toolStripButtonFind");
+			FindForm find = ui.Main.FindWindow;
+			ui.UI(() =>
+			{
+				Assert.True(find.Visible);
+				Assert.Equal("two", find.cboFind.Text);
+				editor.Select(0, 0);
+				Assert.Equal(4, find.FindNext());
+				Assert.Equal(12, find.FindNext());
+				// After the last hit the search starts again at the top.
+				Assert.Equal(4, find.FindNext());
+				find.cboFind.Text = "one";
+				find.cboReplace.Text = "1";
+				Assert.Equal(2, find.ReplaceAll());
+				Assert.Equal("1 two 1 two", editor.Text);
+				find.Close();
+				Assert.False(find.Visible);
+			});
+			ui.Click("toolStripButtonFind");
+			Assert.True(ui.UI(() => find.Visible));
+			ui.UI(() => find.Hide());
+		}
+
+		[Fact]
+		public void GoToFunctionDefinitionOpensTheWelviniaFileThePageNames()
+		{
+			ui.Write("func/lib.welvinia", "x=1\nfunction show(a)\n");
+			SyntaxEditor page = ui.Open(ui.Write("func/page.html", "<a href=\"?welvinia=lib.welvinia\">x</a>\n@show(1)\n"));
+			ui.UI(() => page.Select(page.Text.IndexOf("show") + 2, 0));
+			ui.Click("functionToolStripMenuItem");
+			ui.UI(() =>
+			{
+				SyntaxEditor editor = ui.Editor;
+				Assert.Equal(Path.Combine(ui.Site, "func/lib.welvinia"), editor.FileName);
+				Assert.Equal(" show(", editor.SelectedText);
+			});
+		}
+
+		[Fact]
+		public void MergeStylesKeepsTheUsedRulesWithTheLaterValues()
+		{
+			ui.Write("merge/css/a.css", "/* base */\n.box { color: red; margin: 0 }\n.unused { color: green }\n@media print { .box { color: black } }\n");
+			ui.Write("merge/b.css", ".box{color:blue}\np, #main { padding: 1px }");
+			string page = ui.Write("merge/page.html", "<link href=\"css/a.css\" rel=\"stylesheet\" />\n<link href='b.css' />\n<div id=\"main\" class=\"box\"></div>");
+			ui.Open(page);
+			ui.Click("toolStripButton4");
+			Assert.Equal(page + ".css", ui.Editor.FileName);
+			string css = File.ReadAllText(page + ".css");
+			Assert.Equal("@media print{ .box { color: black } }\r\n.box\r\n{\r\n    margin: 0;\r\n    color: blue;\r\n}\r\np, #main\r\n{\r\n    padding: 1px;\r\n}\r\n", css);
+		}
+
+		[Fact]
+		public void ProjectSearchListsTheFilesWithEveryWord()
+		{
+			string hit = ui.Write("apps/demo/page/list.html", "<div>needle and thread</div>");
+			ui.Write("apps/demo/page/other.html", "<div>needle</div>");
+			ui.Write("apps/demo/page/skip.txt", "needle and thread");
+			ui.Open(ui.Write("apps/demo/page/index.html", "<p></p>"));
+			ui.Click("itemMenuItem");
+			ui.UI(() => ui.Field<ToolStripComboBox>("searchBox").Text = "needle thread");
+			ui.Click("goSearch");
+			ui.UI(() =>
+			{
+				ListView list = ui.Field<ListView>("listView1");
+				Assert.Equal(new[] { hit }, list.Items.Cast<ListViewItem>().Select(i => (string)i.Tag).ToArray());
+				Assert.Equal("apps/demo/page/list.html", list.Items[0].Text.TrimStart('/'));
+				ui.Field<ToolStripComboBox>("searchBox").Text = "";
+			});
+			ui.Click("docMenuItem");
+		}
+
+		[Fact]
+		public void UploadSendsTheFileToItsFtpSite()
+		{
+			string path = ui.Write("Upload/Page.html", "<p>sent</p>");
+			ui.Open(path);
+			Directory.CreateDirectory(Path.Combine(ui.FtpRoot, "Upload"));
+			ui.Click("uploadButton");
+			Assert.Equal("<p>sent</p>", File.ReadAllText(Path.Combine(ui.FtpRoot, "Upload/Page.html")));
+			Assert.Equal(path + "-同步成功!", ui.UI(() => ui.Field<StatusStrip>("statusStripMain").Items[0].Text));
+		}
+
+		[Fact]
+		public void DollarListsTheScriptClassesAndClassDotItsMethods()
+		{
+			SyntaxEditor editor = ui.Open(ui.Write("complete/page.html", "<p>\n"));
+			ui.UI(() =>
+			{
+				editor.Select(editor.TextLength, 0);
+				editor.SelectedText = "$";
+				ListBox list = (ListBox)editor.Controls["mylb"];
+				string[] items = list.Items.Cast<string>().ToArray();
+				Assert.Contains("string", items);
+				Assert.Contains("db", items);
+				Assert.Contains("application", items);
+				editor.SelectedText = "string.";
+				list = (ListBox)editor.Controls["mylb"];
+				Assert.Contains("subBetweenOf", list.Items.Cast<string>());
+			});
+		}
+	}
+}

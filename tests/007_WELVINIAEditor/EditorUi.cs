@@ -1,0 +1,184 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using WELVINIAEditor;
+using Xunit;
+
+namespace WELVINIA.Tests
+{
+	[CollectionDefinition("WELVINIAEditor")]
+	public class EditorCollection : ICollectionFixture<EditorUi> { }
+
+	/// <summary>
+	/// Starts WELVINIAEditor as its Program does (MainForm in Program.MainWindow, then the message
+	/// loop) on an STA thread, with a site folder and an anonymous FTP server of its own on
+	/// 127.0.0.1 that the ftp.xml beside the program points at.
+	/// </summary>
+	public class EditorUi : IDisposable
+	{
+		public static readonly string Base = AppDomain.CurrentDomain.BaseDirectory;
+		static readonly string[] Files = { "welvinia.xml", "script.xml", "ftp.xml", "document.xml" };
+
+		public MainForm Main;
+		public string Site;
+		public string FtpRoot;
+		string keptFtp;
+		Process ftp;
+		Thread thread;
+
+		public EditorUi()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "welvinia-editor-" + Guid.NewGuid().ToString("N"));
+			Site = Path.Combine(dir, "site") + "/";
+			FtpRoot = Path.Combine(dir, "ftp");
+			Directory.CreateDirectory(Path.Combine(Site, "apps"));
+			Directory.CreateDirectory(FtpRoot);
+
+			int port = FreePort();
+			ftp = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m pyftpdlib -i 127.0.0.1 -p " + port + " -w -d " + FtpRoot) { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
+			ftp.ErrorDataReceived += delegate { };
+			ftp.BeginErrorReadLine();
+			ftp.BeginOutputReadLine();
+			Until(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch (SocketException) { return false; } });
+
+			// The program reads its files at BaseDirectory + name; under the test host that folder
+			// may lack its trailing '/', so the files go where the program looks.
+			string output = Path.GetDirectoryName(new Uri(typeof(EditorUi).Assembly.CodeBase).LocalPath) + "/";
+			foreach (string file in Files)
+			{
+				if (Base + file != output + file)
+					File.Copy(output + file, Base + file, true);
+			}
+			keptFtp = File.ReadAllText(Base + "ftp.xml");
+			File.WriteAllText(Base + "ftp.xml", "<sites><site name=\"test\" local=\"" + Site + "\" ip=\"127.0.0.1:" + port + "\" user=\"anonymous\" password=\"welvinia\" passive=\"1\" remote=\"\" /></sites>");
+
+			Exception error = null;
+			thread = new Thread(() =>
+			{
+				try
+				{
+					Program.MainWindow = new MainForm();
+					Application.Run(Program.MainWindow);
+				}
+				catch (Exception e)
+				{
+					error = e;
+				}
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.IsBackground = true;
+			thread.Start();
+			Until(() =>
+			{
+				if (error != null)
+					throw error;
+				Main = Program.MainWindow;
+				return Main != null && Main.IsHandleCreated && (bool)Main.Invoke(new Func<bool>(() => Main.Visible));
+			}, 30);
+		}
+
+		static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
+		public static void Until(Func<bool> done, int seconds = 20)
+		{
+			DateTime end = DateTime.Now.AddSeconds(seconds);
+			while (!done())
+			{
+				if (DateTime.Now > end)
+					throw new TimeoutException();
+				Thread.Sleep(50);
+			}
+		}
+
+		public T UI<T>(Func<T> job)
+		{
+			return (T)Main.Invoke(job);
+		}
+
+		public void UI(Action job)
+		{
+			Main.Invoke(job);
+		}
+
+		public T Field<T>(string name)
+		{
+			return (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(Main);
+		}
+
+		/// <summary>
+		/// Clicks a tool button or menu item of the main window on its thread.
+		/// </summary>
+		public void Click(string item)
+		{
+			UI(() => Field<ToolStripItem>(item).PerformClick());
+		}
+
+		public SyntaxEditor Editor
+		{
+			get { return UI(() => (SyntaxEditor)Field<TabControl>("tabControlMain").SelectedTab.Tag); }
+		}
+
+		/// <summary>
+		/// Writes a file of the site, creating its folders.
+		/// </summary>
+		public string Write(string relative, string text)
+		{
+			string path = Path.Combine(Site, relative);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, text);
+			return path;
+		}
+
+		/// <summary>
+		/// Opens a file as the command line does: message 1045 to the main window.
+		/// </summary>
+		public SyntaxEditor Open(string path)
+		{
+			IntPtr handle = UI(() => Main.Handle);
+			Program.SendText(1045, IntPtr.Zero, handle, path);
+			return UI(() =>
+			{
+				SyntaxEditor editor = Editor;
+				Assert.Equal(path, editor.FileName);
+				return editor;
+			});
+		}
+
+		public void Dispose()
+		{
+			try
+			{
+				UI(() =>
+				{
+					foreach (TabPage page in Field<TabControl>("tabControlMain").TabPages)
+						((SyntaxEditor)page.Tag).Modify = false;
+					Main.FindWindow.Dispose();
+					Main.Close();
+				});
+			}
+			catch (Exception)
+			{
+			}
+			File.WriteAllText(Base + "ftp.xml", keptFtp);
+			try
+			{
+				ftp.Kill();
+			}
+			catch (Exception)
+			{
+			}
+		}
+	}
+}
