@@ -169,6 +169,38 @@ namespace WELVINIA.Tests
 		}
 
 		[Fact]
+		public void FailedUploadIsReportedAndNotShownAsDone()
+		{
+			string path = ui.Write("Nowhere/page.html", "<p>kept</p>");
+			ui.Open(path);
+			ui.UI(() => ui.Main.SetStatusText(""));
+			ui.Answer(() => ui.Field<ToolStripItem>("uploadButton").PerformClick(), "OK");
+			Assert.Equal("", ui.UI(() => ui.Field<StatusStrip>("statusStripMain").Items[0].Text));
+		}
+
+		[Fact]
+		public void SavePromptsOnClosingATabAndTheWindow()
+		{
+			string path = ui.Write("close/page.html", "<p>a</p>");
+			SyntaxEditor editor = ui.Open(path);
+			TabControl tabs = ui.UI(() => ui.Field<TabControl>("tabControlMain"));
+			ui.UI(() => editor.SelectedText = "b");
+			int index = ui.UI(() => tabs.SelectedIndex);
+
+			// Cancel on leaving keeps the window and the changes unsaved.
+			ui.Answer(() => ui.Main.Close(), "Cancel");
+			Assert.True(ui.UI(() => ui.Main.Visible));
+			Assert.Equal("<p>a</p>", File.ReadAllText(path));
+
+			// Cancel on the tab's close button keeps the tab; Yes saves and closes it.
+			ui.Answer(() => ((Welneza.FlatTabControl)tabs).CloseClick(index), "Cancel");
+			Assert.Contains(editor, ui.UI(() => tabs.TabPages.Cast<TabPage>().Select(p => p.Tag).ToArray()));
+			ui.Answer(() => ((Welneza.FlatTabControl)tabs).CloseClick(index), "Yes");
+			Assert.DoesNotContain(editor, ui.UI(() => tabs.TabPages.Cast<TabPage>().Select(p => p.Tag).ToArray()));
+			Assert.StartsWith("b<p>a</p>", File.ReadAllText(path));
+		}
+
+		[Fact]
 		public void DollarListsTheScriptClassesAndClassDotItsMethods()
 		{
 			SyntaxEditor editor = ui.Open(ui.Write("complete/page.html", "<p>\n"));

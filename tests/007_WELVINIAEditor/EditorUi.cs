@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -123,6 +124,23 @@ namespace WELVINIA.Tests
 		public void Click(string item)
 		{
 			UI(() => Field<ToolStripItem>(item).PerformClick());
+		}
+
+		/// <summary>
+		/// Runs a job that shows a message box on the main window's thread, answers the box with
+		/// the button named answer and waits for the job to end.
+		/// </summary>
+		public void Answer(Action job, string answer)
+		{
+			IAsyncResult run = Main.BeginInvoke(job);
+			Form box = null;
+			Until(() =>
+			{
+				box = UI(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Assembly == typeof(Form).Assembly && f.Visible));
+				return box != null;
+			});
+			box.Invoke(new Action(() => box.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick()));
+			Main.EndInvoke(run);
 		}
 
 		public SyntaxEditor Editor
