@@ -10,7 +10,7 @@ namespace WELVINIAClass
     public class WELVINIAClassDataview : WELVINIA.XMLSIClass
     {
         public string Name { get { return "dataview"; } }
-        public WELVINIA.WELVINIAClassType Type { get { return WELVINIA.WELVINIAClassType.Class; } }
+        public WELVINIA.WELVINIAClassType Type { get { return WELVINIA.WELVINIAClassType.Method; } }
         public Dictionary<string, WELVINIA.XMLSIMethod> Methods { get { return _Methods; } }
         /// <summary>
         /// Capacity 9 matches the nine methods registered below, so filling the table never resizes
@@ -21,7 +21,7 @@ namespace WELVINIAClass
         public WELVINIAClassDataview()
         {
             Add(new WELVINIAMethodDataviewAdd());
-            Add(new WELVINIAMethodDatarowGet());
+            Add(new WELVINIAMethodDataviewGet());
             Add(new WELVINIAClassDataviewDefault());
             Add(new WELVINIAMethodDataviewRemove());
             Add(new WELVINIAMethodDataviewSave());
@@ -29,6 +29,10 @@ namespace WELVINIAClass
             Add(new WELVINIAMethodDataviewCount());
             Add(new WELVINIAMethodDataviewGetAttribute());
             Add(new WELVINIAMethodDataviewSetAttribute());
+            Add(new WELVINIAMethodDataviewAddColumn());
+            Add(new WELVINIAMethodDataviewDropColumn());
+            Add(new WELVINIAMethodDataviewDropTable());
+            Add(new WELVINIAMethodDataviewGetByIndex());
         }
 
         private void Add(WELVINIA.XMLSIMethod method)

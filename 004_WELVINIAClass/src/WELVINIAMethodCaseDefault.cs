@@ -31,8 +31,8 @@ namespace WELVINIAClass
 
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
         {
-            // Ignores shell and node and always returns None.
-            return WELVINIAReturn.None;
+            // Ignores shell and node and always returns Continue.
+            return WELVINIAReturn.Continue;
         }
     }
 }

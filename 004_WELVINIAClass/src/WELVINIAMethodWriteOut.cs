@@ -41,11 +41,11 @@ namespace WELVINIAClass
         {
             Object obj;
             if (!node.TryGetAttribute(shell, 0, out obj))
-                return WELVINIAReturn.Exit;
+                return WELVINIAReturn.Error;
             String title = null;
             // Title is optional, but when it is given it must read correctly or the call exits.
             if (node.ContainsAttribute(1) && !node.TryGetAttribute(shell, 1, out title))
-                return WELVINIAReturn.Exit;
+                return WELVINIAReturn.Error;
 
             StringBuilder result = new StringBuilder();
 
@@ -96,13 +96,14 @@ namespace WELVINIAClass
                 byte[] data=Encoding.UTF8.GetBytes(result.ToString());      //定义想要发送的数据的 字节数组
                 ns.Write(data, 0, data.Length); //把指定字节写入此流
                 ns.Flush();                     //清空该流的缓冲区，使得所有缓冲数据都被写入到基础设备
+                tc.Close();
             }
             catch (Exception)
             {
             }
             #endregion
 
-            return WELVINIAReturn.Normal;
+            return WELVINIAReturn.Continue;
         }
     }
 }

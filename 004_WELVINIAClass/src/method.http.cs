@@ -34,7 +34,7 @@ namespace WELVINIAClass
 		{
 			// Get Method Parameters
 			String key;
-			if (!node.TryGetAttribute(shell, 0, out key)) return (WELVINIAReturn.ERROR);
+			if (!node.TryGetAttribute(shell, 0, out key)) return (WELVINIAReturn.Error);
 			// Get Query
 			String value;
 			// Query values are read from the location's "$get" data entry. When that entry is
@@ -46,11 +46,11 @@ namespace WELVINIAClass
 			else value = null;
 			// If Query Not Found and Has Default Value
 			if (node.ContainsAttribute(1) && String.IsNullOrEmpty(value) && !node.TryGetAttribute(shell, 1, out value))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 			// Set Return Value
 			node.SetReturnValue(shell, value);
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 
@@ -81,7 +81,7 @@ namespace WELVINIAClass
 		{
 			// Get Method Parameters
 			String key;
-			if (!node.TryGetAttribute(shell, 0, out key)) return (WELVINIAReturn.ERROR);
+			if (!node.TryGetAttribute(shell, 0, out key)) return (WELVINIAReturn.Error);
 			// Get Post
 			String value;
 			NameValueCollection post = shell.Environ.Location.Data["$post"] as NameValueCollection;
@@ -89,11 +89,11 @@ namespace WELVINIAClass
 			else value = null;
 			// If Post Not Found and Has Default Value
 			if (node.ContainsAttribute(1) && String.IsNullOrEmpty(value) && !node.TryGetAttribute(shell, 1, out value))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 			// Set Return Value
 			node.SetReturnValue(shell, value);
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 
@@ -111,7 +111,7 @@ namespace WELVINIAClass
 		}
 		public XMLSIClass Return
 		{
-			get { return (WELVINIAScript.String); }
+			get { return (WELVINIAScript.GetClass("map")); }
 		}
 		public String Name
 		{
@@ -128,12 +128,12 @@ namespace WELVINIAClass
 			if (post == null)
 			{
 				node.SetReturnValue(shell, null);
-				return (WELVINIAReturn.OK);
+				return (WELVINIAReturn.Continue);
 			}
 			// Create Map
 			String key;
-			// With attributes, each attribute names one key. Without any, every key of the current
-			// request form is used. Keys absent from "$post" map to null, and a duplicate key
+			// With attributes, each attribute names one key. Without any, every key of "$post" is
+			// used. Keys absent from "$post" map to null, and a duplicate key
 			// keeps a single entry.
 			Hashtable map = new Hashtable();
 			// If has Attributes
@@ -142,7 +142,7 @@ namespace WELVINIAClass
 				// Get All Paremter Keys
 				for (int i = 0; i < node.Attribute.Count; i++)
 				{
-					if (!node.TryGetAttribute(shell, i, out key)) return (WELVINIAReturn.ERROR);
+					if (!node.TryGetAttribute(shell, i, out key)) return (WELVINIAReturn.Error);
 					// Get Map Value
 					map[key] = post.Get(key);
 				}
@@ -151,11 +151,9 @@ namespace WELVINIAClass
 			else
 			{
 				// Get All Post Keys
-				for (int i = 0; i < HttpContext.Current.Request.Form.Count; i++)
+				for (int i = 0; i < post.Count; i++)
 				{
-					// Keys are enumerated from HttpContext.Current, while the values still come
-					// from "$post".
-					key = HttpContext.Current.Request.Form.GetKey(i);
+					key = post.GetKey(i);
 					// Get Map Value
 					map[key] = post.Get(key);
 				}
@@ -163,7 +161,7 @@ namespace WELVINIAClass
 			// Set Return Map
 			node.SetReturnValue(shell, map);
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 
@@ -181,7 +179,7 @@ namespace WELVINIAClass
 		}
 		public XMLSIClass Return
 		{
-			get { return (WELVINIAScript.String); }
+			get { return (WELVINIAScript.GetClass("map")); }
 		}
 		public String Name
 		{
@@ -198,7 +196,7 @@ namespace WELVINIAClass
 			if (get == null)
 			{
 				node.SetReturnValue(shell, null);
-				return (WELVINIAReturn.OK);
+				return (WELVINIAReturn.Continue);
 			}
 			// Create Map
 			String key;
@@ -209,7 +207,7 @@ namespace WELVINIAClass
 				// Get All Paremter Keys
 				for (int i = 0; i < node.Attribute.Count; i++)
 				{
-					if (!node.TryGetAttribute(shell, i, out key)) return (WELVINIAReturn.ERROR);
+					if (!node.TryGetAttribute(shell, i, out key)) return (WELVINIAReturn.Error);
 					// Get Map Value
 					map[key] = get[key];
 				}
@@ -218,9 +216,9 @@ namespace WELVINIAClass
 			else
 			{
 				// Get All Query Keys
-				for (int i = 0; i < HttpContext.Current.Request.QueryString.Count; i++)
+				for (int i = 0; i < get.Count; i++)
 				{
-					key = HttpContext.Current.Request.QueryString.GetKey(i);
+					key = get.GetKey(i);
 					// Get Map Value
 					map[key] = get[key];
 				}
@@ -228,7 +226,7 @@ namespace WELVINIAClass
 			// Set Return Map
 			node.SetReturnValue(shell, map);
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 }

@@ -4,7 +4,7 @@ namespace WELVINIAClass
 {
 	/// <summary>
 	/// Else-if branch: runs its body only when the compare attribute is exactly 1. Values such as
-	/// 0, 2 or 0.5 all skip the body and return OK.
+	/// 0, 2 or 0.5 all skip the body and return Continue.
 	/// </summary>
 	public class WELVINIAMethodElseifDefault : XMLSIMethod
 	{
@@ -31,24 +31,24 @@ namespace WELVINIAClass
 			// Get Compare Value
 			double compare;
 			if (!node.TryGetAttribute(shell, 0, out compare))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 			// Run If True
 			if (compare == 1)
 			{
 				WELVINIAReturn run = WELVINIAScript.Run(shell, node);
-				// A body that completes with OK is reported as BREAK. ERROR or any other result is
-				// passed up unchanged.
-				if (run == WELVINIAReturn.OK) return (WELVINIAReturn.BREAK);
+				// A body that completes with Continue is reported as Jump, so the following elseif
+				// and else are skipped. Error or any other result is passed up unchanged.
+				if (run == WELVINIAReturn.Continue) return (WELVINIAReturn.Jump);
 				else return (run);
 			}
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 
 	/// <summary>
-	/// Else branch: always runs its body and passes the result up as it is, without turning OK into
-	/// BREAK.
+	/// Else branch: always runs its body and passes the result up as it is, without turning Continue into
+	/// Jump.
 	/// </summary>
 	public class WELVINIAMethodElseDefault : XMLSIMethod
 	{
@@ -104,16 +104,16 @@ namespace WELVINIAClass
 			// Get Compare Value
 			double compare;
 			if (!node.TryGetAttribute(shell, 0, out compare))
-				return (WELVINIAReturn.ERROR);
+				return (WELVINIAReturn.Error);
 			// Run If True
 			if (compare == 1)
 			{
 				WELVINIAReturn run = WELVINIAScript.Run(shell, node);
-				if (run == WELVINIAReturn.OK) return (WELVINIAReturn.BREAK);
+				if (run == WELVINIAReturn.Continue) return (WELVINIAReturn.Jump);
 				else return (run);
 			}
 			// Return
-			return (WELVINIAReturn.OK);
+			return (WELVINIAReturn.Continue);
 		}
 	}
 }
