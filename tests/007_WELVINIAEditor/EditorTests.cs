@@ -193,9 +193,11 @@ namespace WELVINIA.Tests
 			Assert.Equal("<p>a</p>", File.ReadAllText(path));
 
 			// Cancel on the tab's close button keeps the tab; Yes saves and closes it.
-			ui.Answer(() => ((Welneza.FlatTabControl)tabs).CloseClick(index), "Cancel");
+			// The tab's close button calls the control's CloseClick.
+			Delegate closeClick = (Delegate)tabs.GetType().GetField("CloseClick").GetValue(tabs);
+			ui.Answer(() => closeClick.DynamicInvoke(index), "Cancel");
 			Assert.Contains(editor, ui.UI(() => tabs.TabPages.Cast<TabPage>().Select(p => p.Tag).ToArray()));
-			ui.Answer(() => ((Welneza.FlatTabControl)tabs).CloseClick(index), "Yes");
+			ui.Answer(() => closeClick.DynamicInvoke(index), "Yes");
 			Assert.DoesNotContain(editor, ui.UI(() => tabs.TabPages.Cast<TabPage>().Select(p => p.Tag).ToArray()));
 			Assert.StartsWith("b<p>a</p>", File.ReadAllText(path));
 		}
