@@ -125,6 +125,20 @@ namespace WELVINIA.Tests
 		}
 
 		[Fact]
+		public void GoToCssDefinitionFindsTheClassInASiteRootStylesheet()
+		{
+			string css = ui.Write("css/site.css", "body { margin: 0 }\n.card { padding: 2px }\n");
+			SyntaxEditor page = ui.Open(ui.Write("apps/demo/page/card.html", "<link href=\"/css/site.css\" />\n<div class=\"card\"></div>"));
+			ui.UI(() => page.Select(page.Text.IndexOf("card") + 1, 0));
+			ui.Click("定位CSSToolStripMenuItem");
+			ui.UI(() =>
+			{
+				Assert.Equal(Path.GetFullPath(css), ui.Editor.FileName);
+				Assert.Equal(".card", ui.Editor.SelectedText);
+			});
+		}
+
+		[Fact]
 		public void MergeStylesKeepsTheUsedRulesWithTheLaterValues()
 		{
 			ui.Write("merge/css/a.css", "/* base */\n.box { color: red; margin: 0 }\n.unused { color: green }\n@media print { .box { color: black } }\n");
