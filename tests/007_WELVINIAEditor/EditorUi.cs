@@ -192,7 +192,9 @@ namespace WELVINIA.Tests
 			File.WriteAllText(Base + "ftp.xml", keptFtp);
 			try
 			{
+				// Reaped here, so that no exited process stays in the process list of later tests.
 				ftp.Kill();
+				ftp.WaitForExit();
 			}
 			catch (Exception)
 			{
