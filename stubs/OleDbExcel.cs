@@ -47,7 +47,10 @@ namespace System.Data.OleDb
                     while (reader.Read())
                     {
                         object[] values = new object[reader.FieldCount];
-                        reader.GetValues(values);
+                        for (int i = 0; i < values.Length; i++)
+                        {
+                            values[i] = reader.GetValue(i);
+                        }
                         if (sheet.Columns.Count == 0)
                         {
                             foreach (object value in values)

@@ -766,8 +766,7 @@ namespace SolmeLor
         {
             if (CurrentCell != null)
             {
-                  // This uses the 12-hour hh format, unlike the 24-hour HH used in FormatField.
-                  CurrentCell.Value = DateTime.Now.ToString("yyyy/MM/dd hh:mm:ss");
+                  CurrentCell.Value = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
             }
         }
         public void Attachment()

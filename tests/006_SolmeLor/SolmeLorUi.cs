@@ -29,14 +29,35 @@ namespace WELVINIA.Tests
 				MainForm form = new MainForm();
 				typeof(MainForm).Assembly.GetType("SolmeLor.Program").GetField("MainWindow").SetValue(null, form);
 				form.Show();
+				// A dialog left open for seconds was not expected: it is closed and the test fails.
+				Dictionary<Form, DateTime> open = new Dictionary<Form, DateTime>();
+				List<string> unexpected = new List<string>();
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+				timer.Interval = 200;
+				timer.Tick += delegate
+				{
+					foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
+					{
+						if (!open.ContainsKey(f))
+							open[f] = DateTime.Now;
+						else if (DateTime.Now - open[f] > TimeSpan.FromSeconds(3))
+						{
+							unexpected.Add(Describe(f));
+							f.DialogResult = DialogResult.Cancel;
+						}
+					}
+				};
+				timer.Start();
 				try
 				{
 					body(form);
+					Assert.Empty(unexpected);
 				}
 				catch (Exception e)
 				{
 					error = e;
 				}
+				timer.Dispose();
 				foreach (TabPage page in form.tabControl.TabPages)
 					((CsvDataView)page.Controls[0]).Modify = false;
 				form.Close();
@@ -65,6 +86,7 @@ namespace WELVINIA.Tests
 		public static void Answer(Action job, params Action<Form>[] answers)
 		{
 			int next = 0;
+			List<string> unexpected = new List<string>();
 			HashSet<Form> seen = new HashSet<Form>();
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 			timer.Interval = 50;
@@ -72,10 +94,18 @@ namespace WELVINIA.Tests
 			{
 				foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
 				{
-					if (f.Modal && f.Visible && !seen.Contains(f) && next < answers.Length)
+					if (f.Modal && f.Visible && !seen.Contains(f))
 					{
 						seen.Add(f);
-						answers[next++](f);
+						if (next < answers.Length)
+							answers[next++](f);
+						else
+						{
+							// A dialog the test did not expect is closed, so the test fails
+							// instead of waiting.
+							unexpected.Add(Describe(f));
+							f.DialogResult = DialogResult.Cancel;
+						}
 					}
 				}
 			};
@@ -89,7 +119,13 @@ namespace WELVINIA.Tests
 				timer.Stop();
 				timer.Dispose();
 			}
+			Assert.Empty(unexpected);
 			Assert.Equal(answers.Length, next);
+		}
+
+		static string Describe(Form f)
+		{
+			return f.Text + ": " + string.Join(" ", All<Control>(f).Select(c => c.Text));
 		}
 
 		public static Action<Form> Button(DialogResult result)
