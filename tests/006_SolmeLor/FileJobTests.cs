@@ -12,7 +12,7 @@ namespace WELVINIA.Tests
 {
 	// The jobs that read other files (Excel, added CSVs, compared tables), the new table, the
 	// file batch jobs of a column and the cell editors.
-	[Collection("WinForms")]
+	[Collection("SolmeLor")]
 	public class FileJobTests
 	{
 		static void Menu(MainForm form, string text)

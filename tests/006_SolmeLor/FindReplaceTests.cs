@@ -8,7 +8,7 @@ using static WELVINIA.Tests.SolmeLorUi;
 namespace WELVINIA.Tests
 {
 	// The jobs of the find and replace dialog, with the arguments it takes from its fields.
-	[Collection("WinForms")]
+	[Collection("SolmeLor")]
 	public class FindReplaceTests
 	{
 		const string Table = "name,kind\r\nApple,fruit\r\napple pie,cake\r\nPear,fruit\r\n";

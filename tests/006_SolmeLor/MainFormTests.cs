@@ -9,7 +9,7 @@ using static WELVINIA.Tests.SolmeLorUi;
 
 namespace WELVINIA.Tests
 {
-	[Collection("WinForms")]
+	[Collection("SolmeLor")]
 	public class MainFormTests
 	{
 		[Fact]

@@ -11,9 +11,9 @@ using Xunit;
 
 namespace WELVINIA.Tests
 {
-	// The SolmeLor tests share one collection: they run one at a time, each on its own UI thread.
-	[CollectionDefinition("WinForms")]
-	public class WinFormsCollection { }
+	// The SolmeLor tests run one at a time, each on its own UI thread.
+	[CollectionDefinition("SolmeLor")]
+	public class SolmeLorCollection { }
 
 	static class SolmeLorUi
 	{

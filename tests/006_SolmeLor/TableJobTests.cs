@@ -8,7 +8,7 @@ using static WELVINIA.Tests.SolmeLorUi;
 namespace WELVINIA.Tests
 {
 	// The column and row jobs of the field and edit menus, each confirmed in its message box.
-	[Collection("WinForms")]
+	[Collection("SolmeLor")]
 	public class TableJobTests
 	{
 		[Fact]
