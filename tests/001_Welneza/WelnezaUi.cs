@@ -13,8 +13,8 @@ using Welneza;
 using Xunit;
 
 // Welneza's tests run its Program on a UI thread of their own while the engine's static registries
-// (classes, controls) are shared by every test: the tests of this assembly run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+// (classes, controls) are shared by every test: the tests of this assembly run one at a time
+// (tests/TestSettings.cs).
 
 namespace WELVINIA.Tests
 {
