@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -47,6 +48,11 @@ namespace WELVINIA.Tests
 				System.Diagnostics.Process.Start("rm", "-rf " + Base + "application").WaitForExit();
 				System.Diagnostics.Process.Start("ln", "-s " + Path.Combine(output, "application") + " " + Base + "application").WaitForExit();
 			}
+			// In the test host the first use of System.Web (HttpRuntime.Cache: WELVINIADb, the engine's
+			// cache) puts in a configuration system that does not read this assembly's App.config;
+			// Welneza's own process reads its settings through the client one, put back here.
+			typeof(ConfigurationManager).GetMethod("ChangeConfigurationSystem", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null,
+				new object[] { Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true) });
 			// Program.Init registers every class and control once per process.
 			WELVINIAScript.ClassFactory.Clear();
 			WELVINIAControl.Controls.Clear();
