@@ -33,7 +33,7 @@ namespace WELVINIA.Tests
 			app = ScriptHost.App("main.welvinia", "$sub main()\r\n{\r\n\t" + string.Join("\r\n\t", lines) + "\r\n}\r\n",
 				"data/default.db", DefaultDb);
 			// WELVINIADb reads the program's folder + ROOT + data/connection.data
-			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".sqlite");
+			string file = Path.Combine(ScriptHost.Dir(app), "data", "site.sqlite");
 			string data = AppDomain.CurrentDomain.BaseDirectory + "application/" + app + "/data/";
 			Directory.CreateDirectory(data);
 			File.WriteAllText(data + "connection.data",

@@ -14,7 +14,7 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void ASQLiteRowInAConnectionFileGivesTheDatabaseAndItsTables()
 		{
-			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "editor" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			string file = Path.Combine(dir, "connection.data");
 			File.WriteAllText(file, "<data><rows><row><connectionName>default</connectionName><connectionStrings>Data Source=" +
