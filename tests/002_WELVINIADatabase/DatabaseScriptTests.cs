@@ -144,8 +144,8 @@ namespace WELVINIA.Tests
 				"@q.set(hits,2);", "$write(@q.nonQuery(['update {#sql(*table)} set [hits]={#number(hits)}']));", "$write([' ']);",
 				"$write(@q.dataMap(['select [title] from {#sql(*table)} where [title]={#string(title)}']).get(title));", "$write([' ']);",
 				"$write(@q.dataTable(['select * from {#sql(*table)} where [hits]=2']).count());", "$write([' ']);",
-				"$write(@q.dataPager(title,,['[id]'],1,1,n).count());", "$write([' ']);",
-				"$write(@q.dataPager(title,,['[id]'],1,1,n).format([#{*title}#]));", "$write([' ']);", "$write(@n);"));
+				"@p = @q.dataPager(title,,['[id]'],1,1,n);", "$write(@p.count());", "$write([' ']);",
+				"$write(@p.format([#{*title}#]));", "$write([' ']);", "$write(@n);"));
 		}
 
 		[Fact]
