@@ -15,40 +15,8 @@ namespace WELVINIA.Tests
 	{
 		static EngineTests()
 		{
-			// Welneza 的 Program.RegisterClass 的顺序：switch 构造时取已注册的 case、default
-			lock (WELVINIAScript.ClassFactory)
-			{
-				if (WELVINIAScript.GetClass("system") != null)
-					return;
-				WELVINIAScript.Add(new WELVINIAClassSystem());
-				WELVINIAScript.Add(new WELVINIAClassShell());
-				WELVINIAScript.Add(new WELVINIAClassNull());
-				WELVINIAScript.Add(new WELVINIAClassEmpty());
-				WELVINIAScript.Add(new WELVINIAClassVar());
-				WELVINIAScript.Add(new WELVINIAClassCalculate());
-				WELVINIAScript.Add(new WELVINIAClassIf());
-				WELVINIAScript.Add(new WELVINIAClassElseif());
-				WELVINIAScript.Add(new WELVINIAClassElse());
-				WELVINIAScript.Add(new WELVINIAClassIif());
-				WELVINIAScript.Add(new WELVINIAClassWhile());
-				WELVINIAScript.Add(new WELVINIAClassBreak());
-				WELVINIAScript.Add(new WELVINIAClassReturn());
-				WELVINIAScript.Add(new WELVINIAClassContinue());
-				WELVINIAScript.Add(new WELVINIAClassEnd());
-				WELVINIAScript.Add(new WELVINIAClassCase());
-				WELVINIAScript.Add(new WELVINIAClassDefault());
-				WELVINIAScript.Add(new WELVINIAClassSwitch());
-				WELVINIAScript.Add(new WELVINIAClassTry());
-				WELVINIAScript.Add(new WELVINIAClassCatch());
-				WELVINIAScript.Add(new WELVINIAClassString());
-				WELVINIAScript.Add(new WELVINIAClassNumber());
-				WELVINIAScript.Add(new WELVINIAClassList());
-				WELVINIAScript.Add(new WELVINIAClassArray());
-				WELVINIAScript.Add(new WELVINIAClassMap());
-				WELVINIAScript.Add(new WELVINIAClassFormat());
-				WELVINIAScript.Add(new WELVINIAClassWrite());
-				WELVINIAScript.Add(new WELVINIAClassCall());
-			}
+			// Welneza 的 Program.RegisterClass 注册的 004 类
+			ScriptHost.Register();
 		}
 
 		/// <summary>
@@ -108,25 +76,25 @@ namespace WELVINIA.Tests
 		public void PageRendersTemplatesServerScriptAndLinks()
 		{
 			string output = Run("news/page.html",
-				"<script runat=\"server\">\r\n" +
+				"{%\r\n" +
 				"@title = News;\r\n" +
 				"$function greet(who)\r\n" +
 				"{\r\n" +
 				"\t$return([\"hello {@who}\"]);\r\n" +
 				"}\r\n" +
-				"</script>\r\n" +
+				"%}\r\n" +
 				"<h1>{@title}</h1>\r\n" +
 				"<p>{@title} {$greet(Bob)} \\{@title}</p>\r\n" +
-				"<a href=\"item.html&id=5\">i</a><a href=\"../list.welvinia&p=2\">l</a><img src=\"a.png\"/>{~show.welvinia}");
+				"<a href=\"item.html&id=@title\">i</a><a href=\"../list.welvinia&p=2\">l</a><img src=\"a.png\"/>{~show.welvinia}");
 
 			// 链接按 Standard 方式改写，.welvinia 的扩展名完整
 			Assert.Equal("\r\n<h1>News</h1>\r\n" +
 				"<p>News hello Bob {@title}</p>\r\n" +
-				"<a href=\"?welvinia=news/item.html&id=5\">i</a><a href=\"?welvinia=list.welvinia&p=2\">l</a><img src=\"a.png\"/>?welvinia=news/show.welvinia", output);
+				"<a href=\"?welvinia=news/item.html&id=News\">i</a><a href=\"?welvinia=list.welvinia&p=2\">l</a><img src=\"a.png\"/>?welvinia=news/show.welvinia", output);
 		}
 
 		[Fact]
-		public void BlocksFollowIfElseifElseLoopsAndSwitch()
+		public void BlocksFollowIfElseifElseLoopsSwitchAndMembers()
 		{
 			string output = Run("flow.welvinia",
 				"$sub main()\r\n" +
@@ -138,6 +106,10 @@ namespace WELVINIA.Tests
 				"\t$while($if.<(@i,9)) { @i = (@i+1); $if($if.==(@i,4)) { $break(); } $write(@i); }\r\n" +
 				"\t$switch(b) { $case(a) { $write(A); } $case(b) { $write(B); } $default { $write(D); } }\r\n" +
 				"\t$switch(z) { $case(a) { $write(A); } $default { $write(D); } }\r\n" +
+				"\t@list = $array();\r\n" +
+				"\t@list.add(x);\r\n" +
+				"\t@list.add(y);\r\n" +
+				"\t@list.foreach() { $write([\"{*value},\"]); }\r\n" +
 				"}\r\n" +
 				"$sub test(n)\r\n" +
 				"{\r\n" +
@@ -147,7 +119,7 @@ namespace WELVINIA.Tests
 				"\t$write(|);\r\n" +
 				"}\r\n");
 
-			Assert.Equal("ten|eleven|other|123BD", output);
+			Assert.Equal("ten|eleven|other|123BDx,y,", output);
 		}
 
 		[Fact]
