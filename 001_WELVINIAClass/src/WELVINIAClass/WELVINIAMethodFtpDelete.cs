@@ -76,7 +76,7 @@ namespace WELVINIAClass
                 return WELVINIAReturn.Error;
             FtpSite ftp = obj as FtpSite;
             // Returns 1 on success and 0 on any exception. The exception itself is dropped, and
-            // Execute returns Success in both cases.
+            // Execute returns Continue in both cases.
             try
             {
                 // A trailing slash selects directory removal. For example, "logs/" goes to

@@ -74,7 +74,7 @@ namespace WELVINIAClass
             }
             string local;
             // local is argument 0 and remote is argument 1. A missing one ends the call with
-            // Failed before anything is fetched.
+            // Error before anything is fetched.
             if (!node.TryGetAttribute(shell, 0, out local))
                 return WELVINIAReturn.Error;
             string remote;
@@ -82,7 +82,7 @@ namespace WELVINIAClass
                 return WELVINIAReturn.Error;
             FtpSite ftp = obj as FtpSite;
             // Any exception from Download is turned into its message as the script value, and
-            // success gives null. Execute still returns Success, so a failed download shows only
+            // success gives null. Execute still returns Continue, so a failed download shows only
             // in that value.
             try
             {
