@@ -233,7 +233,7 @@ namespace WELVINIA.Tests
                     ToolStripMenuItem site = sites.DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Text == "menu");
                     site.DropDownItems[0].PerformClick();
 
-                    FlatTabControl tabs = FormsThread.Field<FlatTabControl>(main, "tabControlMain");
+                    TabControl tabs = FormsThread.Field<TabControl>(main, "tabControlMain");
                     FtpList list = (FtpList)tabs.SelectedTab.Tag;
                     Assert.True(list.FM.FileSite.Passive);
                     Assert.Equal("owner1", list.FM.FileSite.ftpId);
@@ -291,7 +291,7 @@ namespace WELVINIA.Tests
                     FormsThread.Field<ToolStripComboBox>(main, "toolStripComboBoxAddress").Text = "http://127.0.0.1/crypt/sub/a.htm";
                     FormsThread.Click(main, "MenuItemOpenFtp_Click");
 
-                    FtpList list = (FtpList)FormsThread.Field<FlatTabControl>(main, "tabControlMain").SelectedTab.Tag;
+                    FtpList list = (FtpList)FormsThread.Field<TabControl>(main, "tabControlMain").SelectedTab.Tag;
                     Assert.Equal("ftp://" + server.Address + "/", list.FM.FileSite.ftpURI);
                     Assert.Equal(remote + "sub/", list.FM.RemotePath);
                     Assert.Equal(local + "sub/", list.FM.LocalPath);
