@@ -73,7 +73,7 @@ namespace WELVINIAClass
             }
             string local;
             // local is argument 0 and remote is argument 1. Both must be present, or the call ends
-            // with Failed before any transfer.
+            // with Error before any transfer.
             if (!node.TryGetAttribute(shell, 0, out local))
                 return WELVINIAReturn.Error;
             string remote;
@@ -81,7 +81,7 @@ namespace WELVINIAClass
                 return WELVINIAReturn.Error;
             FtpSite ftp = obj as FtpSite;
             // Transfer errors do not stop the script. The value is null on success and the
-            // exception message otherwise, and Execute reports Success either way, so scripts must
+            // exception message otherwise, and Execute reports Continue either way, so scripts must
             // test the value.
             try
             {
