@@ -64,7 +64,7 @@ namespace WELVINIAClass
         {
             string address;
             // All three arguments are required and read as strings at positions 0, 1 and 2. If any
-            // one is missing, the call ends with Failed before the FtpSite is created.
+            // one is missing, the call ends with Error before the FtpSite is created.
             if (!node.TryGetAttribute(shell, 0, out address))
             {
                 return WELVINIAReturn.Error;

@@ -101,18 +101,21 @@ namespace Welneza
             Process[] processes = Process.GetProcesses(".");
             for (int i = 0; i < processes.Length; i++)
             {
-                // The name match ignores case, and the first match wins even if its
-                // MainWindowHandle is zero. A process that has ended since the list was taken
-                // has no name and is skipped.
+                // A process that ends while the list is read has no name any more and is skipped.
+                string name;
                 try
                 {
-                    if (string.Equals(processName, processes[i].ProcessName, StringComparison.OrdinalIgnoreCase))
-                    {
-                        return processes[i].MainWindowHandle;
-                    }
+                    name = processes[i].ProcessName;
                 }
                 catch (InvalidOperationException)
                 {
+                    continue;
+                }
+                // The name match ignores case, and the first match wins even if its
+                // MainWindowHandle is zero.
+                if (string.Equals(processName, name, StringComparison.OrdinalIgnoreCase))
+                {
+                    return processes[i].MainWindowHandle;
                 }
             }
             return IntPtr.Zero;
