@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Threading;
+using System.Windows.Forms;
 
 namespace Welneza
 {
@@ -66,7 +67,11 @@ namespace Welneza
         /// 已存在文件的处理：0 逐个询问，3 全部覆盖，4 全部跳过
         /// </summary>
         private int overMode;
-        private SynchronizationContext context;
+        /// <summary>
+        /// A control of the UI thread that started the job; the callbacks run there through it.
+        /// (Under Mono a thread's SynchronizationContext posts to the first UI thread of the process.)
+        /// </summary>
+        private Control context;
 
         public void Create(string url, string ip, string user, string pass, bool passive, string local, string remote, string openLocal, string openRemote, bool safe, string id)
         {
@@ -112,9 +117,10 @@ namespace Welneza
         {
             overMode = over;
             stop = false;
-            if (SynchronizationContext.Current != null)
+            if (SynchronizationContext.Current != null && (context == null || context.InvokeRequired))
             {
-                context = SynchronizationContext.Current;
+                context = new Control();
+                context.CreateControl();
             }
             lock (FileList)
             {
@@ -133,9 +139,10 @@ namespace Welneza
         /// </summary>
         public void Start(FtpCtrlList ctrlList)
         {
-            if (SynchronizationContext.Current != null)
+            if (SynchronizationContext.Current != null && (context == null || context.InvokeRequired))
             {
-                context = SynchronizationContext.Current;
+                context = new Control();
+                context.CreateControl();
             }
             Thread thread = new Thread(delegate ()
             {
@@ -355,7 +362,7 @@ namespace Welneza
             try
             {
                 if (context != null)
-                    context.Send(delegate { callback.DynamicInvoke(arg); }, null);
+                    context.Invoke(new MethodInvoker(delegate { callback.DynamicInvoke(arg); }));
                 else
                     callback.DynamicInvoke(arg);
             }
