@@ -21,6 +21,13 @@ namespace WELVINIA.Tests
 		{
 			lock (Lock)
 			{
+				if (!WELVINIAControl.Controls.ContainsKey("input"))
+				{
+					WELVINIAControl.Controls.Add("input", new WELVINIAControlElementInput());
+					WELVINIAControl.Controls.Add("text", new WELVINIAControlElementText());
+					WELVINIAControl.Controls.Add("call", new WELVINIAControlElementCall());
+					WELVINIAControl.Controls.Add("pager", new WELVINIAControlElementPager());
+				}
 				if (WELVINIAScript.GetClass("collector") != null)
 					return;
 				// In Program's order: switch reads the case and default classes when it is made
@@ -71,13 +78,6 @@ namespace WELVINIA.Tests
 				Add(new WELVINIAClassHtml());
 				Add(new WELVINIAClassCollector());
 
-				if (!WELVINIAControl.Controls.ContainsKey("input"))
-				{
-					WELVINIAControl.Controls.Add("input", new WELVINIAControlElementInput());
-					WELVINIAControl.Controls.Add("text", new WELVINIAControlElementText());
-					WELVINIAControl.Controls.Add("call", new WELVINIAControlElementCall());
-					WELVINIAControl.Controls.Add("pager", new WELVINIAControlElementPager());
-				}
 			}
 		}
 
