@@ -2,16 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
+using System.Reflection;
 using WELVINIA;
-using WELVINIAClass;
-using WELVINIAControls;
 
 namespace WELVINIA.Tests
 {
 	/// <summary>
-	/// Registers the classes and controls as Welneza's Program.RegisterClass/RegisterControl do
-	/// (Welneza's own browser, application, regex and ftp classes aside), and runs a script the way
-	/// HostServer.DoWork does: an app folder under application/, $get/$post/$url in Location.Data.
+	/// Registers the classes and controls through Welneza's Program.RegisterClass/RegisterControl,
+	/// and runs a script the way HostServer.DoWork does: an app folder under application/, $get/$post/$url in Location.Data.
 	/// </summary>
 	static class ScriptHost
 	{
@@ -21,70 +19,16 @@ namespace WELVINIA.Tests
 		{
 			lock (Lock)
 			{
-				if (!WELVINIAControl.Controls.ContainsKey("input"))
+				// Welneza's Program.Init registers them: its RegisterClass and RegisterControl, once each
+				Type program = typeof(Welneza.MainForm).Assembly.GetType("Welneza.Program");
+				if (WELVINIAScript.GetClass("collector") == null)
 				{
-					WELVINIAControl.Controls.Add("input", new WELVINIAControlElementInput());
-					WELVINIAControl.Controls.Add("text", new WELVINIAControlElementText());
-					WELVINIAControl.Controls.Add("call", new WELVINIAControlElementCall());
-					WELVINIAControl.Controls.Add("pager", new WELVINIAControlElementPager());
+					WELVINIAScript.ClassFactory.Clear();
+					program.GetMethod("RegisterClass", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 				}
-				if (WELVINIAScript.GetClass("collector") != null)
-					return;
-				// In Program's order: switch reads the case and default classes when it is made
-				Add(new WELVINIAClassSystem());
-				Add(new WELVINIAClassShell());
-				Add(new WELVINIAClassNull());
-				Add(new WELVINIAClassEmpty());
-				Add(new WELVINIAClassVar());
-				Add(new WELVINIAClassCalculate());
-				Add(new WELVINIAClassIf());
-				Add(new WELVINIAClassElseif());
-				Add(new WELVINIAClassElse());
-				Add(new WELVINIAClassIif());
-				Add(new WELVINIAClassWhile());
-				Add(new WELVINIAClassBreak());
-				Add(new WELVINIAClassReturn());
-				Add(new WELVINIAClassContinue());
-				Add(new WELVINIAClassEnd());
-				Add(new WELVINIAClassCase());
-				Add(new WELVINIAClassDefault());
-				Add(new WELVINIAClassSwitch());
-				Add(new WELVINIAClassTry());
-				Add(new WELVINIAClassCatch());
-				Add(new WELVINIAClassString());
-				Add(new WELVINIAClassNumber());
-				Add(new WELVINIAClassDatetime());
-				Add(new WELVINIAClassTimespan());
-				Add(new WELVINIAClassList());
-				Add(new WELVINIAClassArray());
-				Add(new WELVINIAClassMap());
-				Add(new WELVINIAClassFormat());
-				Add(new WELVINIAClassDatatable());
-				Add(new WELVINIAClassDatarow());
-				Add(new WELVINIAClassWrite());
-				Add(new WELVINIAClassCall());
-				Add(new WELVINIAClassResource());
-				Add(new WELVINIAClassHttp());
-				Add(new WELVINIAClassDb());
-				Add(new WELVINIAClassField());
-				Add(new WELVINIAClassWeb());
-				Add(new WELVINIAClassControl());
-				Add(new WELVINIAClassQuery());
-				Add(new WELVINIAClassFile());
-				Add(new WELVINIAClassRequest());
-				Add(new WELVINIAClassCsv());
-				Add(new WELVINIAClassDataview());
-				Add(new WELVINIAClassTranslate());
-				Add(new WELVINIAClassHtml());
-				Add(new WELVINIAClassCollector());
-
+				if (!WELVINIAControl.Controls.ContainsKey("input"))
+					program.GetMethod("RegisterControl", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 			}
-		}
-
-		static void Add(XMLSIClass cls)
-		{
-			if (WELVINIAScript.GetClass(cls.Name) == null)
-				WELVINIAScript.Add(cls);
 		}
 
 		/// <summary>
