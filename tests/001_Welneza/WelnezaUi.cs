@@ -179,6 +179,7 @@ namespace WELVINIA.Tests
 					byte[] body = Encoding.UTF8.GetBytes(pages.TryGetValue(context.Request.Url.AbsolutePath, out page) ? page : "");
 					context.Response.StatusCode = page == null ? 404 : 200;
 					context.Response.ContentType = "text/html; charset=utf-8";
+					context.Response.KeepAlive = false;
 					context.Response.OutputStream.Write(body, 0, body.Length);
 					context.Response.Close();
 				}
