@@ -55,10 +55,13 @@ namespace WELVINIA.Tests
 			return window;
 		}
 
-		[Fact(Skip = "Flaky: the address-box page sometimes never completes within 20 s in a full run (mostly the first after a fresh build); open in issue 8")]
+		[Fact]
 		public void AddressBoxOpensAPageAndBackAndForwardMoveThroughItsHistory()
 		{
 			ui.UI(() => WelnezaUi.Field<ToolStripButton>(ui.Main, "toolStripNew").PerformClick());
+			// The new tab's about:blank is navigated from a HostServer thread; typing before it lands
+			// would have that late navigation replace the typed address.
+			WelnezaUi.Until(() => ui.UI(() => ui.Main.ActiveWindow) is ApplicationWindow w && w.Url == "about:blank" && w.Complete);
 			ApplicationWindow window = Go(server.Url + "a.html");
 			WelnezaUi.Until(() => ui.UI(() => ((TabPage)window.Parent).Text) == "Page A");
 			Assert.Equal("Page A-端云", ui.UI(() => ui.Main.Text));
