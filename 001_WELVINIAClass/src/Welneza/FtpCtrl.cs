@@ -117,11 +117,7 @@ namespace Welneza
         {
             overMode = over;
             stop = false;
-            if (SynchronizationContext.Current != null && (context == null || context.InvokeRequired))
-            {
-                context = new Control();
-                context.CreateControl();
-            }
+            TakeContext();
             lock (FileList)
             {
                 if (worker != null)
@@ -139,11 +135,7 @@ namespace Welneza
         /// </summary>
         public void Start(FtpCtrlList ctrlList)
         {
-            if (SynchronizationContext.Current != null && (context == null || context.InvokeRequired))
-            {
-                context = new Control();
-                context.CreateControl();
-            }
+            TakeContext();
             Thread thread = new Thread(delegate ()
             {
                 try
@@ -348,6 +340,19 @@ namespace Welneza
                 return index == 1 || index == 3;
             }
             return overMode == 3;
+        }
+
+        /// <summary>
+        /// Called on the starting thread: a UI thread that the context does not belong to gets a
+        /// control of its own for the callbacks.
+        /// </summary>
+        private void TakeContext()
+        {
+            if (SynchronizationContext.Current != null && (context == null || context.InvokeRequired))
+            {
+                context = new Control();
+                context.CreateControl();
+            }
         }
 
         /// <summary>

@@ -72,9 +72,9 @@ namespace Welneza
             return request;
         }
 
-        private void Execute(string remote, string method)
+        private static void Execute(FtpWebRequest request)
         {
-            using (WebResponse response = Request(remote, method).GetResponse())
+            using (WebResponse response = request.GetResponse())
             {
             }
         }
@@ -95,9 +95,7 @@ namespace Welneza
             {
                 data.CopyTo(stream);
             }
-            using (WebResponse response = request.GetResponse())
-            {
-            }
+            Execute(request);
         }
 
         public void Download(string local, string remote)
@@ -112,7 +110,7 @@ namespace Welneza
 
         public void Delete(string remote)
         {
-            Execute(remote, WebRequestMethods.Ftp.DeleteFile);
+            Execute(Request(remote, WebRequestMethods.Ftp.DeleteFile));
         }
 
         /// <summary>
@@ -135,12 +133,12 @@ namespace Welneza
                     Delete(remote + f.Name);
                 }
             }
-            Execute(remote, WebRequestMethods.Ftp.RemoveDirectory);
+            Execute(Request(remote, WebRequestMethods.Ftp.RemoveDirectory));
         }
 
         public void MakeDir(string remote)
         {
-            Execute(remote, WebRequestMethods.Ftp.MakeDirectory);
+            Execute(Request(remote, WebRequestMethods.Ftp.MakeDirectory));
         }
 
         /// <summary>
@@ -150,9 +148,7 @@ namespace Welneza
         {
             FtpWebRequest request = Request(oldName, WebRequestMethods.Ftp.Rename);
             request.RenameTo = "/" + newName.TrimStart('/');
-            using (WebResponse response = request.GetResponse())
-            {
-            }
+            Execute(request);
         }
 
         /// <summary>

@@ -41,16 +41,24 @@ namespace Welneza
 
         private List<string> GetLinks()
         {
-            List<string> links = new List<string>();
-            foreach (Match m in FileRegex.Matches(Html))
+            return Matches(FileRegex, "file");
+        }
+
+        /// <summary>
+        /// The values of the group in the page's matches of regex, each once.
+        /// </summary>
+        private List<string> Matches(Regex regex, string group)
+        {
+            List<string> values = new List<string>();
+            foreach (Match m in regex.Matches(Html))
             {
-                string link = m.Groups["file"].Value;
-                if (!links.Contains(link))
+                string value = m.Groups[group].Value;
+                if (!values.Contains(value))
                 {
-                    links.Add(link);
+                    values.Add(value);
                 }
             }
-            return links;
+            return values;
         }
 
         /// <summary>
@@ -109,16 +117,7 @@ namespace Welneza
         /// </summary>
         public List<string> GetFunction()
         {
-            List<string> names = new List<string>();
-            foreach (Match m in FunctionRegex.Matches(Html))
-            {
-                string name = m.Groups["name"].Value;
-                if (!names.Contains(name))
-                {
-                    names.Add(name);
-                }
-            }
-            return names;
+            return Matches(FunctionRegex, "name");
         }
     }
 }
