@@ -1,10 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using WELVINIAEditor;
@@ -17,8 +13,8 @@ namespace WELVINIA.Tests
 
 	/// <summary>
 	/// Starts WELVINIAEditor as its Program does (MainForm in Program.MainWindow, then the message
-	/// loop) on an STA thread, with a site folder and an anonymous FTP server of its own on
-	/// 127.0.0.1 that the ftp.xml beside the program points at.
+	/// loop) on an STA thread, with a site folder and an FTP server of its own (FtpServer) that
+	/// the ftp.xml beside the program points at.
 	/// </summary>
 	public class EditorUi : IDisposable
 	{
@@ -29,23 +25,14 @@ namespace WELVINIA.Tests
 		public string Site;
 		public string FtpRoot;
 		string keptFtp;
-		Process ftp;
+		FtpServer ftp = new FtpServer();
 		Thread thread;
 
 		public EditorUi()
 		{
-			string dir = Path.Combine(Path.GetTempPath(), "welvinia-editor-" + Guid.NewGuid().ToString("N"));
-			Site = Path.Combine(dir, "site") + "/";
-			FtpRoot = Path.Combine(dir, "ftp");
+			Site = Path.Combine(Path.GetTempPath(), "welvinia-editor-" + Guid.NewGuid().ToString("N"), "site") + "/";
+			FtpRoot = ftp.Root;
 			Directory.CreateDirectory(Path.Combine(Site, "apps"));
-			Directory.CreateDirectory(FtpRoot);
-
-			int port = FreePort();
-			ftp = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m pyftpdlib -i 127.0.0.1 -p " + port + " -w -d " + FtpRoot) { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
-			ftp.ErrorDataReceived += delegate { };
-			ftp.BeginErrorReadLine();
-			ftp.BeginOutputReadLine();
-			Until(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch (SocketException) { return false; } });
 
 			// The program reads its files at BaseDirectory + name; under the test host that folder
 			// may lack its trailing '/', so the files go where the program looks.
@@ -56,7 +43,7 @@ namespace WELVINIA.Tests
 					File.Copy(output + file, Base + file, true);
 			}
 			keptFtp = File.ReadAllText(Base + "ftp.xml");
-			File.WriteAllText(Base + "ftp.xml", "<sites><site name=\"test\" local=\"" + Site + "\" ip=\"127.0.0.1:" + port + "\" user=\"anonymous\" password=\"welvinia\" passive=\"1\" remote=\"\" /></sites>");
+			File.WriteAllText(Base + "ftp.xml", "<sites><site name=\"test\" local=\"" + Site + "\" ip=\"" + ftp.Address + "\" user=\"" + FtpServer.User + "\" password=\"" + FtpServer.Password + "\" passive=\"1\" remote=\"\" /></sites>");
 
 			Exception error = null;
 			thread = new Thread(() =>
@@ -74,33 +61,13 @@ namespace WELVINIA.Tests
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.IsBackground = true;
 			thread.Start();
-			Until(() =>
+			WelnezaUi.Until(() =>
 			{
 				if (error != null)
 					throw error;
 				Main = Program.MainWindow;
 				return Main != null && Main.IsHandleCreated && (bool)Main.Invoke(new Func<bool>(() => Main.Visible));
 			}, 30);
-		}
-
-		static int FreePort()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
-		}
-
-		public static void Until(Func<bool> done, int seconds = 20)
-		{
-			DateTime end = DateTime.Now.AddSeconds(seconds);
-			while (!done())
-			{
-				if (DateTime.Now > end)
-					throw new TimeoutException();
-				Thread.Sleep(50);
-			}
 		}
 
 		public T UI<T>(Func<T> job)
@@ -115,7 +82,7 @@ namespace WELVINIA.Tests
 
 		public T Field<T>(string name)
 		{
-			return (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(Main);
+			return WelnezaUi.Field<T>(Main, name);
 		}
 
 		/// <summary>
@@ -134,7 +101,7 @@ namespace WELVINIA.Tests
 		{
 			IAsyncResult run = Main.BeginInvoke(job);
 			Form box = null;
-			Until(() =>
+			WelnezaUi.Until(() =>
 			{
 				box = UI(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Assembly == typeof(Form).Assembly && f.Visible));
 				return box != null;
@@ -190,15 +157,7 @@ namespace WELVINIA.Tests
 			{
 			}
 			File.WriteAllText(Base + "ftp.xml", keptFtp);
-			try
-			{
-				// Reaped here, so that no exited process stays in the process list of later tests.
-				ftp.Kill();
-				ftp.WaitForExit();
-			}
-			catch (Exception)
-			{
-			}
+			ftp.Dispose();
 		}
 	}
 }
