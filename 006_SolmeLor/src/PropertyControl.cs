@@ -55,10 +55,7 @@ namespace SolmeLor
             }
             foreach (string name in names)
             {
-                PropertyField field = new PropertyField();
-                field.Name = name;
-                field.OldName = name;
-                field.Text = name;
+                PropertyField field = AddFields(name);
                 foreach (XmlElement el in doc.GetElementsByTagName("field"))
                 {
                     if (el.GetAttribute("name") == name)
@@ -71,7 +68,6 @@ namespace SolmeLor
                         break;
                     }
                 }
-                Fields.Add(field);
             }
         }
 
@@ -129,13 +125,17 @@ namespace SolmeLor
             return field.Text;
         }
 
-        public void AddFields(string name)
+        /// <summary>
+        /// Adds a Text field named and described by name and returns it.
+        /// </summary>
+        public PropertyField AddFields(string name)
         {
             PropertyField field = new PropertyField();
             field.Name = name;
             field.OldName = name;
             field.Text = name;
             Fields.Add(field);
+            return field;
         }
 
         public FieldType GetFieldType(string name)
