@@ -111,6 +111,8 @@ namespace WELVINIA.Tests
 			using (TcpClient client = new TcpClient("127.0.0.1", WELVINIAGlobal.Port))
 			{
 				byte[] text = Encoding.UTF8.GetBytes("#open:about:" + app + "?welvinia=out.welvinia");
+				// Sent after the listener has taken the connection, which must still read it.
+				Thread.Sleep(300);
 				client.GetStream().Write(text, 0, text.Length);
 			}
 			WelnezaUi.Until(() => ui.UI(() => ui.Tabs.TabCount) == tabs + 1);

@@ -29,7 +29,9 @@ namespace Welneza
                         TcpClient client = _listener.AcceptTcpClient();
                         NetworkStream ns = client.GetStream();
 
-                        if (ns.CanRead && ns.DataAvailable)
+                        // The first Read waits for the text: a client accepted as it connects
+                        // may not have sent it yet.
+                        if (ns.CanRead)
                         {
                             StringBuilder sb = new StringBuilder();
 
