@@ -204,7 +204,10 @@ namespace WELVINIA.Tests
                 Assert.True(Until(() => view.Nodes.Count == 1 && view.Nodes[0].Nodes.Count > 1));
                 TreeNode root = view.Nodes[0];
                 Func<string, int> icon = name => root.Nodes.Cast<TreeNode>().First(n => n.Text == name).ImageIndex;
-                int txt = WelnezaUi.Field<ImageList>(tree, "imageFtp").Images.IndexOfKey(".txt");
+                ImageList images = WelnezaUi.Field<ImageList>(tree, "imageFtp");
+                int txt = images.Images.IndexOfKey(".txt");
+                // the ten state images can be told apart
+                Assert.Equal(10, Enumerable.Range(0, 10).Select(i => ((System.Drawing.Bitmap)images.Images[i]).GetPixel(8, 8)).Distinct().Count());
 
                 Assert.Equal(6, icon("both"));
                 Assert.Equal(3, icon("lonly"));

@@ -129,5 +129,45 @@ namespace WELVINIA.Tests
 			ui.UI(() => ui.Main.OpenWindow("about:" + app + "?welvinia=open.welvinia"));
 			WelnezaUi.Until(() => File.Exists(marker) && File.ReadAllText(marker) == "opened\n");
 		}
+
+		[Fact]
+		public void ADroppedPageAndTableOpenInTheSiblingProgramsOfTheirOutputFolders()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			string bin = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(new Uri(typeof(MainForm).Assembly.CodeBase).LocalPath), ".."));
+			string cwd = Environment.CurrentDirectory;
+			// Started as the README says, from bin/Welneza.
+			Environment.CurrentDirectory = Path.Combine(bin, "Welneza");
+			try
+			{
+				foreach (string file in new[] { "page.html", "table.csv" })
+				{
+					File.WriteAllText(Path.Combine(dir, file), "a\r\n1\r\n");
+					DataObject data = new DataObject(DataFormats.FileDrop, new[] { Path.Combine(dir, file) });
+					ui.UI(() => WelnezaUi.Call(ui.Main, "tabControlMain_DragDrop", null, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy)));
+				}
+			}
+			finally
+			{
+				Environment.CurrentDirectory = cwd;
+			}
+			foreach (string program in new[] { "WELVINIAEditor/WELVINIAEditor.exe page.html", "SolmeLor/SolmeLor.exe table.csv" })
+			{
+				string exe = Path.Combine(bin, program.Split(' ')[0]), file = Path.Combine(dir, program.Split(' ')[1]);
+				System.Diagnostics.Process started = null;
+				WelnezaUi.Until(() => (started = System.Diagnostics.Process.GetProcesses().FirstOrDefault(p => CommandLine(p).Contains(file))) != null);
+				// Still running once it has read the files beside it.
+				Thread.Sleep(3000);
+				Assert.False(started.HasExited);
+				Assert.Equal(exe, Path.GetFullPath(Path.Combine(bin, "Welneza", CommandLine(started).Split('\0').First(a => a.EndsWith(".exe") && !a.EndsWith("mono.exe")))));
+				started.Kill();
+			}
+		}
+
+		static string CommandLine(System.Diagnostics.Process process)
+		{
+			try { return File.ReadAllText("/proc/" + process.Id + "/cmdline"); } catch (IOException) { return ""; }
+		}
 	}
 }
