@@ -530,20 +530,23 @@ namespace SolmeLor
                 Dictionary<int, string[]> dic = new Dictionary<int, string[]>();
                 
                 // The dictionary groups cells by grid row so that cells on the same row share one
-                // array.
-                for (int i = SelectedCells.Count - 1; i >= 0;i-- )
+                // array; the rows are added in table order, whatever the order of SelectedCells.
+                DataGridViewCell[] cells = new DataGridViewCell[SelectedCells.Count];
+                SelectedCells.CopyTo(cells, 0);
+                Array.Sort(cells, (x, y) => x.RowIndex - y.RowIndex);
+                for (int i = 0; i < cells.Length; i++)
                 {
-                    if(dic.ContainsKey( SelectedCells[i].RowIndex))
+                    if(dic.ContainsKey( cells[i].RowIndex))
                     {
-                        rows = dic[SelectedCells[i].RowIndex];
+                        rows = dic[cells[i].RowIndex];
                     }
                     else
                     {
                         rows = new string[Csv.FieldNames.Length];
                         csv.RowAll.Add(rows);
-                        dic[SelectedCells[i].RowIndex] = rows;
+                        dic[cells[i].RowIndex] = rows;
                     }
-                    rows[SelectedCells[i].ColumnIndex] = Csv.RowAll[SelectedCells[i].RowIndex][SelectedCells[i].ColumnIndex];
+                    rows[cells[i].ColumnIndex] = Csv.RowAll[cells[i].RowIndex][cells[i].ColumnIndex];
                 }
            
             }

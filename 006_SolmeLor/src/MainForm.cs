@@ -35,7 +35,7 @@ namespace SolmeLor
             AddItem(item, "保存", Keys.Control | Keys.S, delegate { Run(v => { v.Save(); v.Parent.Text = v.GetTitle(); }); });
             AddItem(item, "另存为", Keys.None, delegate { Run(v => { v.SaveAs(); v.Parent.Text = v.GetTitle(); }); });
             AddItem(item, "分割保存", Keys.None, delegate { Run(v => { int count; if (int.TryParse(Ask("每个文件的行数", "1000"), out count) && count > 0) v.SaveAs(count); }); });
-            AddItem(item, "关闭", Keys.Control | Keys.W, delegate { if (tabControl.SelectedTab != null && ConfirmSave(GetView())) tabControl.TabPages.Remove(tabControl.SelectedTab); });
+            AddItem(item, "关闭", Keys.Control | Keys.W, delegate { if (tabControl.SelectedTab != null && ConfirmSave(GetView())) { tabControl.Focus(); tabControl.TabPages.Remove(tabControl.SelectedTab); } });
             AddItem(item, "退出", Keys.None, delegate { Close(); });
             item = AddMenu(menu, "编辑(&E)");
             AddItem(item, "复制行", Keys.None, delegate { Run(v => RowClipboard = v.CopyRow()); });
@@ -87,7 +87,9 @@ namespace SolmeLor
         void Run(Action<CsvDataView> job)
         {
             CsvDataView view = GetView();
-            if (view != null)
+            // A cell being edited is ended first, so its value is kept and the job does not
+            // change the grid under the open editor.
+            if (view != null && view.EndEdit())
             {
                 job(view);
             }

@@ -15,18 +15,6 @@ namespace WELVINIA.Tests
 	[Collection("SolmeLor")]
 	public class FileJobTests
 	{
-		static void Menu(MainForm form, string text)
-		{
-			foreach (ToolStripMenuItem menu in form.MainMenuStrip.Items)
-				foreach (ToolStripItem item in menu.DropDownItems)
-					if (item.Text == text)
-					{
-						item.PerformClick();
-						return;
-					}
-			throw new ArgumentException(text);
-		}
-
 		static Action<Form> Text(string text)
 		{
 			return f =>
@@ -233,6 +221,13 @@ namespace WELVINIA.Tests
 				Assert.Contains("href=\"" + root + "doc" + Path.DirectorySeparatorChar + "b.html\"", shown);
 				Assert.Equal("<p><img src=\"/img/a.png\"><a href=\"/doc/b.html\">b</a></p>", view.Csv.RowAll[0][0]);
 			});
+		}
+
+		[Fact]
+		public void TheBuildShipsTheSiteFolderBesideSolmeLor()
+		{
+			string bin = Path.GetDirectoryName(Path.GetDirectoryName(new Uri(typeof(MainForm).Assembly.CodeBase).LocalPath));
+			Assert.True(Directory.Exists(Path.Combine(bin, "SolmeLor", "wwwroot")));
 		}
 
 		[Fact]

@@ -149,6 +149,39 @@ namespace WELVINIA.Tests
 		}
 
 		[Fact]
+		public void ClosingTheLastTabLeavesAnEmptyWindowThatOpensAnother()
+		{
+			Run(form =>
+			{
+				Open(form, Csv("a\r\n1\r\n")).Focus();
+
+				Menu(form, "关闭");
+				Application.DoEvents();
+
+				Assert.Equal(0, form.tabControl.TabCount);
+				Assert.Equal(new[] { "2" }, Cells(Open(form, Csv("b\r\n2\r\n"))));
+			});
+		}
+
+		[Fact]
+		public void AMenuJobDuringACellEditKeepsTheTypedValueAndRuns()
+		{
+			Run(form =>
+			{
+				CsvDataView view = Open(form, Csv("a,b\r\n1,2\r\n"));
+				view.Focus();
+				view.CurrentCell = view[0, 0];
+				view.BeginEdit(true);
+				view.EditingControl.Text = "9";
+
+				Answer(() => Menu(form, "复制列"), OK);
+
+				Assert.Equal(new[] { "a", "b", "a-复制" }, Headers(view));
+				Assert.Equal(new[] { "9|2|9" }, Cells(view));
+			});
+		}
+
+		[Fact]
 		public void ClosingWithAModifiedTableAsksToSave()
 		{
 			string file = Csv("name\r\nApple\r\n");

@@ -81,6 +81,21 @@ namespace WELVINIA.Tests
 		}
 
 		/// <summary>
+		/// Clicks the menu item of that text.
+		/// </summary>
+		public static void Menu(MainForm form, string text)
+		{
+			foreach (ToolStripMenuItem menu in form.MainMenuStrip.Items)
+				foreach (ToolStripItem item in menu.DropDownItems)
+					if (item.Text == text)
+					{
+						item.PerformClick();
+						return;
+					}
+			throw new ArgumentException(text);
+		}
+
+		/// <summary>
 		/// Runs a job and answers the modal dialogs it shows, in order, with the given answers.
 		/// </summary>
 		public static void Answer(Action job, params Action<Form>[] answers)

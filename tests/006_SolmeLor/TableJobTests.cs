@@ -119,6 +119,26 @@ namespace WELVINIA.Tests
 		}
 
 		[Fact]
+		public void ACopiedBlockOfCellsIsPastedInItsRowOrder()
+		{
+			Run(form =>
+			{
+				CsvDataView view = Open(form, Csv("a,b,c\r\n1,2,3\r\n4,5,6\r\n7,8,9\r\n"));
+				view.ClearSelection();
+				foreach (int[] cell in new[] { new[] { 1, 0 }, new[] { 2, 0 }, new[] { 1, 1 }, new[] { 2, 1 } })
+					view[cell[0], cell[1]].Selected = true;
+				form.RowClipboard = view.CopyRow();
+				view.ClearSelection();
+				foreach (int[] cell in new[] { new[] { 0, 1 }, new[] { 1, 1 }, new[] { 0, 2 }, new[] { 1, 2 } })
+					view[cell[0], cell[1]].Selected = true;
+
+				Assert.True(view.PasteRow(form.RowClipboard));
+
+				Assert.Equal(new[] { "1|2|3", "2|3|6", "5|6|9" }, Cells(view));
+			});
+		}
+
+		[Fact]
 		public void PasteReplaceReplacesTheRowsWithTheSameKey()
 		{
 			string target = Csv("k,v\r\n1,a\r\n2,b\r\n");
