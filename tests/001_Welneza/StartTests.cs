@@ -52,7 +52,7 @@ namespace WELVINIA.Tests
 		{
 			string source = WelnezaUi.App("index.welvinia", "$sub main()\r\n{\r\n\t$write(zipped);\r\n}\r\n");
 			Directory.CreateDirectory(Path.Combine(WelnezaUi.Apps, source, "data"));
-			File.WriteAllText(Path.Combine(WelnezaUi.Apps, source, "data", "global.data"), "<x><item key=\"title\">" + source + "</item><item key=\"home\">?welvinia=index.welvinia</item><item key=\"target\"></item><item key=\"icon\"></item></x>");
+			File.WriteAllText(Path.Combine(WelnezaUi.Apps, source, "data", "global.data"), "<data name=\"global\" type=\"map\"><item key=\"title\">" + source + "</item><item key=\"home\">?welvinia=index.welvinia</item><item key=\"target\"></item><item key=\"icon\"></item></data>");
 
 			ui.UI(() => WelnezaUi.Call(ui.Main, "toolStripMenuAppsCreate_Click", null, EventArgs.Empty));
 			string zip = Path.Combine(WelnezaUi.Apps, source + ".zip");
