@@ -272,10 +272,9 @@ namespace WELVINIAClass
             //开始标签处截取
             if (!string.IsNullOrEmpty(e.Begin))
             {
-                // A match at index 0 is not cut, so a Begin marker at the very start of the block
-                // stays in the text. When the marker is absent, the whole block is kept.
+                // When the marker is absent, the whole block is kept.
                 int pos = t.IndexOf(e.Begin);
-                if (pos > 0)
+                if (pos >= 0)
                 {
                     t = t.Substring(pos + e.Begin.Length);
                 }
@@ -283,8 +282,7 @@ namespace WELVINIAClass
             //结束标签处截取
             if (!string.IsNullOrEmpty(e.End))
             {
-                // Same rule as Begin: if End sits at index 0 or is absent, the text is left whole
-                // rather than emptied.
+                // If End sits at index 0 or is absent, the text is left whole rather than emptied.
                 int pos = t.IndexOf(e.End);
                 if (pos > 0)
                 {

@@ -162,7 +162,7 @@ namespace WELVINIAClass
         public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
         {
             // The first argument is the function name; the function's own parameters are then
-            // bound from the same argument list, starting again at index 0.
+            // bound from the arguments after it.
             string call;
 
             if (node.TryGetAttribute(shell, 0, out call) == false)
@@ -195,11 +195,11 @@ namespace WELVINIAClass
             {
                 WELVINIAVar var;
 
-                // Each declared parameter takes the argument at the same index, and any missing
-                // argument aborts the call with Error.
+                // Each declared parameter takes the argument one place after its index, and any
+                // missing argument aborts the call with Error.
                 for (int i = 0; i < func.Parameters.Length; i++)
                 {
-                    if (node.TryGetAttribute(shell, i, out var))
+                    if (node.TryGetAttribute(shell, i + 1, out var))
                     {
                         callShell.SetVar(func.Parameters[i], var);
                     }

@@ -400,7 +400,11 @@ namespace WELVINIAClass
                         while (pLast < pEnd)
                         {
                             pLast += 1;
-                            if (*pLast == '\"' && *(ushort*)(pLast - 1) != 34)
+                            if (*pLast == '\"' && *(ushort*)(pLast + 1) == 34) // "" inside quotes is one quote
+                            {
+                                pLast += 1;
+                            }
+                            else if (*pLast == '\"')
                             {
                                 if (*(ushort*)(pLast + 1) == Split || *(ushort*)(pLast + 1) == 13 || *(ushort*)(pLast + 1) == 10)
                                 {
@@ -414,7 +418,7 @@ namespace WELVINIAClass
                                     {
                                         row.Add(new string(pIndex, 1, Convert.ToInt32(pLast - pIndex - 1)).Replace("\"\"", "\""));
                                         this.RowAll.Add(row.ToArray());
-                                        return pLast + 3;
+                                        return *(ushort*)(pLast + 1) == 13 && *(ushort*)(pLast + 2) == 10 ? pLast + 3 : pLast + 2;
                                     }
                                     break;
                                 }
@@ -500,7 +504,11 @@ namespace WELVINIAClass
                         while (pLast < pEnd)
                         {
                             pLast += 1;
-                            if (*pLast == '\"' && *(ushort*)(pLast - 1) != 34)
+                            if (*pLast == '\"' && *(ushort*)(pLast + 1) == 34) // "" inside quotes is one quote
+                            {
+                                pLast += 1;
+                            }
+                            else if (*pLast == '\"')
                             {
                                 if (*(ushort*)(pLast + 1) == Split || *(ushort*)(pLast + 1) == 13 || *(ushort*)(pLast + 1) == 10)
                                 {
@@ -511,7 +519,7 @@ namespace WELVINIAClass
                                     }
                                     else
                                     {
-                                        return pLast + 3;
+                                        return *(ushort*)(pLast + 1) == 13 && *(ushort*)(pLast + 2) == 10 ? pLast + 3 : pLast + 2;
                                     }
                                     break;
                                 }

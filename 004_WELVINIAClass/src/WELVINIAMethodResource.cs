@@ -213,8 +213,8 @@ namespace WELVINIAClass
             {
                 Hashtable hashtable = obj as Hashtable;
                 foreach (DictionaryEntry de in hashtable)
-                    if (de.Key.ToString() == key)
-                    { ret = de.Value; break; }
+                    if (de.Value.ToString() == key)
+                    { ret = de.Key; break; }
             }
             else if (obj is ArrayList)
             {

@@ -82,9 +82,7 @@ namespace WELVINIAClass
             }
             catch(Exception e)
             {
-                // The error is passed to the shell, but control still falls through to the normal
-                // return below.
-                shell.ThrowError(new WELVINIAError(WELVINIAErrorType.IO, e.Message));
+                return shell.ThrowError(new WELVINIAError(WELVINIAErrorType.IO, e.Message));
             }
 
 

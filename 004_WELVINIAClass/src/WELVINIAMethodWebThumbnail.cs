@@ -134,7 +134,7 @@ namespace WELVINIAClass
             }
             catch (Exception e)
             {
-                shell.ThrowError(new WELVINIAError(WELVINIAErrorType.IO, e.Message));
+                return shell.ThrowError(new WELVINIAError(WELVINIAErrorType.IO, e.Message));
             }
 
             return WELVINIAReturn.Continue;

@@ -105,16 +105,19 @@ namespace WELVINIAClass
                 stream = new System.IO.Compression.GZipStream(rsp.GetResponseStream(), System.IO.Compression.CompressionMode.Decompress);
             }
 
-            // An explicit encoding skips detection entirely. The response and reader are not
-            // disposed on this path.
-            if (encoding != null)
+            using (rsp)
+            using (stream)
             {
-                StreamReader reader = new StreamReader(stream, encoding);
-                return reader.ReadToEnd();
-            }
-            else
-            {
-                return GetString(stream);
+                // An explicit encoding skips detection entirely.
+                if (encoding != null)
+                {
+                    StreamReader reader = new StreamReader(stream, encoding);
+                    return reader.ReadToEnd();
+                }
+                else
+                {
+                    return GetString(stream);
+                }
             }
         }
 
@@ -166,7 +169,7 @@ namespace WELVINIAClass
                 // and sent.
                 os.Close();
 
-                HttpWebResponse rsp = req.GetResponse() as HttpWebResponse;
+                using (HttpWebResponse rsp = req.GetResponse() as HttpWebResponse)
                 using (Stream ins = rsp.GetResponseStream())
                 {
                     if (encoding != null)

@@ -500,8 +500,8 @@ namespace WELVINIAControls
 
             // given parameters
 
-            string app = Convert.ToString(args["app"]);
-            string name = Convert.ToString(args["name"]);
+            string app = Convert.ToString(args.Contains("#") ? args[0] : args["app"]);
+            string name = Convert.ToString(args.Contains("#") ? args[1] : args["name"]);
             string method = Convert.ToString(shell.GetInputValue(Convert.ToString(args["method"])));
             string file;
 
@@ -542,9 +542,10 @@ namespace WELVINIAControls
                 {
                     for (int i = 0; i < function.Parameters.Length; i++)
                     {
-                        if (i < args.Count)
+                        // args also holds "call" and "#"; positions 0 and 1 are app and name
+                        if (i + 2 < args.Count - 2)
                         {
-                            scal_shell.SetVar(function.Parameters[i], new WELVINIAVar(WELVINIAScript.Var, shell.GetInputValue(Convert.ToString(args[i]))));
+                            scal_shell.SetVar(function.Parameters[i], new WELVINIAVar(WELVINIAScript.Var, shell.GetInputValue(Convert.ToString(args[i + 2]))));
                         }
                         else
                         {

@@ -35,6 +35,21 @@ namespace WELVINIA.Tests
 			Assert.Matches(@"^v1 main\.welviniaStandardEdit application/t\w+/$", output);
 		}
 
+		/// <summary>
+		/// An app's global.data as the demo app ships it (under apps/x/, where Welneza's Apps menu does not list it);
+		/// shell.call hands the function the arguments after its name.
+		/// </summary>
+		[Fact]
+		public void ShellReadsAndSavesTheAppsGlobalDataAndCallsAFunction()
+		{
+			string app = ScriptHost.App("apps/x/data/global.data", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "application", "demo", "data", "global.data")),
+				"main.welvinia", "$sub main()\r\n{\r\n\t$write($shell.getData(title,x));\r\n\t$shell.saveData(x);\r\n\t$write($shell.call(twice,7));\r\n}\r\n" +
+				"$function twice(v)\r\n{\r\n\t$return((@v*2));\r\n}\r\n");
+			WELVINIAEnviron environ;
+			Assert.Equal("Demo14", ScriptHost.Run(app, "main.welvinia", null, out environ));
+			Assert.Contains("<item key=\"title\">Demo</item>", File.ReadAllText(Path.Combine(ScriptHost.Dir(app), "apps", "x", "data", "global.data")));
+		}
+
 		[Fact]
 		public void NullEmptyVarAndCalculateMakeValues()
 		{
@@ -106,8 +121,8 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void ResourceSavesAndLoadsItsItems()
 		{
-			Assert.Equal("v1", Main("@r = $resource();", "@r.set(k,v1);", "@r.save(res.xml);",
-				"@q = $resource(res.xml);", "$write(@q.get(k));"));
+			Assert.Equal("v1 red", Main("@r = $resource();", "@r.set(k,v1);", "@m = $map();", "@m.set(red,ff0000);",
+				"@r.set(colors,@m);", "@r.save(res.xml);", "@q = $resource(res.xml);", "$write(@q.get(k));", "$write([' ']);", "$write(@q.getValueKey(colors,ff0000));"));
 		}
 
 		[Fact]
@@ -170,6 +185,14 @@ namespace WELVINIA.Tests
 		}
 
 		[Fact]
+		public void WebImageMethodsStopAtAMissingSource()
+		{
+			Assert.Equal("caught caught", Main("@t = $file.getMapPath(t.png);",
+				"$try() { $web.thumbnail(nofile.png,@t,40,30); $write(no); }", "$catch() { $write(caught); }", "$write([' ']);",
+				"$try() { $web.convertImage(nofile.png,@t,.png); $write(no); }", "$catch() { $write(caught); }"));
+		}
+
+		[Fact]
 		public void FileSavesReadsAndEncodes()
 		{
 			Assert.Equal("hello1.css data:text/css;base64,77u/aGVsbG8=", Main("@dir = $file.getMapPath(files);", "$file.createDirectory(@dir);",
@@ -184,6 +207,20 @@ namespace WELVINIA.Tests
 				"@r = $array();", "@r.add(1);", "@r.add(x);", "@c.addArray(@r);", "@c.setValue(0,1,y);",
 				"@q = $file.getMapPath(a.csv);", "@c.save(@q);", "@d = $csv(1);", "@d.load(@q);",
 				"$write(@d.count());", "$write(@d.getValue(0,1));", "$write([' ']);", "$write($file.readText(@q));"));
+		}
+
+		/// <summary>
+		/// A quoted field ending in an escaped quote, an empty quoted field, and a quoted last field before a bare LF,
+		/// as rows (load) and as lines counted (load's total).
+		/// </summary>
+		[Fact]
+		public void CsvReadsQuotedFieldsBeforeBareLineFeeds()
+		{
+			Assert.Equal("5 4|Say \"hi\"|b|q|emil", ScriptHost.Script("$sub main()\r\n{\r\n\t@c = $csv(1);\r\n" +
+				"\t$write(@c.load($file.getMapPath(n.csv),utf-8,1));\r\n\t$write([' ']);\r\n\t$write(@c.count());\r\n" +
+				"\t$write(['|']);\r\n\t$write(@c.getValue(0,0));\r\n\t$write(['|']);\r\n\t$write(@c.getValue(1,2));\r\n" +
+				"\t$write(['|']);\r\n\t$write(@c.getValue(2,2));\r\n\t$write(['|']);\r\n\t$write(@c.getValue(3,0));\r\n}\r\n",
+				"n.csv", "h,i,j\n\"Say \"\"hi\"\"\",z,1\na,\"\",b\nx,y,\"q\"\nemil,z,2\n"));
 		}
 
 		[Fact]

@@ -13,7 +13,7 @@ namespace WELVINIA.Tests
 	/// </summary>
 	public class WebClassTests : IDisposable
 	{
-		const string Page = "<html><body><div class=\"a\"><a href=\"/x.html\">X</a><a href=\"y.html\">Y</a></div><p id=\"p1\">Para</p></body></html>";
+		const string Page = "<html><body><div class=\"a\"><a href=\"/x.html\">X</a><a href=\"y.html\">Y</a></div><p id=\"p1\">Para</p><p id=\"p2\">Price: 42</p></body></html>";
 
 		readonly HttpListener listener = new HttpListener();
 		readonly string root;
@@ -31,7 +31,7 @@ namespace WELVINIA.Tests
 		}
 
 		/// <summary>
-		/// GET gives the page, POST gives back its body.
+		/// GET gives the page, POST gives back its body; each with its Content-Length.
 		/// </summary>
 		void Serve()
 		{
@@ -54,6 +54,7 @@ namespace WELVINIA.Tests
 				}
 				byte[] data = Encoding.UTF8.GetBytes(text);
 				context.Response.ContentType = "text/html; charset=utf-8";
+				context.Response.ContentLength64 = data.Length;
 				context.Response.OutputStream.Write(data, 0, data.Length);
 				context.Response.Close();
 			}
@@ -67,7 +68,9 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void RequestGetsPostsAndDownloads()
 		{
-			string output = ScriptHost.Main("@q = $request();", "@t = @q.getData(['" + root + "index.html']);", "$write(@t.length());",
+			// three GETs: a response left open holds one of the host's two connections
+			string output = ScriptHost.Main("@q = $request();", "@t = @q.getData(['" + root + "a.html']);", "@t = @q.getData(['" + root + "b.html']);",
+				"@t = @q.getData(['" + root + "index.html']);", "$write(@t.length());",
 				"@m = $map();", "@m.set(a,1);", "@r = @q.postData(['" + root + "post'],@m);", "$write([\"|{@r}|\"]);",
 				"@f = $file.getMapPath(d.html);", "@q.download(['" + root + "d.html'],@f);", "$write($file.readText(@f).length());");
 			Assert.Equal(Page.Length + "|a=1|" + Page.Length, output);
@@ -85,11 +88,12 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void CollectorPicksFieldsAndLinksFromAPage()
 		{
-			Assert.Equal("Para /x.html " + root + "x.html," + root + "y.html", ScriptHost.Main(
+			Assert.Equal("Para42 /x.html " + root + "x.html," + root + "y.html", ScriptHost.Main(
 				"@c = $collector(['[{\"name\":\"para\",\"path\":\"p.id=p1\",\"begin\":\"\",\"end\":\"\",\"method\":\"text\"}," +
+				"{\"name\":\"price\",\"path\":\"p.id=p2\",\"begin\":\"Price: \",\"end\":\"\",\"method\":\"text\"}," +
 				"{\"name\":\"links\",\"path\":\"div.class=a\",\"begin\":\"\",\"end\":\"\",\"method\":\"\"}," +
 				"{\"name\":\"href\",\"path\":\"div\",\"begin\":\"\",\"end\":\"\",\"method\":\"attribute:href\"}]'],utf-8);",
-				"@m = @c.getData(['" + root + "index.html']);", "$write(@m.get(para));", "$write([' ']);", "$write(@m.get(href));", "$write([' ']);",
+				"@m = @c.getData(['" + root + "index.html']);", "$write(@m.get(para));", "$write(@m.get(price));", "$write([' ']);", "$write(@m.get(href));", "$write([' ']);",
 				"@l = @c.getLinks(['" + root + "index.html'],links);", "$write(@l.toString([',']));"));
 		}
 	}

@@ -38,9 +38,9 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void CallRunsTheExecuteFunctionOfAnAppScript()
 		{
-			Assert.Equal("<p>Hi Ann</p>", Page(
+			Assert.Equal("<p>Hi Ann</p><p>Hi Bob</p>", Page(
 				"{%@m = $map();\r\n@m.set(call,call);\r\n@m.set(app,demo);\r\n@m.set(name,greet);\r\n@m.set(who,Ann);\r\n%}" +
-				"<p>{$control.run(@m)}</p>", null,
+				"<p>{$control.run(@m)}</p><p>{$control.execute(call,demo,greet,Bob)}</p>", null,
 				"apps/demo/call/greet.welvinia", "$function execute(who)\r\n{\r\n\t$return([\"Hi {@who}\"]);\r\n}\r\n"));
 		}
 
