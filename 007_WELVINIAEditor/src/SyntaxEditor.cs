@@ -987,6 +987,16 @@ namespace WELVINIAEditor
             string buf = this.Text;
             for (; i < len; i++)
             {
+                // Plain text is coloured black a line at a time: Mono's RichTextBox may drop a
+                // selection that runs over a line end, and SelectionColor then throws.
+                if (i > offset && buf[i - 1] == '\n')
+                {
+                    this.SelectionStart = offset;
+                    this.SelectionLength = i - 1 - offset;
+                    SelectionColor = Color.Black;
+                    SelectionFont = this.Font;
+                    offset = i;
+                }
                 // A backslash skips the next character, so an escaped marker is not treated as
                 // syntax.
                 if (buf[i] == '\\')

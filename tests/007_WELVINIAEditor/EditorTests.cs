@@ -65,6 +65,22 @@ namespace WELVINIA.Tests
 		}
 
 		[Fact]
+		public void ScriptWhoseVariableLineIsFollowedByACallOpensColouredAndSaves()
+		{
+			string path = ui.Write("open/s.welvinia", "@total=0;\n$write(3);\n");
+			SyntaxEditor editor = ui.Open(path);
+			ui.UI(() =>
+			{
+				editor.Select(10, 6);
+				Assert.Equal(Color.DarkBlue.ToArgb(), editor.SelectionColor.ToArgb());
+				editor.Select(7, 1);
+				editor.SelectedText = "5";
+			});
+			ui.Click("toolStripButtonSave");
+			Assert.Equal("@total=5;\n$write(3);\n", File.ReadAllText(path));
+		}
+
+		[Fact]
 		public void UndoAndRedoRestoreTheText()
 		{
 			SyntaxEditor editor = ui.Open(ui.Write("undo/a.html", "<p>a</p>"));
