@@ -1567,14 +1567,11 @@ namespace WELVINIAEditor
                 }
                 sb.Append("-->");
             }
-            // A scratch editor colours the new text so that the replacement is pasted as coloured
-            // RTF; it also reloads the shared configuration only if it was never loaded.
-            SyntaxEditor se = new SyntaxEditor();
-            se.Font = this.Font;
-            se.Text = sb.ToString();
-            se.Select(0, sb.Length);
-            se.Coloration();
-            SelectedRtf = se.SelectedRtf;
+            // The replacement is typed over the selection and coloured in place.
+            SelectedText = sb.ToString();
+            BeginLock();
+            Coloration(index, index + sb.Length);
+            EndLock();
             SelectionStart = index;
             SelectionLength = sb.Length;
         }
@@ -1628,12 +1625,10 @@ namespace WELVINIAEditor
             {
                 sb.Append(str.Replace("<!--", "").Replace("-->", ""));
             }
-            SyntaxEditor se = new SyntaxEditor();
-            se.Font = this.Font;
-            se.Text = sb.ToString();
-            se.Select(0, sb.Length);
-            se.Coloration();
-            SelectedRtf = se.SelectedRtf;
+            SelectedText = sb.ToString();
+            BeginLock();
+            Coloration(index, index + sb.Length);
+            EndLock();
             this.SelectionStart = index;
             SelectionLength = sb.Length;
         }
@@ -1660,12 +1655,10 @@ namespace WELVINIAEditor
             {
                 sb.Length = sb.Length - 1;
             }
-            SyntaxEditor se = new SyntaxEditor();
-            se.Font = this.Font;
-            se.Text = sb.ToString();
-            se.Select(0, sb.Length);
-            se.Coloration();
-            SelectedRtf = se.SelectedRtf;
+            SelectedText = sb.ToString();
+            BeginLock();
+            Coloration(index, index + sb.Length);
+            EndLock();
             this.SelectionStart = index;
             SelectionLength = sb.Length;
         }

@@ -81,6 +81,28 @@ namespace WELVINIA.Tests
 		}
 
 		[Fact]
+		public void TwoPageLinesAreCommentedUncommentedAndTrimmed()
+		{
+			string path = ui.Write("lines/page.html", "<p>a</p>\n  <p>b</p>  \n");
+			SyntaxEditor page = ui.Open(path);
+			ui.UI(() => page.Select(0, 21));
+			ui.Click("toolStripButtonRemark");
+			Assert.Equal("<!--<p>a</p>\n  <p>b</p>  -->\n", ui.UI(() => page.Text));
+			ui.UI(() => page.Select(0, 28));
+			ui.Click("toolStripButtonUnremark");
+			ui.UI(() => page.Select(0, 21));
+			ui.Click("toolStripMenuEditorSpace");
+			ui.Click("toolStripButtonSave");
+			Assert.Equal("<p>a</p>\n<p>b</p>\n", File.ReadAllText(path));
+
+			// A .js line commented with its line break keeps it.
+			SyntaxEditor script = ui.Open(ui.Write("lines/a.js", "var a;\nvar b;"));
+			ui.UI(() => script.Select(0, 7));
+			ui.Click("toolStripMenuEditorRemark");
+			Assert.Equal("//var a;\n//var b;", ui.UI(() => script.Text));
+		}
+
+		[Fact]
 		public void UndoAndRedoRestoreTheText()
 		{
 			SyntaxEditor editor = ui.Open(ui.Write("undo/a.html", "<p>a</p>"));
