@@ -987,6 +987,16 @@ namespace WELVINIAEditor
             string buf = this.Text;
             for (; i < len; i++)
             {
+                // Plain text is coloured black a line at a time: Mono's RichTextBox may drop a
+                // selection that runs over a line end, and SelectionColor then throws.
+                if (i > offset && buf[i - 1] == '\n')
+                {
+                    this.SelectionStart = offset;
+                    this.SelectionLength = i - 1 - offset;
+                    SelectionColor = Color.Black;
+                    SelectionFont = this.Font;
+                    offset = i;
+                }
                 // A backslash skips the next character, so an escaped marker is not treated as
                 // syntax.
                 if (buf[i] == '\\')
@@ -1557,14 +1567,11 @@ namespace WELVINIAEditor
                 }
                 sb.Append("-->");
             }
-            // A scratch editor colours the new text so that the replacement is pasted as coloured
-            // RTF; it also reloads the shared configuration only if it was never loaded.
-            SyntaxEditor se = new SyntaxEditor();
-            se.Font = this.Font;
-            se.Text = sb.ToString();
-            se.Select(0, sb.Length);
-            se.Coloration();
-            SelectedRtf = se.SelectedRtf;
+            // The replacement is typed over the selection and coloured in place.
+            SelectedText = sb.ToString();
+            BeginLock();
+            Coloration(index, index + sb.Length);
+            EndLock();
             SelectionStart = index;
             SelectionLength = sb.Length;
         }
@@ -1618,12 +1625,10 @@ namespace WELVINIAEditor
             {
                 sb.Append(str.Replace("<!--", "").Replace("-->", ""));
             }
-            SyntaxEditor se = new SyntaxEditor();
-            se.Font = this.Font;
-            se.Text = sb.ToString();
-            se.Select(0, sb.Length);
-            se.Coloration();
-            SelectedRtf = se.SelectedRtf;
+            SelectedText = sb.ToString();
+            BeginLock();
+            Coloration(index, index + sb.Length);
+            EndLock();
             this.SelectionStart = index;
             SelectionLength = sb.Length;
         }
@@ -1650,12 +1655,10 @@ namespace WELVINIAEditor
             {
                 sb.Length = sb.Length - 1;
             }
-            SyntaxEditor se = new SyntaxEditor();
-            se.Font = this.Font;
-            se.Text = sb.ToString();
-            se.Select(0, sb.Length);
-            se.Coloration();
-            SelectedRtf = se.SelectedRtf;
+            SelectedText = sb.ToString();
+            BeginLock();
+            Coloration(index, index + sb.Length);
+            EndLock();
             this.SelectionStart = index;
             SelectionLength = sb.Length;
         }
