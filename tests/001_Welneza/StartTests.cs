@@ -152,13 +152,13 @@ namespace WELVINIA.Tests
 			{
 				Environment.CurrentDirectory = cwd;
 			}
+			// Each is still running once it has read the files beside it.
+			Thread.Sleep(3000);
 			foreach (string program in new[] { "WELVINIAEditor/WELVINIAEditor.exe page.html", "SolmeLor/SolmeLor.exe table.csv" })
 			{
 				string exe = Path.Combine(bin, program.Split(' ')[0]), file = Path.Combine(dir, program.Split(' ')[1]);
 				System.Diagnostics.Process started = null;
 				WelnezaUi.Until(() => (started = System.Diagnostics.Process.GetProcesses().FirstOrDefault(p => CommandLine(p).Contains(file))) != null);
-				// Still running once it has read the files beside it.
-				Thread.Sleep(3000);
 				Assert.False(started.HasExited);
 				Assert.Equal(exe, Path.GetFullPath(Path.Combine(bin, "Welneza", CommandLine(started).Split('\0').First(a => a.EndsWith(".exe") && !a.EndsWith("mono.exe")))));
 				started.Kill();
