@@ -66,7 +66,9 @@ namespace WELVINIA.Tests
 				if (error != null)
 					throw error;
 				Main = Program.MainWindow;
-				return Main != null && Main.IsHandleCreated && (bool)Main.Invoke(new Func<bool>(() => Main.Visible));
+				// Mono gives the form its thread only once its handle is made: until then
+				// InvokeRequired is false and Invoke would run the tests' jobs on this thread.
+				return Main != null && Main.IsHandleCreated && Main.InvokeRequired && (bool)Main.Invoke(new Func<bool>(() => Main.Visible));
 			}, 30);
 		}
 
