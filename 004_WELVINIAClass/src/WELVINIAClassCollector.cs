@@ -319,9 +319,12 @@ namespace WELVINIAClass
             {
                 io = new GZipStream(webresponse.GetResponseStream(), CompressionMode.Decompress);
             }
-            // The reader, stream and response are not disposed here.
-            StreamReader reader = new StreamReader(io, this.CurrentEncoding);
-            return reader.ReadToEnd();
+            using (webresponse)
+            using (io)
+            {
+                StreamReader reader = new StreamReader(io, this.CurrentEncoding);
+                return reader.ReadToEnd();
+            }
         }
     }
     public class WELVINIAMethodCollectorDefault : XMLSIMethod

@@ -88,11 +88,14 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void CollectorPicksFieldsAndLinksFromAPage()
 		{
-			Assert.Equal("Para42 /x.html " + root + "x.html," + root + "y.html", ScriptHost.Main(
+			// four getData calls on one host: a response left open holds one of its two connections
+			Assert.Equal("42 42 42 Para42 /x.html " + root + "x.html," + root + "y.html", ScriptHost.Main(
 				"@c = $collector(['[{\"name\":\"para\",\"path\":\"p.id=p1\",\"begin\":\"\",\"end\":\"\",\"method\":\"text\"}," +
 				"{\"name\":\"price\",\"path\":\"p.id=p2\",\"begin\":\"Price: \",\"end\":\"\",\"method\":\"text\"}," +
 				"{\"name\":\"links\",\"path\":\"div.class=a\",\"begin\":\"\",\"end\":\"\",\"method\":\"\"}," +
 				"{\"name\":\"href\",\"path\":\"div\",\"begin\":\"\",\"end\":\"\",\"method\":\"attribute:href\"}]'],utf-8);",
+				"@m = @c.getData(['" + root + "a.html']);", "$write(@m.get(price));", "$write([' ']);", "@m = @c.getData(['" + root + "b.html']);", "$write(@m.get(price));", "$write([' ']);",
+				"@m = @c.getData(['" + root + "c.html']);", "$write(@m.get(price));", "$write([' ']);",
 				"@m = @c.getData(['" + root + "index.html']);", "$write(@m.get(para));", "$write(@m.get(price));", "$write([' ']);", "$write(@m.get(href));", "$write([' ']);",
 				"@l = @c.getLinks(['" + root + "index.html'],links);", "$write(@l.toString([',']));"));
 		}
