@@ -850,32 +850,20 @@ namespace WELVINIAEditor
                         {
                             if (lstscript.Contains(t))
                             {
-                                this.SelectionStart = offset;
-                                this.SelectionLength = i - offset;
-                                SelectionColor = Color.FromArgb(255, Color.FromArgb(0x2B91AF));
-                                SelectionFont = this.Font;
+                                SetColor(buf, offset, i - offset, Color.FromArgb(255, Color.FromArgb(0x2B91AF)));
                             }
                             else
                             {
-                                this.SelectionStart = offset;
-                                this.SelectionLength = i - offset;
-                                SelectionColor = Color.Black;
-                                SelectionFont = this.Font;
+                                SetColor(buf, offset, i - offset, Color.Black);
                             }
                         }
                         else if (lstScript.Contains(t))
                         {
-                            this.SelectionStart = offset;
-                            this.SelectionLength = i - offset;
-                            SelectionColor = Color.Blue;
-                            SelectionFont = this.Font;
+                            SetColor(buf, offset, i - offset, Color.Blue);
                         }
                         else
                         {
-                            this.SelectionStart = offset;
-                            this.SelectionLength = i - offset;
-                            SelectionColor = Color.Black;
-                            SelectionFont = this.Font;
+                            SetColor(buf, offset, i - offset, Color.Black);
                         }
                     }
                     offset = i + 1;
@@ -883,8 +871,8 @@ namespace WELVINIAEditor
             }
         } 
         /// <summary>
-        /// In CSS text, the part inside "{...}" before ":" is coloured as a property and the part
-        /// before ";" or "}" as a value; text outside braces is left as it is.
+        /// In CSS text, the part before "{" is coloured black, the part inside "{...}" before ":"
+        /// as a property and the part before ";" or "}" as a value.
         /// </summary>
         private void ColorationStyle(int i,int len)
         {
@@ -895,10 +883,7 @@ namespace WELVINIAEditor
             {
                 if (buf[i] == '{')
                 {
-                    this.SelectionStart = i;
-                    this.SelectionLength = i - offset;
-                    SelectionColor = Color.Black;
-                    SelectionFont = this.Font;
+                    SetColor(buf, offset, i - offset, Color.Black);
                     offset = i + 1;
                     style = true;
                 }
@@ -907,10 +892,7 @@ namespace WELVINIAEditor
                     if (style && i - offset > 0)
                     {
                         string t = buf.Substring(offset, i - offset);
-                        this.SelectionStart = offset;
-                        this.SelectionLength = i - offset;
-                        SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF0000));
-                        SelectionFont = this.Font;
+                        SetColor(buf, offset, i - offset, Color.FromArgb(255, Color.FromArgb(0xFF0000)));
                     }
                     offset = i + 1;
                 }
@@ -919,10 +901,7 @@ namespace WELVINIAEditor
                     if (style && i - offset > 0)
                     {
                         string t = buf.Substring(offset, i - offset);
-                        this.SelectionStart = offset;
-                        this.SelectionLength = i - offset;
-                        SelectionColor = Color.FromArgb(255, Color.FromArgb(0x0000FF));
-                        SelectionFont = this.Font;
+                        SetColor(buf, offset, i - offset, Color.FromArgb(255, Color.FromArgb(0x0000FF)));
                     }
                     offset = i + 1;
                 }
@@ -932,16 +911,33 @@ namespace WELVINIAEditor
                     {
                         string s = buf.Substring(offset, i - offset);
                         string t = buf.Substring(offset, i - offset);
-                        this.SelectionStart = offset;
-                        this.SelectionLength = i - offset;
-                        SelectionColor = Color.FromArgb(255, Color.FromArgb(0x0000FF));
-                        SelectionFont = this.Font;
+                        SetColor(buf, offset, i - offset, Color.FromArgb(255, Color.FromArgb(0x0000FF)));
                     }
                     offset = i + 1;
                     style = false;
                 }
             }
         } 
+        /// <summary>
+        /// Colours length characters from start a line at a time and leaves the last line's part
+        /// selected: Mono's RichTextBox may drop a selection that runs over a line end, and
+        /// SelectionColor then throws.
+        /// </summary>
+        private void SetColor(string buf, int start, int length, Color color)
+        {
+            int end = start + length;
+            do
+            {
+                int n = buf.IndexOf('\n', start, end - start);
+                if (n < 0)
+                    n = end;
+                this.SelectionStart = start;
+                this.SelectionLength = n - start;
+                SelectionColor = color;
+                SelectionFont = this.Font;
+                start = n + 1;
+            } while (start < end);
+        }
         
         /// <summary>
         /// Recolours the whole document without repainting until it is done.
@@ -987,16 +983,6 @@ namespace WELVINIAEditor
             string buf = this.Text;
             for (; i < len; i++)
             {
-                // Plain text is coloured black a line at a time: Mono's RichTextBox may drop a
-                // selection that runs over a line end, and SelectionColor then throws.
-                if (i > offset && buf[i - 1] == '\n')
-                {
-                    this.SelectionStart = offset;
-                    this.SelectionLength = i - 1 - offset;
-                    SelectionColor = Color.Black;
-                    SelectionFont = this.Font;
-                    offset = i;
-                }
                 // A backslash skips the next character, so an escaped marker is not treated as
                 // syntax.
                 if (buf[i] == '\\')
@@ -1015,19 +1001,13 @@ namespace WELVINIAEditor
                         {
                             if (buf[j] == '\r' || buf[j] == '\n')
                             {
-                                this.SelectionStart = i;
-                                this.SelectionLength = j - i;
-                                SelectionColor = Color.Gray;
-                                SelectionFont = this.Font;
+                                SetColor(buf, i, j - i, Color.Gray);
                                 break;
                             }
                         }
                         if (j == len)
                         {
-                            this.SelectionStart = i;
-                            this.SelectionLength = j - i;
-                            SelectionColor = Color.Gray;
-                            SelectionFont = this.Font;
+                            SetColor(buf, i, j - i, Color.Gray);
                         }
                         offset = j + 1;
                         i = j;
@@ -1045,15 +1025,9 @@ namespace WELVINIAEditor
                         {
                             if (buf[j] == '.')
                             {
-                                this.SelectionStart = offset;
-                                this.SelectionLength = j - offset;
-                                SelectionColor = Color.Black;
-                                SelectionFont = this.Font;
+                                SetColor(buf, offset, j - offset, Color.Black);
 
-                                this.SelectionStart = i;
-                                this.SelectionLength = j - i;
-                                SelectionColor = Color.DarkBlue;
-                                SelectionFont = this.Font;
+                                SetColor(buf, i, j - i, Color.DarkBlue);
 
                                 offset = j;
                                 
@@ -1061,23 +1035,15 @@ namespace WELVINIAEditor
                                 {
                                     if (buf[j] == '\r' || buf[j] == '\n')
                                     {
-                                        this.SelectionStart = offset;
-                                        this.SelectionLength = j - offset;
-                                        SelectionColor = Color.DarkRed;
+                                        SetColor(buf, offset, j - offset, Color.DarkRed);
                                         offset = j;
                                         goto AAA;
                                     }
                                     else if (buf[j] == '(')
                                     {
-                                        this.SelectionStart = offset;
-                                        this.SelectionLength = j - offset;
-                                        SelectionColor = Color.DarkRed;
-                                        SelectionFont = this.Font;
+                                        SetColor(buf, offset, j - offset, Color.DarkRed);
 
-                                        this.SelectionStart = j;
-                                        this.SelectionLength = 1;
-                                        SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF00FF));
-                                        SelectionFont = this.Font;
+                                        SetColor(buf, j, 1, Color.FromArgb(255, Color.FromArgb(0xFF00FF)));
 
                                         offset = j + 1;
                                         goto AAA;
@@ -1087,15 +1053,9 @@ namespace WELVINIAEditor
                             }
                             else if (buf[j] == ' ')
                             {
-                                this.SelectionStart = offset;
-                                this.SelectionLength = j - offset;
-                                SelectionColor = Color.Black;
-                                SelectionFont = this.Font;
+                                SetColor(buf, offset, j - offset, Color.Black);
 
-                                this.SelectionStart = i;
-                                this.SelectionLength = j - i;
-                                SelectionColor = Color.DarkBlue;
-                                SelectionFont = this.Font;
+                                SetColor(buf, i, j - i, Color.DarkBlue);
 
                                 offset = j;
 
@@ -1103,23 +1063,15 @@ namespace WELVINIAEditor
                                 {
                                     if (buf[j] == ':' || buf[j] == '\r' || buf[j] == '\n')
                                     {
-                                        this.SelectionStart = offset;
-                                        this.SelectionLength = j - offset;
-                                        SelectionColor = Color.DarkRed;
+                                        SetColor(buf, offset, j - offset, Color.DarkRed);
                                         offset = j;
                                         goto AAA;
                                     }
                                     else if (buf[j] == '(')
                                     {
-                                        this.SelectionStart = offset;
-                                        this.SelectionLength = j - offset;
-                                        SelectionColor = Color.DarkRed;
-                                        SelectionFont = this.Font;
+                                        SetColor(buf, offset, j - offset, Color.DarkRed);
 
-                                        this.SelectionStart = j;
-                                        this.SelectionLength = 1;
-                                        SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF00FF));
-                                        SelectionFont = this.Font;
+                                        SetColor(buf, j, 1, Color.FromArgb(255, Color.FromArgb(0xFF00FF)));
 
                                         offset = j + 1;
                                         goto AAA;
@@ -1129,35 +1081,20 @@ namespace WELVINIAEditor
                             }
                             else if (buf[j] == '{' || buf[j]== '<' || buf[j]== '>'|| buf[j]== ';')
                             {
-                                this.SelectionStart = offset;
-                                this.SelectionLength = j - offset;
-                                SelectionColor = Color.Black;
-                                SelectionFont = this.Font;
+                                SetColor(buf, offset, j - offset, Color.Black);
 
-                                this.SelectionStart = i;
-                                this.SelectionLength = j - i;
-                                SelectionColor = Color.DarkBlue;
-                                SelectionFont = this.Font;
+                                SetColor(buf, i, j - i, Color.DarkBlue);
 
                                 offset = j;
                                 break;
                             }
                             else if (buf[j] == '(' || buf[j] == ')' || buf[j] == ']' || buf[j] == '[' || buf[j] == ',')
                             {
-                                this.SelectionStart = offset;
-                                this.SelectionLength = j - offset;
-                                SelectionColor = Color.Black;
-                                SelectionFont = this.Font;
+                                SetColor(buf, offset, j - offset, Color.Black);
 
-                                this.SelectionStart = i;
-                                this.SelectionLength = j - i;
-                                SelectionColor = Color.DarkBlue;
-                                SelectionFont = this.Font;
+                                SetColor(buf, i, j - i, Color.DarkBlue);
 
-                                this.SelectionStart = j;
-                                this.SelectionLength = 1;
-                                SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF00FF));
-                                SelectionFont = this.Font;
+                                SetColor(buf, j, 1, Color.FromArgb(255, Color.FromArgb(0xFF00FF)));
 
                                 offset = j + 1;
                                 break;
@@ -1178,15 +1115,9 @@ namespace WELVINIAEditor
                         {
                             if (buf[j] == '.')
                             {
-                                this.SelectionStart = offset;
-                                this.SelectionLength = j - offset;
-                                SelectionColor = Color.Black;
-                                SelectionFont = this.Font;
+                                SetColor(buf, offset, j - offset, Color.Black);
 
-                                this.SelectionStart = i;
-                                this.SelectionLength = j - i;
-                                SelectionColor = Color.DarkGreen;
-                                SelectionFont = this.Font;
+                                SetColor(buf, i, j - i, Color.DarkGreen);
 
                                 offset = j;
                                 
@@ -1194,24 +1125,15 @@ namespace WELVINIAEditor
                                 {
                                     if (buf[j] == '\r' || buf[j] == '\n')
                                     {
-                                        this.SelectionStart = offset;
-                                        this.SelectionLength = j - offset;
-                                        SelectionColor = Color.DarkRed;
-                                        SelectionFont = this.Font;
+                                        SetColor(buf, offset, j - offset, Color.DarkRed);
                                         offset = j;
                                         goto AAA;
                                     }
                                     else if (buf[j] == '(')
                                     {
-                                        this.SelectionStart = offset;
-                                        this.SelectionLength = j - offset;
-                                        SelectionColor = Color.DarkRed;
-                                        SelectionFont = this.Font;
+                                        SetColor(buf, offset, j - offset, Color.DarkRed);
 
-                                        this.SelectionStart = j;
-                                        this.SelectionLength = 1;
-                                        SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF00FF));
-                                        SelectionFont = this.Font;
+                                        SetColor(buf, j, 1, Color.FromArgb(255, Color.FromArgb(0xFF00FF)));
 
                                         offset = j + 1;
                                         goto AAA;
@@ -1221,35 +1143,20 @@ namespace WELVINIAEditor
                             }
                             else if (buf[j] == '=' || buf[j] == '<' || buf[j] == '>' || buf[j] == ';')
                             {
-                                this.SelectionStart = offset;
-                                this.SelectionLength = j - offset;
-                                SelectionColor = Color.Black;
-                                SelectionFont = this.Font;
+                                SetColor(buf, offset, j - offset, Color.Black);
 
-                                this.SelectionStart = i;
-                                this.SelectionLength = j - i;
-                                SelectionColor = Color.DarkGreen;
-                                SelectionFont = this.Font;
+                                SetColor(buf, i, j - i, Color.DarkGreen);
 
                                 offset = j;
                                 break;
                             }
                             else if (buf[j] == '(' || buf[j] == ')' || buf[j] == '[' || buf[j] == ']' || buf[j] == ',')
                             {
-                                this.SelectionStart = offset;
-                                this.SelectionLength = j - offset;
-                                SelectionColor = Color.Black;
-                                SelectionFont = this.Font;
+                                SetColor(buf, offset, j - offset, Color.Black);
 
-                                this.SelectionStart = i;
-                                this.SelectionLength = j - i;
-                                SelectionColor = Color.DarkGreen;
-                                SelectionFont = this.Font;
+                                SetColor(buf, i, j - i, Color.DarkGreen);
 
-                                this.SelectionStart = j;
-                                this.SelectionLength = 1;
-                                SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF00FF));
-                                SelectionFont = this.Font;
+                                SetColor(buf, j, 1, Color.FromArgb(255, Color.FromArgb(0xFF00FF)));
 
                                 offset = j + 1;
                                 break;
@@ -1261,17 +1168,11 @@ namespace WELVINIAEditor
                 }
                 else if (buf[i] == '(' || buf[i] == ')' || buf[i] == '[' || buf[i] == ']' || buf[i] == ',')
                 {
-                    this.SelectionStart = offset;
-                    this.SelectionLength = i - offset;
-                    SelectionColor = Color.Black;
-                    SelectionFont = this.Font;
+                    SetColor(buf, offset, i - offset, Color.Black);
 
-                    SelectionColor = Color.DarkBlue;
+                    SetColor(buf, offset, i - offset, Color.DarkBlue);
 
-                    this.SelectionStart = i;
-                    this.SelectionLength = 1;
-                    SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF00FF));
-                    SelectionFont = this.Font;
+                    SetColor(buf, i, 1, Color.FromArgb(255, Color.FromArgb(0xFF00FF)));
 
                     offset = i + 1;
                 }
@@ -1286,15 +1187,9 @@ namespace WELVINIAEditor
                         {
                             if (buf[j] == '}')
                             {
-                                this.SelectionStart = offset;
-                                this.SelectionLength = j - offset + 1;
-                                SelectionColor = Color.Black;
-                                SelectionFont = this.Font;
+                                SetColor(buf, offset, j - offset + 1, Color.Black);
 
-                                this.SelectionStart = i + 1;
-                                this.SelectionLength = j - i - 1;
-                                SelectionColor = Color.FromArgb(255, Color.FromArgb(0x2175CF));
-                                SelectionFont = this.Font;
+                                SetColor(buf, i + 1, j - i - 1, Color.FromArgb(255, Color.FromArgb(0x2175CF)));
                                 offset = j;
                                 break;
                             }
@@ -1312,9 +1207,7 @@ namespace WELVINIAEditor
                     string mo = null;
                     int j;
                     int pos = i;
-                    this.SelectionStart = offset;
-                    this.SelectionLength = pos - offset + 1;
-                    SelectionColor = Color.Black;
+                    SetColor(buf, offset, pos - offset + 1, Color.Black);
                     for (j = i; j < len; j++)
                     {
                         if (buf[j] == ' ' || buf[j] == '\r' || buf[j] == '\n' || buf[j]== '\t')
@@ -1344,10 +1237,7 @@ namespace WELVINIAEditor
                         }
                         else if (buf[j] == '=')
                         {
-                            this.SelectionStart = pos + 1;
-                            this.SelectionLength = j - pos-1;
-                            SelectionColor = Color.FromArgb(255, Color.FromArgb(0xFF0000));
-                            SelectionFont = this.Font;
+                            SetColor(buf, pos + 1, j - pos-1, Color.FromArgb(255, Color.FromArgb(0xFF0000)));
                             offset = j;
                             pos = offset;
                         }
@@ -1403,10 +1293,7 @@ namespace WELVINIAEditor
                             int k = buf.IndexOf("-->", i);
                             if (k > 0)
                             {
-                                this.SelectionStart = i+1;
-                                this.SelectionLength = k - i-1;
-                                SelectionColor = Color.FromArgb(255, Color.FromArgb(0x444444));
-                                SelectionFont = this.Font;
+                                SetColor(buf, i+1, k - i-1, Color.FromArgb(255, Color.FromArgb(0x444444)));
                                 i = k - 1;
                                 offset = i;
                             }
@@ -1418,8 +1305,7 @@ namespace WELVINIAEditor
             // before the saved selection is put back.
             if (len - offset > 0)
             {
-                this.SelectionStart = offset;
-                this.SelectionLength = len - offset;
+                SetColor(buf, offset, len - offset, Color.Black);
             }
             SelectionColor = Color.Black;
             SelectionFont = this.Font;

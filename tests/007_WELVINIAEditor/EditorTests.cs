@@ -81,6 +81,23 @@ namespace WELVINIA.Tests
 		}
 
 		[Fact]
+		public void PageWhoseStyleRuleRunsOverSeveralLinesOpensColouredAndSaves()
+		{
+			string text = "<html>\n<style>\n  p {\n    color: red;\n    margin: 0;\n  }\n</style>\n</html>\n";
+			string path = ui.Write("open/r.html", text);
+			SyntaxEditor editor = ui.Open(path);
+			ui.UI(() =>
+			{
+				editor.Select(text.IndexOf("color"), 5);
+				Assert.Equal(Color.Red.ToArgb(), editor.SelectionColor.ToArgb());
+				editor.Select(text.Length, 0);
+				editor.SelectedText = "x";
+			});
+			ui.Click("toolStripButtonSave");
+			Assert.Equal(text + "x", File.ReadAllText(path));
+		}
+
+		[Fact]
 		public void TwoPageLinesAreCommentedUncommentedAndTrimmed()
 		{
 			string path = ui.Write("lines/page.html", "<p>a</p>\n  <p>b</p>  \n");
