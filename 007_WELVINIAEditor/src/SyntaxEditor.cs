@@ -1168,8 +1168,6 @@ namespace WELVINIAEditor
                 }
                 else if (buf[i] == '(' || buf[i] == ')' || buf[i] == '[' || buf[i] == ']' || buf[i] == ',')
                 {
-                    SetColor(buf, offset, i - offset, Color.Black);
-
                     SetColor(buf, offset, i - offset, Color.DarkBlue);
 
                     SetColor(buf, i, 1, Color.FromArgb(255, Color.FromArgb(0xFF00FF)));
