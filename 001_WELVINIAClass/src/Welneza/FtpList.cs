@@ -247,7 +247,7 @@ namespace Welneza
                 path += "/";
             }
             //如果是游离目录支持外网访问修改的不限制目录
-            if (!path.StartsWith(FM.FileSite.baseRemotePath) && Convert.ToString(Args["key"]) != "")
+            if ((!path.StartsWith(FM.FileSite.baseRemotePath) || path.Contains("/../")) && Convert.ToString(Args["key"]) != "")
             {
                 path = FM.FileSite.baseRemotePath;
             }
@@ -624,13 +624,33 @@ namespace Welneza
         }
 
         /// <summary>
+        /// 判断列表中是否已有同名条目
+        /// </summary>
+        /// <param name="list"></param>
+        /// <param name="text"></param>
+        /// <param name="exceptIndex"></param>
+        /// <returns></returns>
+        private static bool HasItemText(ListView list, string text, int exceptIndex)
+        {
+            for (int i = 0; i < list.Items.Count; i++)
+            {
+                if (i != exceptIndex && list.Items[i].Text == text)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// 取得文件夹名称
         /// </summary>
         /// <param name="path"></param>
         /// <returns></returns>
         public string GetDirName(string path)
         {
-            path.Substring(0, path.Length - 1);
+            if (path.EndsWith("/"))
+                path = path.Substring(0, path.Length - 1);
             int index = path.LastIndexOf("/");
             if (index > 0)
             {
@@ -747,7 +767,7 @@ namespace Welneza
             {
                 e.CancelEdit = true;
             }
-            else if (((ListView)(sender)).Items.Find(newLabel, false).Length > 0)
+            else if (HasItemText((ListView)(sender), newLabel, e.Item))
             {
                 e.CancelEdit = true;
                 System.Windows.Forms.MessageBox.Show("已经存在此名称，请重新命名。", "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
@@ -886,7 +906,7 @@ namespace Welneza
             {
                 e.CancelEdit = true;
             }
-            else if (((ListView)(sender)).Items.Find(newLabel, false).Length > 0)
+            else if (HasItemText((ListView)(sender), newLabel, e.Item))
             {
                 e.CancelEdit = true;
                 System.Windows.Forms.MessageBox.Show("已经存在此名称，请重新命名。", "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
