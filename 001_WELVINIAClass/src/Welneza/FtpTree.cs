@@ -130,7 +130,8 @@ namespace Welneza
         /// <returns></returns>
         public string GetDirName(string path)
         {
-            path.Substring(0, path.Length - 1);
+            if (path.EndsWith("/"))
+                path = path.Substring(0, path.Length - 1);
             int start = path.LastIndexOf('/');
             if (start > 0)
             {
@@ -680,10 +681,10 @@ namespace Welneza
         public static bool CompareFile(string p_1, string p_2)
         {
             System.Security.Cryptography.HashAlgorithm hash = System.Security.Cryptography.HashAlgorithm.Create();
-            FileStream file1 = new FileStream(p_1, System.IO.FileMode.Open);
+            FileStream file1 = new FileStream(p_1, System.IO.FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             byte[] hashBytes1 = hash.ComputeHash(file1);
             file1.Close();
-            FileStream file2 = new FileStream(p_2, System.IO.FileMode.Open);
+            FileStream file2 = new FileStream(p_2, System.IO.FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             byte[] hashBytes2 = hash.ComputeHash(file2);
             file2.Close();
             if (System.BitConverter.ToString(hashBytes1) == System.BitConverter.ToString(hashBytes2))
