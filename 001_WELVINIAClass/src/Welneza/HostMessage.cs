@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using System.Windows.Forms;
@@ -246,6 +247,7 @@ namespace Welneza
                 ms = new MemoryStream(ba);
                 ms.Position = 0;
                 BinaryFormatter bf = new BinaryFormatter();
+                bf.Binder = new MessageBinder();
                 retVal = bf.Deserialize(ms);
             }
             catch { }
@@ -257,5 +259,29 @@ namespace Welneza
         }
 
         #endregion
+
+        private sealed class MessageBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !IsAllowed(type))
+                    throw new SerializationException("Type not permitted: " + typeName);
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                    return IsAllowed(type.GetElementType());
+                if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid) || type == typeof(Version) || type == typeof(System.Data.DataTable))
+                    return true;
+                if (type.Assembly == typeof(HostMessage).Assembly)
+                    return !type.IsGenericType || type.GetGenericArguments().All(IsAllowed);
+                if (type.IsGenericType && (type.Namespace == "System.Collections.Generic" || type.GetGenericTypeDefinition() == typeof(Nullable<>)))
+                    return type.GetGenericArguments().All(IsAllowed);
+                return false;
+            }
+        }
     }
 }
