@@ -74,6 +74,11 @@ namespace Welneza
                     thread.SetApartmentState(ApartmentState.STA);
                     thread.Start(responseData);
                 }
+                else
+                {
+                    CurrentThreads--;
+                    return;
+                }
             }
         }
 
@@ -155,6 +160,7 @@ namespace Welneza
                         responseData.URL.Body = null;
 
                         DoWork(responseData);
+                        return;
                     }
                     else
                     {
