@@ -1892,7 +1892,7 @@ namespace Welneza
 
                 using (Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(ofile.FileName))
                 {
-                    zip.ExtractAll(app);
+                    zip.ExtractAll(app, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
 
                 }
                 SetStatusText("安装成功！");
@@ -2165,14 +2165,20 @@ namespace Welneza
             ToolStripMenuItem tmp;
             List<string> allUrls;
             // When the clipboard holds HTML, each image in it becomes an entry that uploads a
-            // chosen local picture to that image's address. "Html Format" is read as UTF-8 bytes.
+            // chosen local picture to that image's address. "Html Format" given as a stream is read
+            // as UTF-8 bytes.
             if (Clipboard.ContainsText(TextDataFormat.Html))
             {
-                MemoryStream ms = Clipboard.GetData("Html Format") as MemoryStream;
-                ms.Position = 0;
-                byte[] buffer = new byte[ms.Length];
-                ms.Read(buffer, 0, (int)ms.Length);
-                string html = Encoding.UTF8.GetString(buffer);
+                object clip = Clipboard.GetData("Html Format");
+                MemoryStream ms = clip as MemoryStream;
+                string html = Convert.ToString(clip);
+                if (ms != null)
+                {
+                    ms.Position = 0;
+                    byte[] buffer = new byte[ms.Length];
+                    ms.Read(buffer, 0, (int)ms.Length);
+                    html = Encoding.UTF8.GetString(buffer);
+                }
 
                 allUrls = PickupImgUrl(html);
                 Uri uri = new Uri(url);
