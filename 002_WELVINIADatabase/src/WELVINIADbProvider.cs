@@ -251,7 +251,7 @@ namespace WELVINIADatabase
 			else
 			{
 				conns = GetConnectionFromFile(directoryName);
-				conns.Add(cs.ConnectionName, cs);
+				conns[cs.ConnectionName] = cs;
 				System.Web.HttpRuntime.Cache.Insert(directoryName, conns, null, System.Web.Caching.Cache.NoAbsoluteExpiration, TimeSpan.FromMinutes(5));
 			}
 		}
@@ -292,12 +292,11 @@ namespace WELVINIADatabase
 			else
 			{
 				// When nothing is cached, the file is parsed, the name is dropped, and the result
-				// is discarded; the cache stays empty, so the next lookup rereads the file and
-				// finds the name again.
+				// is cached so later lookups no longer find the name.
 				conns = GetConnectionFromFile(directoryName);
 				conns.Remove(connectionName);
 
-				System.Web.HttpRuntime.Cache.Remove(directoryName);
+				System.Web.HttpRuntime.Cache.Insert(directoryName, conns, null, System.Web.Caching.Cache.NoAbsoluteExpiration, TimeSpan.FromMinutes(5));
 			}
 		}
 
