@@ -536,6 +536,10 @@ namespace WELVINIADatabase
                                 {
                                     break;
                                 }
+                                if (*p == '\'')
+                                {
+                                    p += 1;
+                                }
                             }
                         }
                         else if (*p == ';')
