@@ -248,6 +248,8 @@ namespace WELVINIA
                         }
                         if (status == false)
                             return null;
+                        if (sb[sb.Length - 1] == str[0])
+                            sb.Length--;
 
                         sb.Append(")");
                         return sb.ToString();

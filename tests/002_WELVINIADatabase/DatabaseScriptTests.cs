@@ -75,10 +75,11 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void DbFieldsFillTheSql()
 		{
-			Assert.Equal("2 b 3", Run(Create, Table, Rows,
+			Assert.Equal("2 b 3 b", Run(Create, Table, Rows,
 				"@db.setField($field(id,1,number));", "@db.set(id,2);", "$write(@db.get(id));", "$write([' ']);",
 				"$write(@db.dataScalar(['select [title] from news where [id]={#number(id)}']));", "$write([' ']);",
-				"@f = @db.getField(id);", "@f.set(value,3);", "$write(@db.dataScalar(['select [hits] from news where [id]={#number(id)}']));"));
+				"@f = @db.getField(id);", "@f.set(value,3);", "$write(@db.dataScalar(['select [hits] from news where [id]={#number(id)}']));", "$write([' ']);",
+				"@db.set(id,['2,x']);", "$write(@db.dataScalar(['select [title] from news where [id] in {#in(id)}']));"));
 		}
 
 		[Fact]
