@@ -146,7 +146,7 @@ namespace WELVINIA
                     }
                     else
                     {
-                        xml.AppendFormat("{0}={1}", de.Key, WELVINIAHelper.ToXmlString(text));
+                        xml.AppendFormat("{0}=\"{1}\" ", de.Key, WELVINIAHelper.ToXmlString(text));
                     }
                 }
             }
