@@ -18,12 +18,12 @@ namespace WELVINIA
 			build.Append (".ashx");
 			if (objs.Length > 1) {
 				build.Append ("?");
-				// Pairs are read two at a time; an odd count of parts after the first makes objs[i
-				// + 1] run past the end and throw.
+				// Pairs are read two at a time; with an odd count of parts after the first, the
+				// last key gets an empty value.
 				for (var i = 1; i < objs.Length; i+=2) {
 					build.Append (objs [i]);
 					build.Append ("=");
-					build.Append (objs [i + 1]);
+					build.Append (i + 1 < objs.Length ? objs [i + 1] : "");
 					if (i + 2 < objs.Length) {
 						build.Append ("&");
 					}
