@@ -148,6 +148,8 @@ namespace WELVINIA
 				// With no separator found, the whole input is one item, returned without decoding.
 				if (dest == pValue)
 					list.Add(argc);
+				else if (bParse == true)
+					list.Add(DecodeChar(dest, pEnd));
 				else if (Convert.ToInt32(pEnd - dest) > 0)
 					list.Add(new String(dest, 0, Convert.ToInt32(pEnd - dest)));
 			}
@@ -214,6 +216,8 @@ namespace WELVINIA
 
 				if (dest == pValue)
 					var = argc;
+				else if (bParse == true)
+					var = DecodeChar(dest, pEnd);
 				else if (Convert.ToInt32(pEnd - dest) > 0)
 					var = new String(dest, 0, Convert.ToInt32(src - dest));
 				else
