@@ -235,7 +235,7 @@ namespace WELVINIA
 											nCx++;
 										else
 											break;
-										pStart++;
+										pStart += 3;
 									}
 								}
 							}
