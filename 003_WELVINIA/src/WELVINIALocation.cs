@@ -105,13 +105,16 @@ namespace WELVINIA
             // For example, ROOT "/shop/" and name "cart" give the key "/shop/.cart".
             string appName = ROOT + "." + name;
             WELVINIAApp app;
-            if (Apps.TryGetValue(appName, out app))
+            lock (Apps)
             {
+                if (Apps.TryGetValue(appName, out app))
+                {
+                    return app;
+                }
+                app = new WELVINIAApp(ROOT, name);
+                Apps.Add(appName, app);
                 return app;
             }
-            app = new WELVINIAApp(ROOT, name);
-            Apps.Add(appName, app);
-            return app;
         }
         /// <summary>
         /// The "default" connection is created on first use and reused for the life of this
@@ -145,7 +148,10 @@ namespace WELVINIA
         /// </summary>
         public static void Clear()
         {
-            Apps.Clear();
+            lock (Apps)
+            {
+                Apps.Clear();
+            }
 
         }
     }
