@@ -235,20 +235,20 @@ namespace WELVINIA
 
         /// <summary>
         /// Only "format" and "string" parameters are written back, so parameters of any other type
-        /// are dropped from this text. Attribute values are inserted without escaping. A null
+        /// are dropped from this text. Attribute values are XML-escaped. A null
         /// Manage or App is not equal to "" and is emitted as an empty attribute.
         /// </summary>
         public override string ToString()
         {
             StringBuilder text = new StringBuilder();
-            text.AppendFormat("<app name=\"{0}\" text=\"{1}\" execute=\"{2}\" ", this.Name, Text, this.Execute);
+            text.AppendFormat("<app name=\"{0}\" text=\"{1}\" execute=\"{2}\" ", this.Name.ToXmlString(), Text.ToXmlString(), this.Execute.ToXmlString());
             if (this.Manage != "")
             {
-                text.AppendFormat(" manage=\"{0}\"", this.Manage);
+                text.AppendFormat(" manage=\"{0}\"", this.Manage.ToXmlString());
             }
             if (this.App != "")
             {
-                text.AppendFormat(" app=\"{0}\"", this.App);
+                text.AppendFormat(" app=\"{0}\"", this.App.ToXmlString());
             }
             text.Append(" >\r\n");
 
@@ -259,7 +259,7 @@ namespace WELVINIA
                 v = Parameters[key];
                 if (v.Type.Name == "format")
                 {
-                    text.AppendFormat("\r\n<data name=\"{0}\" type=\"format\"><![CDATA[{1}]]></data>", key, ((WELVINIATextFormat)v.Value).ToString());
+                    text.AppendFormat("\r\n<data name=\"{0}\" type=\"format\"><![CDATA[{1}]]></data>", key, v.Value == null ? "" : ((WELVINIATextFormat)v.Value).ToString());
                 }
                 else if (v.Type.Name == "string")
                 {
