@@ -1045,7 +1045,7 @@ namespace WELVINIA
                 {
                     pNode.Attribute.Add(c);
                 }
-                else if (IsHigh(beginMethod, firstMethod, lastMethod))
+                else if (IsHigh(pNode.Method, firstMethod, lastMethod))
                 {
                     WELVINIANode node = new WELVINIANode(pNode);
                     node.Method = lastMethod;
@@ -1071,10 +1071,9 @@ namespace WELVINIA
                     pNode.Attribute[1] = c;
                     pNode.Method = lastMethod;
                 }
-                // These three values slide along one operand at a time. Once they shift,
-                // lastMethod is the operator just before the next operand, and firstMethod and
-                // beginMethod are the two operators before it.
-                beginMethod = firstMethod;
+                // These two values slide along one operand at a time. Once they shift,
+                // lastMethod is the operator just before the next operand, and firstMethod is the
+                // operator before it.
                 firstMethod = lastMethod;
                 lastMethod = (XMLSIMethod)l[i].Tag;
             }
@@ -1084,11 +1083,11 @@ namespace WELVINIA
         /// <summary>
         /// Decides whether the next operator should bind to the current right operand instead of
         /// wrapping the whole tree. It is true when a multiplicative operator follows an additive
-        /// one or the start. It is also true when it follows another multiplicative operator that
-        /// came after an additive one, which keeps chaining onto the same right-hand subtree, as in
-        /// a+b*c*d.
+        /// one or the start. It is also true when it follows another multiplicative operator while
+        /// the root operator is additive, which keeps chaining onto the same right-hand subtree,
+        /// as in a+b*c*d*e.
         /// </summary>
-        private bool IsHigh(XMLSIMethod beginMethod, XMLSIMethod firstMethod, XMLSIMethod lastMethod)
+        private bool IsHigh(XMLSIMethod rootMethod, XMLSIMethod firstMethod, XMLSIMethod lastMethod)
         {
             if (firstMethod.Name == "" || firstMethod.Name == "+" || firstMethod.Name == "-")
             {
@@ -1101,7 +1100,7 @@ namespace WELVINIA
             {
                 if (lastMethod.Name == "*" || lastMethod.Name == "/" || lastMethod.Name == "%")
                 {
-                    if (beginMethod.Name == "+" || beginMethod.Name == "-")
+                    if (rootMethod.Name == "+" || rootMethod.Name == "-")
                     {
                         return true;
                     }

@@ -139,13 +139,15 @@ namespace WELVINIA.Tests
 				"\t$write([\"{@a} {@b} {@c} {@n} {@s.toUpper()} \"]);\r\n" +
 				"\t$write(@list[1]);\r\n" +
 				"\t$write($twice(@a));\r\n" +
+				"\t@d = (1+2*2*2*2);\r\n" +
+				"\t$write([\" {@d}\"]);\r\n" +
 				"}\r\n" +
 				"$function twice(v)\r\n" +
 				"{\r\n" +
 				"\t$return((@v*2));\r\n" +
 				"}\r\n");
 
-			Assert.Equal("5 23 -10 3 ABC y10", output);
+			Assert.Equal("5 23 -10 3 ABC y10 17", output);
 		}
 
 		[Fact]
