@@ -76,7 +76,7 @@ namespace WELVINIA
 				DES.Padding = PaddingMode.Zeros;
 				ICryptoTransform DESDecrypt = DES.CreateDecryptor();
 				byte[] Buffer = Convert.FromBase64String(strString);
-				return Encoding.UTF8.GetString(DESDecrypt.TransformFinalBlock(Buffer, 0, Buffer.Length));
+				return Encoding.UTF8.GetString(DESDecrypt.TransformFinalBlock(Buffer, 0, Buffer.Length)).TrimEnd('\0');
 			}
 			catch { }
 
