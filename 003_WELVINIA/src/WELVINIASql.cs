@@ -237,6 +237,12 @@ namespace WELVINIA
                             sql.Append(ToSqlChar(_value[1]));
                             return sql.ToString();
                         }
+                        else if (_value[1] == "" && WELVINIAHelper.IsNumeric(_value[0]))
+                        {
+                            sql.Append(name + ">=");
+                            sql.Append(ToSqlChar(_value[0]));
+                            return sql.ToString();
+                        }
                     }
                     else if (WELVINIAHelper.IsNumeric(_value[0]))
                     {
@@ -264,6 +270,12 @@ namespace WELVINIA
                             sql.Append(dateQuote + ToSqlChar(_value[1]) + dateQuote);
                             return sql.ToString();
                         }
+                        else if (_value[1] == "" && WELVINIAHelper.IsDateTime(_value[0]))
+                        {
+                            sql.Append(name + ">=");
+                            sql.Append(dateQuote + ToSqlChar(_value[0]) + dateQuote);
+                            return sql.ToString();
+                        }
                     }
                     else if (WELVINIAHelper.IsDateTime(_value[0]))
                     {
@@ -289,6 +301,12 @@ namespace WELVINIA
                             sql.Append("'" + ToSqlChar(dbType, _value[0]) + "'");
                             sql.Append(" and ");
                             sql.Append("'" + ToSqlChar(dbType, _value[1]) + "'");
+                            return sql.ToString();
+                        }
+                        else if (_value[1] == "" && !string.IsNullOrEmpty(_value[0]))
+                        {
+                            sql.Append(name + ">=");
+                            sql.Append("'" + ToSqlChar(dbType, _value[0]) + "'");
                             return sql.ToString();
                         }
                     }
