@@ -453,6 +453,10 @@ namespace WELVINIA
                                 }
                                 buffer.Append(field.GetDbValue(dbType));
                             }
+                            else
+                            {
+                                bFound = true;
+                            }
                             break;
                         case WELVINIAFormatType.Command:
 
