@@ -28,7 +28,7 @@ namespace WELVINIA
             try
             {
                 XmlElement element2 = null;
-                foreach (XmlNode addNode in node1.SelectNodes("//add"))
+                foreach (XmlNode addNode in node1.SelectNodes("add"))
                 {
                     XmlElement addElement = addNode as XmlElement;
                     if (addElement != null && addElement.HasAttribute("key") && addElement.GetAttribute("key") == key)
@@ -67,7 +67,7 @@ namespace WELVINIA
 
             try
             {
-                XmlElement element2 = (XmlElement)cfgDoc.GetElementsByTagName(tag)[0];
+                XmlElement element2 = (XmlElement)((XmlElement)node1).GetElementsByTagName(tag)[0];
                 if (element2 != null)
                 {
                     element2.SetAttribute(name, value);
