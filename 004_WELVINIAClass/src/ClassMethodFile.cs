@@ -242,8 +242,15 @@ namespace WELVINIAClass
             if (node.ContainsAttribute(1) && !node.TryGetAttribute(shell, 1, out recursive))
                 return WELVINIAReturn.Error;
             // A missing directory is a no-op that still returns Ok.
-            if (Directory.Exists(path))
-                Directory.Delete(path, Convert.ToBoolean(recursive));
+            try
+            {
+                if (Directory.Exists(path))
+                    Directory.Delete(path, Convert.ToBoolean(recursive));
+            }
+            catch (Exception e)
+            {
+                return shell.ThrowError(node, WELVINIAErrorType.IO, e.Message);
+            }
 
             return WELVINIAReturn.Continue;
         }
