@@ -244,11 +244,11 @@ namespace WELVINIAClass
                                     if (getAttributePos(pNext, pEnd, attrName, out pValue, out len))
                                     {
 
-                                        sb.Append(new string(pStart, 0, (int)(pValue - pStart)));
                                         if (pos >= attr.Count)
                                         {
                                             break;
                                         }
+                                        sb.Append(new string(pStart, 0, (int)(pValue - pStart)));
                                         sb.Append(attr[pos]);
                                         pStart = pValue + len;
                                     }
@@ -489,9 +489,13 @@ namespace WELVINIAClass
         /// <returns></returns>
         public string Replace(string skip)
         {
-            if (string.IsNullOrEmpty(Content) || string.IsNullOrEmpty(skip))
+            if (string.IsNullOrEmpty(Content))
             {
                 return "";
+            }
+            if (string.IsNullOrEmpty(skip))
+            {
+                return Content;
             }
             string[] temp = Regex.Split(skip, @"\|\|", RegexOptions.IgnoreCase);
             string content = Content;
