@@ -30,7 +30,7 @@ namespace WELVINIAClass
                 // The whole file is read into memory so the decoded image does not keep the source
                 // file locked, which lets the destination path equal the source path. On any
                 // failure null is returned, and the caller then fails when building the stream.
-                FileStream fs = new FileStream(fileName, FileMode.Open);
+                FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
                 FileInfo f = new FileInfo(fileName);
                 // The length is cast to int, so this only works for files under 2 GB. A single
                 // Read call is trusted to fill the buffer.
@@ -137,7 +137,7 @@ namespace WELVINIAClass
                         break;
                     case ImagePosition.TopMiddle:
                         x = width / 2;
-                        y = width1;
+                        y = height1;
                         break;
                     default:
                         x = width1;
@@ -145,10 +145,9 @@ namespace WELVINIAClass
                         break;
                 }
                 StringFormat StrFormat = new StringFormat();
-                // Alpha runs from 0 to 1 and is scaled by 256, so alpha 1 gives 256.
-                // Color.FromArgb accepts only up to 255, so that value throws, the catch swallows
-                // it, and the method still returns true.
-                int alpha2 = Convert.ToInt32(256 * alpha);
+                // Alpha runs from 0 to 1 and is scaled by 255, so alpha 1 gives 255, the largest
+                // value Color.FromArgb accepts.
+                int alpha2 = Convert.ToInt32(255 * alpha);
                 SolidBrush semiTransBrush2 = new SolidBrush(Color.FromArgb(alpha2, 0, 0, 0));
                 // The dark copy is drawn 1 px down and right of the white text to form a drop
                 // shadow. The white text has a fixed alpha of 153, which is 60 percent.
@@ -174,6 +173,7 @@ namespace WELVINIAClass
             }
             catch
             {
+                return false;
             }
             finally
             {
@@ -181,8 +181,7 @@ namespace WELVINIAClass
                 if (bmp != null) bmp.Dispose();
                 if (g != null) g.Dispose();
             }
-            // Any exception is swallowed above, so true means only that the early checks passed,
-            // not that a file was written.
+            // Any exception above returns false, so true means the watermarked file was written.
             return true;
         }
 

@@ -173,7 +173,8 @@ namespace WELVINIA.Tests
 				"\t@d = ['" + dir + "/'];\r\n" +
 				"\t$web.convertImage([\"{@d}a.png\"],[\"{@d}b.jpg\"],.jpg);\r\n" +
 				"\t$web.thumbnail([\"{@d}a.png\"],[\"{@d}c.png\"],40,30,Width);\r\n" +
-				"\t$web.waterImage(Text,[\"{@d}a.png\"],[\"{@d}d.png\"],mark,0.5,RightBottom);\r\n}\r\n");
+				"\t$web.waterImage(Text,[\"{@d}a.png\"],[\"{@d}d.png\"],mark,0.5,RightBottom);\r\n" +
+				"\t$web.waterImage(Text,[\"{@d}a.png\"],[\"{@d}e.png\"],mark,1,TopMiddle);\r\n}\r\n");
 			WELVINIAEnviron environ;
 			Assert.Equal("", ScriptHost.Run(app, "main.welvinia", null, out environ));
 			using (Image b = Image.FromFile(Path.Combine(dir, "b.jpg")))
@@ -182,6 +183,7 @@ namespace WELVINIA.Tests
 				Assert.Equal(40, c.Width);
 			using (Image d = Image.FromFile(Path.Combine(dir, "d.png")))
 				Assert.Equal(60, d.Height);
+			Assert.True(File.Exists(Path.Combine(dir, "e.png")));
 		}
 
 		[Fact]
