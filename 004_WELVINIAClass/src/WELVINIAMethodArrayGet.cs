@@ -60,7 +60,7 @@ namespace WELVINIAClass
 			ArrayList list = (ArrayList)refA;
 			// An index equal to or above Count raises an argument error on argument 0. For
 			// example, a list of 3 accepts 0 to 2.
-			if(index < list.Count) { node.SetReturnValue(shell, list[index]); }
+			if(index >= 0 && index < list.Count) { node.SetReturnValue(shell, list[index]); }
 			else { return shell.ThrowError(node, WELVINIAErrorType.Range, 0); }
 
 			return WELVINIAReturn.Continue;
