@@ -60,7 +60,7 @@ namespace WELVINIAClass
 			ArrayList other = (ArrayList)valueB;
 
 			// 処理
-			for(int i = 0; i < other.Count; i++)
+			for(int i = 0, count = other.Count; i < count; i++)
 			{
 				// Elements are added as references, so objects end up shared by both lists.
 				array.Add(other[i]);

@@ -84,8 +84,8 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void ArrayListAndMapHoldAndFormatItems()
 		{
-			Assert.Equal("a,b 2v2 2x=1;y=2;", Main("@a = $array();", "@a.add(b);", "@a.add(a);", "@a.sort();",
-				"$write(@a.toString([',']));", "$write([' ']);",
+			Assert.Equal("a,b a,b,a,b 2v2 2x=1;y=2;", Main("@a = $array();", "@a.add(b);", "@a.add(a);", "@a.sort();",
+				"$write(@a.toString([',']));", "$write([' ']);", "@a.merge(@a);", "$write(@a.toString([',']));", "$write([' ']);",
 				"@m = $map();", "@m.set(k1,v1);", "@m.set(k2,v2);", "$write(@m.count());", "$write(@m.get(k2));", "$write([' ']);",
 				"@l = $list();", "@l.add(x,1);", "@l.add(y,2);", "$write(@l.get(y));", "$write(@l.format([#{*key}={*value};#]));"));
 		}
