@@ -60,7 +60,7 @@ namespace WELVINIAClass
 			ArrayList list = (ArrayList)refA;
 			// An index at or past Count is ignored without error, unlike get and set. For example,
 			// removing 5 from a list of 3 leaves the list as it is.
-			if(index < list.Count) { list.RemoveAt(index); }
+			if(index >= 0 && index < list.Count) { list.RemoveAt(index); }
 
 			return WELVINIAReturn.Continue;
 		}
