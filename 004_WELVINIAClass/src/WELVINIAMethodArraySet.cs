@@ -64,7 +64,7 @@ namespace WELVINIAClass
 			ArrayList list = (ArrayList)refA;
 			// The index must be below Count. Setting index 3 on a list of 3 raises an argument
 			// error on argument 0 instead of appending.
-			if(index < list.Count) { list[index] = value; }
+			if(index >= 0 && index < list.Count) { list[index] = value; }
 			else { return shell.ThrowError(node, WELVINIAErrorType.Range, 0); }
 
 			return WELVINIAReturn.Continue;
