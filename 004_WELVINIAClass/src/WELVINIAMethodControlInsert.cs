@@ -41,9 +41,9 @@ namespace WELVINIAClass
 			// inserted around it.
 			Hashtable map = _o as Hashtable;
 			List<WELVINIAControl> list = o as List<WELVINIAControl>;
-			// Unlike get, set and removeAt, the index is not checked here. List.Insert accepts 0
-			// to Count, where Count appends, and throws ArgumentOutOfRangeException for any other
-			// index.
+			// List.Insert accepts 0 to Count, where Count appends. Any other index raises an
+			// argument error on argument 0, as get and set do.
+			if (index < 0 || index > list.Count) { return shell.ThrowError(node, WELVINIAErrorType.Range, 0); }
 			list.Insert(index, new WELVINIAControl(map));
 			return WELVINIAReturn.Continue;
 		}
