@@ -166,10 +166,10 @@ namespace WELVINIAClass {
 				int lengthIndex = fieldsView.Fields.Length;
 				if (node.ContainsAttribute(2)) {
 					if (!node.TryGetAttribute(shell, 2, out exceptionFields)) {return WELVINIAReturn.Error;}
-					exceptionFields += ",";
+					exceptionFields = "," + exceptionFields.Replace(" ", "") + ",";
 					for (int i = 0; i < fieldsView.Fields.Length; i++) {
 						WELVINIAField fd = fieldsView.Fields[i];
-						if (exceptionFields.IndexOf(fd.Name) >= 0) {
+						if (exceptionFields.IndexOf("," + fd.Name + ",") >= 0) {
 							--lengthIndex;
 						}
 					}
@@ -181,7 +181,7 @@ namespace WELVINIAClass {
 					int index = 0;
 					for (int i = 0; i < fieldsView.Fields.Length; i++) {
 						WELVINIAField fd = fieldsView.Fields[i];
-						if (exceptionFields.IndexOf(fd.Name) < 0) {
+						if (exceptionFields.IndexOf("," + fd.Name + ",") < 0) {
 							csv.FieldNames[index] = fd.Name;
 							row.Add(fd.Text);
 							++index;
