@@ -50,7 +50,7 @@ namespace WELVINIAClass
             // receives null rather than an empty string, unlike "query".
             if (HttpContext.Current.Request.UrlReferrer != null)
             {
-                node.SetReturnValue(shell, HttpContext.Current.Request.UrlReferrer);
+                node.SetReturnValue(shell, HttpContext.Current.Request.UrlReferrer.ToString());
             }
             else
             {
