@@ -76,9 +76,12 @@ namespace WELVINIAClass
             }
             try
             {
-                // The bool result is ignored, so an unlisted format silently writes nothing and
-                // raises no error.
-                Convert(src, target, imageFormat);
+                // An unlisted format writes nothing and is reported as an argument error on
+                // imageFormat.
+                if (!Convert(src, target, imageFormat))
+                {
+                    return shell.ThrowError(node, WELVINIAErrorType.Range, 2);
+                }
             }
             catch(Exception e)
             {
@@ -98,9 +101,9 @@ namespace WELVINIAClass
         /// <param name="imageFormat">图片文件输出的类型 可选择 .JPG/.BMP/.PNG/.EMF/.GIF/.WMF/.EXIF/.ICO/.TIF</param>
                 public bool Convert(string fileinpath, string fileoutpath, string imageFormat)
         {
-            // The bitmap is never disposed, so the source file stays open until the object is
-            // finalised. As a result, writing the output over the same path can fail.
-            Bitmap i = new Bitmap(fileinpath);
+            // The bitmap is disposed when the conversion ends, so the source file is released
+            // even if saving throws.
+            using (Bitmap i = new Bitmap(fileinpath))
             //图片扩展名    
             switch (imageFormat.ToLower())
             {
