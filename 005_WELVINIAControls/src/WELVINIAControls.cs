@@ -198,7 +198,7 @@ namespace WELVINIAControls
                     }
 
                     stringbuilder.Append(">");
-                    stringbuilder.Append(shell.GetInputValue(Convert.ToString(args["value"])));
+                    stringbuilder.Append(HttpUtility.HtmlEncode(Convert.ToString(shell.GetInputValue(Convert.ToString(args["value"])))));
                     stringbuilder.Append("</span>");
 
                     break;
