@@ -592,8 +592,8 @@ namespace WELVINIAClass {
 			int index;
 			if (!node.TryGetAttribute(shell, 0, out index)) {return WELVINIAReturn.Error;}
 			DataTable dataTable = (DataTable)v;
-			// An index at or past the row count yields null instead of a script error.
-			if (index < dataTable.Rows.Count) {
+			// An index below 0 or at or past the row count yields null instead of a script error.
+			if (index >= 0 && index < dataTable.Rows.Count) {
 				node.SetReturnValue(shell, (DataRow)dataTable.Rows[index]);
 			}else {
 				node.SetReturnValue(shell, null);
