@@ -294,7 +294,7 @@ namespace WELVINIA
                             {
                                 file = AppDomain.CurrentDomain.BaseDirectory + shell.Environ.GetCurrentSitePath(file);
                             }
-                            FileStream f = new FileStream(new Uri(file).LocalPath, FileMode.Open);
+                            FileStream f = new FileStream(new Uri(file).LocalPath, FileMode.Open, FileAccess.Read);
                             long length = f.Length;
                             byte[] buffer = new byte[length];
                             f.Read(buffer, 0, buffer.Length);

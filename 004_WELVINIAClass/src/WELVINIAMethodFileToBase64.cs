@@ -67,7 +67,7 @@ namespace WELVINIAClass
                 // The path must be an absolute URI, either a file URI or a rooted local path. A
                 // relative path makes the Uri constructor throw, and the catch below turns that
                 // into an empty string.
-                FileStream fs = new FileStream(new Uri(path).LocalPath, FileMode.Open);
+                FileStream fs = new FileStream(new Uri(path).LocalPath, FileMode.Open, FileAccess.Read);
                 long byteLength = fs.Length;
                 byte[] bytes = new byte[byteLength];
                 fs.Read(bytes, 0, bytes.Length);
