@@ -12,7 +12,7 @@ using Xunit;
 namespace WELVINIA.Tests
 {
 	/// <summary>
-	/// Issue 8: browser tabs, script app pages and the browser class, on the IE stand-in.
+	/// Browser tabs, script app pages and the browser class, on the IE stand-in.
 	/// </summary>
 	[Collection("Welneza")]
 	public class BrowserTests : IDisposable

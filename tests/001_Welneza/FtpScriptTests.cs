@@ -9,7 +9,7 @@ using Xunit;
 namespace WELVINIA.Tests
 {
     /// <summary>
-    /// Issue 9: the script class ftp against the test server.
+    /// The script class ftp against the test server.
     /// </summary>
     [Collection("Welneza")]
     public class FtpScriptTests : IClassFixture<FtpServer>

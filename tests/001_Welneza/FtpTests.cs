@@ -10,7 +10,7 @@ using Xunit;
 namespace WELVINIA.Tests
 {
     /// <summary>
-    /// Issue 9: FtpList, FtpTree and the Sites menu of the running program against the pyftpdlib
+    /// FtpList, FtpTree and the Sites menu of the running program against the pyftpdlib
     /// test server, driven through their own handlers on the program's UI thread.
     /// </summary>
     [Collection("Welneza")]

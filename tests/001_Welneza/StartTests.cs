@@ -12,7 +12,7 @@ using Xunit;
 namespace WELVINIA.Tests
 {
 	/// <summary>
-	/// Issue 7: the start, the apps menu, the Output window and the application class.
+	/// The start, the apps menu, the Output window and the application class.
 	/// </summary>
 	[Collection("Welneza")]
 	public class StartTests
