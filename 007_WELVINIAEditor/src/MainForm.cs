@@ -500,13 +500,13 @@ namespace WELVINIAEditor
         }
 
         /// <summary>
-        /// Only message 74 whose WParam is 1045 is handled. Its LParam goes to Program.TryGetText,
+        /// Only WM_COPYDATA whose WParam is 1045 is handled. Its LParam goes to Program.TryGetText,
         /// and the text it returns is opened as a file path. The window is brought forward and
         /// restored from minimized. Every message, handled or not, still reaches base.WndProc.
         /// </summary>
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == 74)
+            if (m.Msg == Win32.WM_COPYDATA)
             {
                 if (m.WParam == (IntPtr)1045)
                 {

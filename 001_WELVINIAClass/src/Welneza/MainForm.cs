@@ -81,11 +81,11 @@ namespace Welneza
         protected override void WndProc(ref Message m)
         {
 
-            // 0x4A is WM_COPYDATA. Hosted processes send commands with the command number in
-            // WParam and the payload in LParam.
-            if (m.Msg == 0x4A)
+            // Hosted processes send commands with the command number in WParam and the payload
+            // in LParam.
+            if (m.Msg == HostMessage.WM_COPYDATA)
             {
-                if (m.WParam == (IntPtr)1032)
+                if (m.WParam == (IntPtr)HostMessage.CMD_URL)
                 {
                     object data;
                     IntPtr ip;
@@ -151,7 +151,7 @@ namespace Welneza
                         }
                     }
                 }
-                else if (m.WParam == (IntPtr)1043)
+                else if (m.WParam == (IntPtr)HostMessage.CMD_REQUEST)
                 {
                     object data;
                     IntPtr ip;
@@ -169,7 +169,7 @@ namespace Welneza
                         HostServer.Execute(response);
                     }
                 }
-                else if (m.WParam == (IntPtr)1025)
+                else if (m.WParam == (IntPtr)HostMessage.CMD_OPEN)
                 {
                     object data;
                     IntPtr ip;
@@ -183,7 +183,7 @@ namespace Welneza
                         HostServer.Execute(response);
                     }
                 }
-                else if (m.WParam == (IntPtr)1027)
+                else if (m.WParam == (IntPtr)HostMessage.CMD_STATUS)
                 {
                     string data;
                     IntPtr ip;
@@ -192,7 +192,7 @@ namespace Welneza
                         toolStripStatusLabel1.Text = data;
                     }
                 }
-                else if (m.WParam == (IntPtr)1044)
+                else if (m.WParam == (IntPtr)HostMessage.CMD_OUT)
                 {
                     string data;
                     IntPtr ip;
@@ -201,7 +201,7 @@ namespace Welneza
                         Output(data);
                     }
                 }
-                else if (m.WParam == (IntPtr)1026)
+                else if (m.WParam == (IntPtr)HostMessage.CMD_PROGRESS)
                 {
                     MessageProgress pd = HostMessage.GetProgressStruct(m.LParam);
                     // PerformStep adds Step to Value, so each message advances the bar by
@@ -905,14 +905,14 @@ namespace Welneza
         {
             if (ActiveWindow != null)
             {
-                HostMessage.SendCommand(1033, this.Handle, ActiveWindow.BrowserWinow, 1033);
+                HostMessage.SendCommand(HostMessage.CMD_BACK, this.Handle, ActiveWindow.BrowserWinow, 1033);
             }
         }
         private void toolStripForward_Click(object sender, EventArgs e)
         {
             if (ActiveWindow != null)
             {
-                HostMessage.SendCommand(1034, this.Handle, ActiveWindow.BrowserWinow, 1034);
+                HostMessage.SendCommand(HostMessage.CMD_FORWARD, this.Handle, ActiveWindow.BrowserWinow, 1034);
 
             }
         }
@@ -921,7 +921,7 @@ namespace Welneza
         {
             if (ActiveWindow != null)
             {
-                HostMessage.SendCommand(1035, this.Handle, ActiveWindow.BrowserWinow, 0);
+                HostMessage.SendCommand(HostMessage.CMD_STOP, this.Handle, ActiveWindow.BrowserWinow, 0);
 
             }
         }
@@ -941,7 +941,7 @@ namespace Welneza
             // setting is then written to the app config.
             for (int i = 0; i < ApplicationManage.Hosts.Count; i++)
             {
-                HostMessage.SendCommand(1037, this.Handle, ApplicationManage.Hosts[i].MainWindowHandle, 1);
+                HostMessage.SendCommand(HostMessage.CMD_CONFIG, this.Handle, ApplicationManage.Hosts[i].MainWindowHandle, 1);
             }
             Program.UpdateAppConfig("OpenForeground", Program.OpenForeground.ToString());
         }
@@ -951,7 +951,7 @@ namespace Welneza
             this.toolStripMenuShowScriptError.Checked = Program.ShowScriptError;
             for (int i = 0; i < ApplicationManage.Hosts.Count; i++)
             {
-                HostMessage.SendCommand(1037, this.Handle, ApplicationManage.Hosts[i].MainWindowHandle, 2);
+                HostMessage.SendCommand(HostMessage.CMD_CONFIG, this.Handle, ApplicationManage.Hosts[i].MainWindowHandle, 2);
             }
             Program.UpdateAppConfig("ShowScriptError", Program.ShowScriptError.ToString());
         }
@@ -961,7 +961,7 @@ namespace Welneza
             this.toolStripMenuBlockedPopups.Checked = Program.BlockedPopups;
             for (int i = 0; i < ApplicationManage.Hosts.Count; i++)
             {
-                HostMessage.SendCommand(1037, this.Handle, ApplicationManage.Hosts[i].MainWindowHandle, 3);
+                HostMessage.SendCommand(HostMessage.CMD_CONFIG, this.Handle, ApplicationManage.Hosts[i].MainWindowHandle, 3);
             }
             Program.UpdateAppConfig("BlockedPopups", Program.BlockedPopups.ToString());
         }
@@ -977,7 +977,7 @@ namespace Welneza
         {
             if (ActiveWindow != null)
             {
-                HostMessage.SendCommand(1038, this.Handle, ActiveWindow.BrowserWinow, 0);
+                HostMessage.SendCommand(HostMessage.CMD_SAVEAS, this.Handle, ActiveWindow.BrowserWinow, 0);
             }
         }
 
@@ -1338,7 +1338,7 @@ namespace Welneza
             {
                 ApplicationWindow host = this.tabControlTools.SelectedTab.Tag as ApplicationWindow;
 
-                HostMessage.SendCommand(1036, this.Handle, host.BrowserWinow, 0);
+                HostMessage.SendCommand(HostMessage.CMD_REFRESH, this.Handle, host.BrowserWinow, 0);
             }
         }
 
@@ -1639,7 +1639,7 @@ namespace Welneza
             if (this.tabControlTools.SelectedTab != null && this.tabControlTools.SelectedTab.Tag is ApplicationWindow)
             {
                 ApplicationWindow host = this.tabControlTools.SelectedTab.Tag as ApplicationWindow;
-                HostMessage.SendCommand(1033, this.Handle, host.BrowserWinow, 1033);
+                HostMessage.SendCommand(HostMessage.CMD_BACK, this.Handle, host.BrowserWinow, 1033);
             }
         }
 
@@ -1648,7 +1648,7 @@ namespace Welneza
             if (this.tabControlTools.SelectedTab != null && this.tabControlTools.SelectedTab.Tag is ApplicationWindow)
             {
                 ApplicationWindow host = this.tabControlTools.SelectedTab.Tag as ApplicationWindow;
-                HostMessage.SendCommand(1034, this.Handle, host.BrowserWinow, 1033);
+                HostMessage.SendCommand(HostMessage.CMD_FORWARD, this.Handle, host.BrowserWinow, 1033);
             }
         }
 
