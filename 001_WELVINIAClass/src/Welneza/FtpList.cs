@@ -1047,7 +1047,7 @@ namespace Welneza
                 {
                     try
                     {
-                        FM.FileSite.MovieFile(FM.RemotePath + listFtp.SelectedItems[0].Text, fcd.FileName);
+                        FM.FileSite.MoveFile(FM.RemotePath + listFtp.SelectedItems[0].Text, fcd.FileName);
                     }
                     catch (Exception ex)
                     {

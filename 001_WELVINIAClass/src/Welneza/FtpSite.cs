@@ -154,7 +154,7 @@ namespace Welneza
         /// <summary>
         /// 移动文件或目录到另一个完整路径
         /// </summary>
-        public void MovieFile(string source, string target)
+        public void MoveFile(string source, string target)
         {
             ReName(source, target);
         }
