@@ -1,89 +1,105 @@
-using System;
-using System.Web;
 using WELVINIA;
+using System.Collections.Generic;
 
 namespace WELVINIAClass
 {
     /// <summary>
-    /// Script method isEmpty: returns 1 when the value attribute is null or empty, otherwise 0, as
-    /// a number.
+    /// XMLS静态类型
     /// </summary>
-    public class WELVINIAMethodStringIsEmpty : XMLSIMethod
+    public class WELVINIAClassString : XMLSIClass
     {
-        private XMLSIClass _Parent;
-        public XMLSIClass Parent
+        /// <summary>
+        /// 类型名称
+        /// </summary>
+        public string Name
         {
-            get { return _Parent; }
-            set { _Parent = value; }
+            get
+            {
+                return "string";
+            }
         }
-        public XMLSIClass Return { get { return WELVINIAScript.Number; } }
-        public string Name { get { return "isEmpty"; } }
-        public string[] Parameters { get { return new string[] { "value" }; } }
-        public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
+
+        /// <summary>
+        /// 类型
+        /// </summary>
+        public WELVINIAClassType Type
         {
-            string value;
-            if (!node.TryGetAttribute(shell, 0, out value))
+            get
             {
-                return WELVINIAReturn.Error;
+                return WELVINIAClassType.Method;
             }
-            node.SetReturnValue(shell, Convert.ToInt32(String.IsNullOrEmpty(value)));
-            return WELVINIAReturn.Continue;
         }
-    }
 
-    /// <summary>
-    /// Script method subBetweenOf: returns the text after the last occurrence of begin up to the
-    /// next occurrence of end, or null when either marker is not found.
-    /// </summary>
-    public class WELVINIAMethodStringSubBetweenOf : XMLSIMethod
-    {
-        private XMLSIClass _Parent;
-        public XMLSIClass Parent
+        /// <summary>
+        /// 成员方法集合
+        /// </summary>
+        public Dictionary<string, XMLSIMethod> Methods
         {
-            get { return _Parent; }
-            set { _Parent = value; }
+            get
+            {
+                return _Methods;
+            }
         }
-        public XMLSIClass Return { get { return _Parent; } }
-        public string Name { get { return "subBetweenOf"; } }
-        public string[] Parameters { get { return new string[] { "begin", "end" }; } }
-        public WELVINIAReturn Execute(WELVINIAShell shell, WELVINIANode node)
+
+        // 类型的成员
+        private Dictionary<string, XMLSIMethod> _Methods = new Dictionary<string, XMLSIMethod>(21);
+
+        /// <summary>
+        /// 初始化XMLS静态类型
+        /// </summary>
+        public WELVINIAClassString()
         {
-            object o;
-            if (!node.TryGetRef(shell, out o))
-            {
-                return WELVINIAReturn.Error;
-            }
+            // 添加标准集合方法
+            Add(new WELVINIAMethodStringAppend());
+            Add(new WELVINIAMethodStringDefault());
+            Add(new WELVINIAMethodStringEndsWith());
+            Add(new WELVINIAMethodStringIndexOf());
+            Add(new WELVINIAMethodStringLastIndexOf());
+            Add(new WELVINIAMethodStringLength());
+            Add(new WELVINIAMethodStringRemove());
+            Add(new WELVINIAMethodStringReplace());
+            Add(new WELVINIAMethodStringSplit());
+            Add(new WELVINIAMethodStringStartsWith());
+            Add(new WELVINIAMethodStringSubIndexOf());
+            Add(new WELVINIAMethodStringSubLastOf());
+            Add(new WELVINIAMethodStringSubstring());
+            Add(new WELVINIAMethodStringToLower());
+            Add(new WELVINIAMethodStringToUpper());
+            Add(new WELVINIAMethodStringTrim());
+            Add(new WELVINIAMethodStringTrimEnd());
+            Add(new WELVINIAMethodStringTrimStart());
+            Add(new WELVINIAMethodStringJoin());
+            Add(new WELVINIAMethodStringIsEmpty());
+            Add(new WELVINIAMethodStringSubBetweenOf());
 
-            string str = Convert.ToString(o);
-            string begin;
-            string end;
-            if (!node.TryGetAttribute(shell, 0, out begin))
-            {
-                return WELVINIAReturn.Error;
-            }
-            if (!node.TryGetAttribute(shell, 1, out end))
-            {
-                return WELVINIAReturn.Error;
-            }
+        }
 
-            // LastIndexOf picks the last begin marker, so with "a[x]b[y]" and markers "[" and "]"
-            // the result is "y".
-            int b = str.LastIndexOf(begin);
-            if (b >= 0)
-            {
-                b += begin.Length;
-                int e = str.IndexOf(end, b);
-                // e is searched from b, so it is never below b; when it is 0, b and begin.Length
-                // were also 0, and that case yields null rather than an empty string.
-                if (e > 0)
-                {
-                    node.SetReturnValue(shell, str.Substring(b, e - b));
-                    return WELVINIAReturn.Continue;
-                }
-            }
+        /// <summary>
+        /// 添加一个成员方法到静态类型
+        /// </summary>
+        /// <param name="method"></param>
+        private void Add(XMLSIMethod method)
+        {
+            // The parent is set before the method is stored.
+            method.Parent = this;
+            _Methods.Add(method.Name, method);
+        }
 
-            node.SetReturnValue(shell, null);
-            return WELVINIAReturn.Continue;
+        /// <summary>
+        /// 尝试按名称查找对象方法
+        /// </summary>
+        /// <param name="method"></param>
+        /// <returns></returns>
+        public XMLSIMethod GetMethod(string method)
+        {
+            // Returns null for an unknown method name.
+            XMLSIMethod val;
+
+            if (_Methods.TryGetValue(method, out val))
+            {
+                return val;
+            }
+            return null;
         }
     }
 }
