@@ -19,7 +19,7 @@ namespace WELVINIA.Tests
         {
             Root = Path.Combine(Path.GetTempPath(), "ftproot" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Root);
-            string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "001_Welneza", "ftpserver.py");
+            string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Welneza", "ftpserver.py");
             ProcessStartInfo psi = new ProcessStartInfo("/usr/bin/python3", "\"" + script + "\" \"" + Root + "\" " + User + " " + Password);
             psi.UseShellExecute = false;
             psi.RedirectStandardOutput = true;
