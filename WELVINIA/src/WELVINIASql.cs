@@ -221,7 +221,7 @@ namespace WELVINIA
             {
                 case WELVINIADataType.Number:
                     #region Number
-                    if (_value.Length > 1)
+                    if (_value.Length > 1 && _value[1] != "")
                     {
                         if (_value[0] == "" && WELVINIAHelper.IsNumeric(_value[1]))
                         {
@@ -237,12 +237,6 @@ namespace WELVINIA
                             sql.Append(ToSqlChar(_value[1]));
                             return sql.ToString();
                         }
-                        else if (_value[1] == "" && WELVINIAHelper.IsNumeric(_value[0]))
-                        {
-                            sql.Append(name + ">=");
-                            sql.Append(ToSqlChar(_value[0]));
-                            return sql.ToString();
-                        }
                     }
                     else if (WELVINIAHelper.IsNumeric(_value[0]))
                     {
@@ -254,7 +248,7 @@ namespace WELVINIA
                 #endregion
                 case WELVINIADataType.Datetime:
                     #region Datetime
-                    if (_value.Length > 1)
+                    if (_value.Length > 1 && _value[1] != "")
                     {
                         if (_value[0] == "" && WELVINIAHelper.IsDateTime(_value[1]))
                         {
@@ -270,12 +264,6 @@ namespace WELVINIA
                             sql.Append(dateQuote + ToSqlChar(_value[1]) + dateQuote);
                             return sql.ToString();
                         }
-                        else if (_value[1] == "" && WELVINIAHelper.IsDateTime(_value[0]))
-                        {
-                            sql.Append(name + ">=");
-                            sql.Append(dateQuote + ToSqlChar(_value[0]) + dateQuote);
-                            return sql.ToString();
-                        }
                     }
                     else if (WELVINIAHelper.IsDateTime(_value[0]))
                     {
@@ -287,7 +275,7 @@ namespace WELVINIA
                 #endregion
                 case WELVINIADataType.String:
                     #region String
-                    if (_value.Length > 1)
+                    if (_value.Length > 1 && _value[1] != "")
                     {
                         if (_value[0] == "" && !string.IsNullOrEmpty(_value[1]))
                         {
@@ -301,12 +289,6 @@ namespace WELVINIA
                             sql.Append("'" + ToSqlChar(dbType, _value[0]) + "'");
                             sql.Append(" and ");
                             sql.Append("'" + ToSqlChar(dbType, _value[1]) + "'");
-                            return sql.ToString();
-                        }
-                        else if (_value[1] == "" && !string.IsNullOrEmpty(_value[0]))
-                        {
-                            sql.Append(name + ">=");
-                            sql.Append("'" + ToSqlChar(dbType, _value[0]) + "'");
                             return sql.ToString();
                         }
                     }
