@@ -229,27 +229,20 @@ namespace WELVINIA
                         StringBuilder sb = new StringBuilder();
                         sb.Append(" (");
                         string[] items = data.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                        int count = items.Length - 1;
                         const string str = ",";
                         bool status = false;
                         for (int i = 0; i < items.Length; i++)
                         {
                             if (field.Verify(items[i]) == WELVINIAErrorType.None)
                             {
-                                if (i == count)
-                                    sb.Append(Convert.ToString(field.GetDbValue(dbType, items[i])));
-                                else
-                                {
-                                    sb.Append(Convert.ToString(field.GetDbValue(dbType, items[i])));
+                                if (status)
                                     sb.Append(str);
-                                }
+                                sb.Append(Convert.ToString(field.GetDbValue(dbType, items[i])));
                                 status = true;
                             }
                         }
                         if (status == false)
                             return null;
-                        if (sb[sb.Length - 1] == str[0])
-                            sb.Length--;
 
                         sb.Append(")");
                         return sb.ToString();
