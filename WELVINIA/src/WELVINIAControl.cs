@@ -35,11 +35,15 @@ namespace WELVINIA
         {
             string file = environ.Location.ROOT + fileName;
             XmlDocument doc = new XmlDocument();
-            int count = doc.DocumentElement.ChildNodes.Count;
+            doc.AppendChild(doc.CreateElement("controls"));
+            int count = Elements.Count;
             for (int index = 0; index < count; index++)
             {
-                Elements.Add(new WELVINIAControl(doc.DocumentElement.ChildNodes[index]));
+                XmlDocumentFragment item = doc.CreateDocumentFragment();
+                item.InnerXml = Elements[index].GetXml();
+                doc.DocumentElement.AppendChild(item);
             }
+            doc.Save(WELVINIAHelper.GetMapPath(file));
         }
         public WELVINIAControl(Hashtable args)
         {

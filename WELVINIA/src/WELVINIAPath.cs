@@ -93,7 +93,7 @@ namespace WELVINIA
                     fileType = 2;
                 }
 
-                if (tempURL[pos + 1] == 'a' && pos + 4 < tempURL.Length && tempURL[pos + 2] == 'm' && tempURL[pos + 3] == 'p' && tempURL[pos + 4] == ';')
+                if (pos + 4 < tempURL.Length && tempURL[pos + 1] == 'a' && tempURL[pos + 2] == 'm' && tempURL[pos + 3] == 'p' && tempURL[pos + 4] == ';')
                 {
                     pos += 4;
                 }

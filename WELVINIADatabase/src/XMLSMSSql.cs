@@ -550,9 +550,9 @@ namespace WELVINIADatabase
         }
 
 		/// <summary>
-		/// Splits a script on lines that are exactly "GO" and runs the batches in one transaction.
-		/// Text after the last "GO" is never run, and a "GO" with spaces or lowercase is sent as
-		/// SQL.
+		/// Splits a script on lines that are exactly "GO" and runs the batches in one transaction,
+		/// the text after the last "GO" as the last batch. A "GO" with spaces or lowercase is sent
+		/// as SQL.
 		/// </summary>
 		public bool ExecuteFile(string fileName)
 		{
@@ -574,9 +574,8 @@ namespace WELVINIADatabase
                 if (tempStr != "GO")
                 {
                     str = str + tempStr;
-                    // Lines are joined with a space, so a "--" comment hides the rest of the
-                    // batch.
-                    str = str + " ";
+                    // Lines are joined with a line break, so a "--" comment ends with its line.
+                    str = str + "\r\n";
                 }
                 else
                 {
@@ -585,6 +584,10 @@ namespace WELVINIADatabase
                 }
             }
             sr.Close();
+            if (str.Trim() != "")
+            {
+                list.Add(str);
+            }
             ExecuteCommand(list);
             return true;
 		}

@@ -85,12 +85,12 @@ namespace WELVINIA.Tests
 				"%}\r\n" +
 				"<h1>{@title}</h1>\r\n" +
 				"<p>{@title} {$greet(Bob)} \\{@title}</p>\r\n" +
-				"<a href=\"item.html&id=@title\">i</a><a href=\"../list.welvinia&p=2\">l</a><img src=\"a.png\"/>{~show.welvinia}");
+				"<a href=\"item.html&id=@title\">i</a><a href=\"../list.welvinia&p=2\">l</a><img src=\"a.png\"/>{~show.welvinia}<a href=\"end.html&\">e</a>");
 
 			// 链接按 Standard 方式改写，.welvinia 的扩展名完整
 			Assert.Equal("\r\n<h1>News</h1>\r\n" +
 				"<p>News hello Bob {@title}</p>\r\n" +
-				"<a href=\"?welvinia=news/item.html&id=News\">i</a><a href=\"?welvinia=list.welvinia&p=2\">l</a><img src=\"a.png\"/>?welvinia=news/show.welvinia", output);
+				"<a href=\"?welvinia=news/item.html&id=News\">i</a><a href=\"?welvinia=list.welvinia&p=2\">l</a><img src=\"a.png\"/>?welvinia=news/show.welvinia<a href=\"?welvinia=news/end.html\">e</a>", output);
 		}
 
 		[Fact]
