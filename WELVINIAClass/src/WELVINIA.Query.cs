@@ -534,12 +534,15 @@ namespace WELVINIAClass
             {
                 string result;
                 // Placeholders are filled at run time from the shell, node and parameters. The
-                // query runs only if Run reports Normal; any other result leaves no return value
-                // and the method still returns Normal.
+                // query runs only if Run reports Normal; any other result is passed back.
                 WELVINIAReturn ret = format.Run(shell, node, method.Db.DbType, method.Parameters, out result);
                 if (ret == WELVINIAReturn.Continue)
                 {
                     node.SetReturnValue(shell, method.Db.DataSet(result).Tables[0]);
+                }
+                else
+                {
+                    return ret;
                 }
             }
             catch (Exception ex)
@@ -654,6 +657,10 @@ namespace WELVINIAClass
                 {
                     node.SetReturnValue(shell, method.Db.DataMap(result));
                 }
+                else
+                {
+                    return ret;
+                }
             }
             catch (Exception ex)
             {
@@ -734,6 +741,10 @@ namespace WELVINIAClass
                 if (ret == WELVINIAReturn.Continue)
                 {
                     node.SetReturnValue(shell, method.Db.DataMap(sql));
+                }
+                else
+                {
+                    return ret;
                 }
             }
             catch (Exception ex)
@@ -936,6 +947,10 @@ namespace WELVINIAClass
                 if (ret == WELVINIAReturn.Continue)
                 {
                     node.SetReturnValue(shell, method.Db.ExecuteScalar(sql));
+                }
+                else
+                {
+                    return ret;
                 }
             }
             catch (Exception ex)

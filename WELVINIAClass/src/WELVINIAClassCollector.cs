@@ -309,11 +309,14 @@ namespace WELVINIAClass
             HttpWebResponse webresponse = r.GetResponse() as HttpWebResponse;
             Stream io;
             string encoding = webresponse.ContentEncoding;
-            // Only gzip is unwrapped. A response that is deflate-encoded, although asked for in
-            // the request header, is read as raw bytes.
-            if (string.IsNullOrEmpty(encoding) || encoding.ToLower() != "gzip")
+            // gzip and deflate, as asked for in the request header, are unwrapped.
+            if (string.IsNullOrEmpty(encoding) || encoding.ToLower() != "gzip" && encoding.ToLower() != "deflate")
             {
                 io = webresponse.GetResponseStream();
+            }
+            else if (encoding.ToLower() == "deflate")
+            {
+                io = new DeflateStream(webresponse.GetResponseStream(), CompressionMode.Decompress);
             }
             else
             {

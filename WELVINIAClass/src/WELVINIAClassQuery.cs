@@ -114,14 +114,17 @@ namespace WELVINIAClass
 
             try
             {
-                // If expansion does not return OK, no query runs and the method still returns OK
-                // with no return value set.
+                // If expansion does not return OK, no query runs and its result is passed back.
                 WELVINIAReturn res = sql.Run(shell, node, db.Db.DbType, db.Parameters, out sql_temp);
                 if (res == WELVINIAReturn.Continue)
                 {
                     // Only the first table of the result set is returned; extra result sets from a
                     // multi-statement query are dropped.
                     node.SetReturnValue(shell, db.Db.DataSet(sql_temp).Tables[0]);
+                }
+                else
+                {
+                    return res;
                 }
             }
             catch (System.Exception ex)
@@ -412,6 +415,10 @@ namespace WELVINIAClass
                     // The result is the first column of the first row, as the database's scalar
                     // call returns it.
                     node.SetReturnValue(shell, db.Db.ExecuteScalar(sql_temp));
+                }
+                else
+                {
+                    return res;
                 }
             }
             catch (System.Exception ex)

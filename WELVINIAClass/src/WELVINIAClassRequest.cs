@@ -413,7 +413,7 @@ namespace WELVINIAClass
         {
             get
             {
-                return new string[] { "url", "*encode" };
+                return new string[] { "url", "data", "*encode" };
             }
         }
         #endregion
@@ -441,8 +441,7 @@ namespace WELVINIAClass
 
             if (!node.TryGetAttribute(shell, 0, out url))
             { return WELVINIAReturn.Error; }
-            // Attribute 1 carries the form fields, although Parameters lists only "url" and
-            // "*encode". The optional encoding is therefore read from position 2.
+            // Attribute 1 carries the form fields; the optional encoding is read from position 2.
             if (!node.TryGetAttribute(shell, 1, out queryString))
             { return WELVINIAReturn.Error; }
             // A script map becomes the form's fields. Only a NameValueCollection is accepted as

@@ -278,6 +278,7 @@ namespace WELVINIAClass
 
                 if (this.FieldFirst)
                 {
+                    this.RowAll.Clear();
                     pIndex = this.ParseLine(pStart, pEnd);
                     if(this.RowAll.Count > 0)
                     {
@@ -476,7 +477,12 @@ namespace WELVINIAClass
 
             if (pIndex < pEnd)
             {
-                row.Add(new string(pIndex, 0, Convert.ToInt32(pEnd - pIndex)));
+                string last = new string(pIndex, 0, Convert.ToInt32(pEnd - pIndex));
+                if (last.Length > 1 && last[0] == '\"' && last[last.Length - 1] == '\"')
+                {
+                    last = last.Substring(1, last.Length - 2).Replace("\"\"", "\"");
+                }
+                row.Add(last);
             }
             this.RowAll.Add(row.ToArray());
             return pEnd;

@@ -30,7 +30,7 @@ namespace WELVINIAClass
 
         public string[] Parameters
         {
-            get { return new string[] { "index", "data" }; }
+            get { return new string[] { "data" }; }
         }
 
 

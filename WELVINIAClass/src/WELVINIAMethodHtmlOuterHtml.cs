@@ -27,7 +27,7 @@ namespace WELVINIAClass
         {
             get
             {
-                return _Parent;
+                return WELVINIAScript.String;
             }
         }
 

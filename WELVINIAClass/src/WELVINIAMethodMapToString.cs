@@ -60,7 +60,10 @@ namespace WELVINIAClass
             WELVINIAReturn ret = format.Run(shell, node, output);
 
             if (ret != WELVINIAReturn.Continue)
+            {
+                shell.SetEntry(prve);
                 return ret;
+            }
 
             // The previous entry provider is restored before the text is returned.
             shell.SetEntry(prve);

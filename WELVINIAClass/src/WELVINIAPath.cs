@@ -384,7 +384,7 @@ namespace WELVINIAClass
 		private XMLSIClass _Parent;
 		public XMLSIClass Parent{get{return _Parent;}set{_Parent=value;}}
 
-		public XMLSIClass	Return {get{return _Parent;}}
+		public XMLSIClass	Return {get{return WELVINIAScript.String;}}
 
 		public string	Name {get{return "toString";}}
 		public string[]	Parameters {get{string[]ws={"name"};return ws;}}

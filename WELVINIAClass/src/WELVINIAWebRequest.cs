@@ -96,9 +96,13 @@ namespace WELVINIAClass
             string contentEncoding = rsp.ContentEncoding;
 
             // 解压Stream
-            if (String.IsNullOrEmpty(contentEncoding) || contentEncoding.ToLower() != "gzip")
+            if (String.IsNullOrEmpty(contentEncoding) || contentEncoding.ToLower() != "gzip" && contentEncoding.ToLower() != "deflate")
             {
                 stream = rsp.GetResponseStream();
+            }
+            else if (contentEncoding.ToLower() == "deflate")
+            {
+                stream = new System.IO.Compression.DeflateStream(rsp.GetResponseStream(), System.IO.Compression.CompressionMode.Decompress);
             }
             else
             {
@@ -354,9 +358,8 @@ namespace WELVINIAClass
             }
             catch
             {
-                // Any failure, including a timeout or a 404 that throws, reports true, so false
-                // comes back only from a non-OK response that did not throw.
-                return true;
+                // Any failure, including a timeout or a 404 that throws, reports false.
+                return false;
             }
         }
 

@@ -84,10 +84,11 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void ArrayListAndMapHoldAndFormatItems()
 		{
-			Assert.Equal("a,b a,b,a,b 2v2 2x=1;y=2;", Main("@a = $array();", "@a.add(b);", "@a.add(a);", "@a.sort();",
+			Assert.Equal("a,b a,b,a,b 2v2 2x=1;y=2; caught[]", Main("@a = $array();", "@a.add(b);", "@a.add(a);", "@a.sort();",
 				"$write(@a.toString([',']));", "$write([' ']);", "@a.merge(@a);", "$write(@a.toString([',']));", "$write([' ']);",
 				"@m = $map();", "@m.set(k1,v1);", "@m.set(k2,v2);", "$write(@m.count());", "$write(@m.get(k2));", "$write([' ']);",
-				"@l = $list();", "@l.add(x,1);", "@l.add(y,2);", "$write(@l.get(y));", "$write(@l.format([#{*key}={*value};#]));"));
+				"@l = $list();", "@l.add(x,1);", "@l.add(y,2);", "$write(@l.get(y));", "$write(@l.format([#{*key}={*value};#]));",
+				"$try() { $write(@m.toString([#{*k1}{$number.abs(abc)}#])); }", "$catch() { $write([' caught']); }", "$write([\"[{*k1}]\"]);"));
 		}
 
 		[Fact]
@@ -205,10 +206,11 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void CsvSavesAndLoadsRows()
 		{
-			Assert.Equal("1y \"a\",\"b\"\r\n\"1\",\"y\"\r\n", Main("@c = $csv(1);", "@c.create(['a,b']);",
+			Assert.Equal("1y \"a\",\"b\"\r\n\"1\",\"y\"\r\n \"h\",\"k\"\r\n", Main("@c = $csv(1);", "@c.create(['a,b']);",
 				"@r = $array();", "@r.add(1);", "@r.add(x);", "@c.addArray(@r);", "@c.setValue(0,1,y);",
 				"@q = $file.getMapPath(a.csv);", "@c.save(@q);", "@d = $csv(1);", "@d.load(@q);",
-				"$write(@d.count());", "$write(@d.getValue(0,1));", "$write([' ']);", "$write($file.readText(@q));"));
+				"$write(@d.count());", "$write(@d.getValue(0,1));", "$write([' ']);", "$write($file.readText(@q));",
+				"@d.create(['h,\"k\"']);", "@d.save(@q);", "$write([' ']);", "$write($file.readText(@q));"));
 		}
 
 		/// <summary>
@@ -241,8 +243,9 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void ControlRunsControlsAndFormatsAControlFile()
 		{
-			Assert.Equal("hello [text|hi]", ScriptHost.Script("$sub main()\r\n{\r\n\t$write($control.execute(text,hello));\r\n\t$write([' ']);\r\n" +
-				"\t@c = $control(ctl.xml);\r\n\t$write(@c.format([#[{@p.get(call)}|{@p.get(value)}]#],p));\r\n}\r\n",
+			Assert.Equal("hello [text|hi][text|hi]", ScriptHost.Script("$sub main()\r\n{\r\n\t$write($control.execute(text,hello));\r\n\t$write([' ']);\r\n" +
+				"\t@c = $control(ctl.xml);\r\n\t$write(@c.format([#[{@p.get(call)}|{@p.get(value)}]#],p));\r\n" +
+				"\t@c.save(saved.xml);\r\n\t@d = $control(saved.xml);\r\n\t$write(@d.format([#[{@p.get(call)}|{@p.get(value)}]#],p));\r\n}\r\n",
 				"ctl.xml", "<controls><text value=\"hi\" /></controls>"));
 		}
 	}

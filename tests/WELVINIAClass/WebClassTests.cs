@@ -31,7 +31,7 @@ namespace WELVINIA.Tests
 		}
 
 		/// <summary>
-		/// GET gives the page, POST gives back its body; each with its Content-Length.
+		/// GET gives the page, deflated for a path holding "deflate", POST gives back its body; each with its Content-Length.
 		/// </summary>
 		void Serve()
 		{
@@ -53,6 +53,14 @@ namespace WELVINIA.Tests
 						text = reader.ReadToEnd();
 				}
 				byte[] data = Encoding.UTF8.GetBytes(text);
+				if (context.Request.Url.AbsolutePath.Contains("deflate"))
+				{
+					MemoryStream deflated = new MemoryStream();
+					using (System.IO.Compression.DeflateStream z = new System.IO.Compression.DeflateStream(deflated, System.IO.Compression.CompressionMode.Compress))
+						z.Write(data, 0, data.Length);
+					data = deflated.ToArray();
+					context.Response.AddHeader("Content-Encoding", "deflate");
+				}
 				context.Response.ContentType = "text/html; charset=utf-8";
 				context.Response.ContentLength64 = data.Length;
 				context.Response.OutputStream.Write(data, 0, data.Length);
@@ -70,7 +78,7 @@ namespace WELVINIA.Tests
 		{
 			// three GETs: a response left open holds one of the host's two connections
 			string output = ScriptHost.Main("@q = $request();", "@t = @q.getData(['" + root + "a.html']);", "@t = @q.getData(['" + root + "b.html']);",
-				"@t = @q.getData(['" + root + "index.html']);", "$write(@t.length());",
+				"@t = @q.getData(['" + root + "deflate.html']);", "$write(@t.length());",
 				"@m = $map();", "@m.set(a,1);", "@r = @q.postData(['" + root + "post'],@m);", "$write([\"|{@r}|\"]);",
 				"@f = $file.getMapPath(d.html);", "@q.download(['" + root + "d.html'],@f);", "$write($file.readText(@f).length());");
 			Assert.Equal(Page.Length + "|a=1|" + Page.Length, output);
@@ -79,10 +87,10 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void HtmlLoadsAUrlAndSelectsAndEditsNodes()
 		{
-			Assert.Equal("Para\r\n x<div><b id=\"y\">bold</b></div>", ScriptHost.Main(
+			Assert.Equal("Para\r\n x<div><b id=\"y\">bold</b></div>29", ScriptHost.Main(
 				"@d = $html.loadUrl(['" + root + "index.html']);", "@p = @d.selectSingle(['//p']);", "$write(@p.innerText());", "$write([' ']);",
 				"@h = $html(['<div><b id=\"x\">bold</b></div>']);", "@b = @h.selectSingle(['//b']);", "$write(@b.getAttribute(id));",
-				"@b.setAttribute(id,y);", "$write(@h.outerHtml());"));
+				"@b.setAttribute(id,y);", "@o = @h.outerHtml();", "$write(@o);", "$write(@o.length());"));
 		}
 
 		[Fact]

@@ -141,10 +141,11 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void QueryRunsSqlFilledWithItsValues()
 		{
-			Assert.Equal("2 b 2 1 a 2", Run(View, Query, "@q.set(title,a);", "@q.insert();", "@q.set(title,b);", "@q.insert();",
+			Assert.Equal("2 b 2 caught1 a 2", Run(View, Query, "@q.set(title,a);", "@q.insert();", "@q.set(title,b);", "@q.insert();",
 				"@q.set(hits,2);", "$write(@q.nonQuery(['update {#sql(*table)} set [hits]={#number(hits)}']));", "$write([' ']);",
 				"$write(@q.dataMap(['select [title] from {#sql(*table)} where [title]={#string(title)}']).get(title));", "$write([' ']);",
 				"$write(@q.dataTable(['select * from {#sql(*table)} where [hits]=2']).count());", "$write([' ']);",
+				"$try() { @t = @q.dataTable(['select * from {#sql(*table)} where [hits]={$number.abs(abc)}']); $write(no); }", "$catch() { $write(caught); }",
 				"@p = @q.dataPager(title,,['[id]'],1,1,n);", "$write(@p.count());", "$write([' ']);",
 				"$write(@p.format([#{*title}#]));", "$write([' ']);", "$write(@n);"));
 		}
