@@ -320,9 +320,9 @@ namespace WELVINIAEditor
                         Lock = false;
                     }
                     lstTips.Dispose();
-                    // Marked handled so that Return or Space is not also typed into the text after
-                    // the item is inserted; the list is closed even when nothing was inserted.
-                    e.Handled = true;
+                    // The key press is suppressed so that Return or Space is not also typed after the
+                    // item is inserted; the list is closed even when nothing was inserted.
+                    e.SuppressKeyPress = true;
                 }
             }
             base.OnKeyDown(e);

@@ -287,6 +287,15 @@ namespace WELVINIA.Tests
 				editor.SelectedText = "string.";
 				list = (ListBox)editor.Controls["mylb"];
 				Assert.Contains("subBetweenOf", list.Items.Cast<string>());
+				// Return takes the chosen item and is not typed after it.
+				list.SelectedIndex = list.Items.IndexOf("subBetweenOf");
+				Action<int, Keys> send = (msg, key) => typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+					.Invoke(editor, new object[] { Message.Create(editor.Handle, msg, (IntPtr)key, IntPtr.Zero) });
+				send(0x100, Keys.Return);
+				string text = editor.Text;
+				Assert.Contains("$string.subBetweenOf", text);
+				send(0x102, Keys.Return);
+				Assert.Equal(text, editor.Text);
 			});
 		}
 	}

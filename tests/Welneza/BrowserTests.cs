@@ -77,6 +77,11 @@ namespace WELVINIA.Tests
 			ui.UI(() => WelnezaUi.Field<ToolStripButton>(ui.Main, "toolStripForward").PerformClick());
 			WelnezaUi.Until(() => window.Url == server.Url + "b.html");
 			Assert.Equal(server.Url + "b.html", ui.UI(() => WelnezaUi.Field<ToolStripComboBox>(ui.Main, "toolStripComboBoxAddress").Text));
+
+			// Back's top is now the page shown, so Back only drops it; the page left next still goes onto Back.
+			ui.UI(() => WelnezaUi.Field<ToolStripButton>(ui.Main, "toolStripBack").PerformClick());
+			Go(server.Url + "a.html");
+			Assert.Equal(server.Url + "b.html", WelnezaUi.Field<List<string>>(WelnezaUi.Field<WebBrowserPage>(window, "Page"), "Back").Last());
 		}
 
 		[Fact]

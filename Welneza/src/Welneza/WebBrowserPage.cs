@@ -228,10 +228,10 @@ namespace Welneza
             // history is used.
             if (Back.Count > 0)
             {
-                this.IsBackForward = false;
                 string address = Back[Back.Count - 1];
                 Back.RemoveAt(Back.Count - 1);
                 if (address == this.Url) return;
+                this.IsBackForward = false;
                 if (Forward.Count == 0)
                 {
                     Forward.Add(this.Url);
