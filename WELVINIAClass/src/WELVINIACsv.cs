@@ -407,7 +407,7 @@ namespace WELVINIAClass
                             }
                             else if (*pLast == '\"')
                             {
-                                if (*(ushort*)(pLast + 1) == Split || *(ushort*)(pLast + 1) == 13 || *(ushort*)(pLast + 1) == 10)
+                                if (*(ushort*)(pLast + 1) == Split || *(ushort*)(pLast + 1) == 13 || *(ushort*)(pLast + 1) == 10 || pLast + 1 == pEnd)
                                 {
                                     if (*(ushort*)(pLast + 1) == Split)
                                     {
@@ -477,12 +477,7 @@ namespace WELVINIAClass
 
             if (pIndex < pEnd)
             {
-                string last = new string(pIndex, 0, Convert.ToInt32(pEnd - pIndex));
-                if (last.Length > 1 && last[0] == '\"' && last[last.Length - 1] == '\"')
-                {
-                    last = last.Substring(1, last.Length - 2).Replace("\"\"", "\"");
-                }
-                row.Add(last);
+                row.Add(new string(pIndex, 0, Convert.ToInt32(pEnd - pIndex)));
             }
             this.RowAll.Add(row.ToArray());
             return pEnd;
