@@ -252,6 +252,10 @@ namespace WELVINIA
                     {
                         sb.Append("&xmlsmode=edit&");
                     }
+                    else
+                    {
+                        sb.Append("&xmlsmode=edit");
+                    }
                 }
                 else
                 {

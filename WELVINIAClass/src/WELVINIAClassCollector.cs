@@ -216,9 +216,7 @@ namespace WELVINIAClass
                     while (match.Success)
                     {
                         Uri fullUri = new Uri(baseUri, match.Groups["href"].Value);
-                        // Lower-casing makes dedupe case-insensitive, but it also lower-cases the
-                        // path and query of every returned link.
-                        unique = fullUri.ToString().ToLower();
+                        unique = fullUri.ToString();
                         // ArrayList.Contains is a linear scan, so dedupe is O(n²) in the link
                         // count. It keeps first-seen order.
                         if (!list.Contains(unique))

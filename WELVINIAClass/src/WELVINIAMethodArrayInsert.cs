@@ -59,8 +59,9 @@ namespace WELVINIAClass
 			// 処理
 			ArrayList list = (ArrayList)refA;
 			// The index may equal Count to append. For example, inserting at 1 into [a, b] gives
-			// [a, value, b].
-			list.Insert(valueB, valueC);
+			// [a, value, b]. An index below 0 or above Count raises an argument error on argument 0.
+			if(valueB >= 0 && valueB <= list.Count) { list.Insert(valueB, valueC); }
+			else { return shell.ThrowError(node, WELVINIAErrorType.Range, 0); }
 
 			return WELVINIAReturn.Continue;
 		}

@@ -432,14 +432,14 @@ namespace WELVINIADatabase
 			SqlCommand cmd = new SqlCommand();
 			cmd.Connection = sqlConn;
 			// Appends the identity query so one round trip returns the new id, for example "insert
-			// ..." becomes "insert ...;select @@identity;".
+			// ..." becomes "insert ...;select scope_identity();", which a trigger's insert does not change.
 			if (strSql.EndsWith(";"))
 			{
-				strSql += "select @@identity;";
+				strSql += "select scope_identity();";
 			}
 			else
 			{
-				strSql += ";select @@identity;";
+				strSql += ";select scope_identity();";
 			}
 			cmd.CommandText=strSql;
 			

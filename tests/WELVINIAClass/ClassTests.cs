@@ -31,8 +31,8 @@ namespace WELVINIA.Tests
 		{
 			string output = Main("$shell.set(k,v1);", "$write($shell.get(k));", "$write([' ']);",
 				"$write($shell.file());", "$write($shell.mode());", "$shell.mode(Edit);", "$write($shell.mode());",
-				"$write([' ']);", "$write($shell.root());");
-			Assert.Matches(@"^v1 main\.welviniaStandardEdit application/t\w+/$", output);
+				"$write([' ']);", "$write($shell.root());", "$write([\"{~a.html}\"]);");
+			Assert.Matches(@"^v1 main\.welviniaStandardEdit application/t\w+/\?welvinia=a\.html&xmlsmode=edit$", output);
 		}
 
 		/// <summary>
@@ -84,11 +84,12 @@ namespace WELVINIA.Tests
 		[Fact]
 		public void ArrayListAndMapHoldAndFormatItems()
 		{
-			Assert.Equal("a,b a,b,a,b 2v2 2x=1;y=2; caught[]", Main("@a = $array();", "@a.add(b);", "@a.add(a);", "@a.sort();",
+			Assert.Equal("a,b a,b,a,b 2v2 2x=1;y=2; caught[] range", Main("@a = $array();", "@a.add(b);", "@a.add(a);", "@a.sort();",
 				"$write(@a.toString([',']));", "$write([' ']);", "@a.merge(@a);", "$write(@a.toString([',']));", "$write([' ']);",
 				"@m = $map();", "@m.set(k1,v1);", "@m.set(k2,v2);", "$write(@m.count());", "$write(@m.get(k2));", "$write([' ']);",
 				"@l = $list();", "@l.add(x,1);", "@l.add(y,2);", "$write(@l.get(y));", "$write(@l.format([#{*key}={*value};#]));",
-				"$try() { $write(@m.toString([#{*k1}{$number.abs(abc)}#])); }", "$catch() { $write([' caught']); }", "$write([\"[{*k1}]\"]);"));
+				"$try() { $write(@m.toString([#{*k1}{$number.abs(abc)}#])); }", "$catch() { $write([' caught']); }", "$write([\"[{*k1}]\"]);",
+				"$try() { @a.insert(5,c); }", "$catch() { $write([' range']); }"));
 		}
 
 		[Fact]

@@ -13,7 +13,7 @@ namespace WELVINIA.Tests
 	/// </summary>
 	public class WebClassTests : IDisposable
 	{
-		const string Page = "<html><body><div class=\"a\"><a href=\"/x.html\">X</a><a href=\"y.html\">Y</a></div><p id=\"p1\">Para</p><p id=\"p2\">Price: 42</p></body></html>";
+		const string Page = "<html><body><div class=\"a\"><a href=\"/x.html\">X</a><a href=\"Y.html\">Y</a></div><p id=\"p1\">Para</p><p id=\"p2\">Price: 42</p></body></html>";
 
 		readonly HttpListener listener = new HttpListener();
 		readonly string root;
@@ -97,7 +97,7 @@ namespace WELVINIA.Tests
 		public void CollectorPicksFieldsAndLinksFromAPage()
 		{
 			// four getData calls on one host: a response left open holds one of its two connections
-			Assert.Equal("42 42 42 Para42 /x.html " + root + "x.html," + root + "y.html", ScriptHost.Main(
+			Assert.Equal("42 42 42 Para42 /x.html " + root + "x.html," + root + "Y.html", ScriptHost.Main(
 				"@c = $collector(['[{\"name\":\"para\",\"path\":\"p.id=p1\",\"begin\":\"\",\"end\":\"\",\"method\":\"text\"}," +
 				"{\"name\":\"price\",\"path\":\"p.id=p2\",\"begin\":\"Price: \",\"end\":\"\",\"method\":\"text\"}," +
 				"{\"name\":\"links\",\"path\":\"div.class=a\",\"begin\":\"\",\"end\":\"\",\"method\":\"\"}," +

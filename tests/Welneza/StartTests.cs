@@ -116,6 +116,14 @@ namespace WELVINIA.Tests
 				client.GetStream().Write(text, 0, text.Length);
 			}
 			WelnezaUi.Until(() => ui.UI(() => ui.Tabs.TabCount) == tabs + 1);
+			// A character whose bytes fall on both sides of the 1024-byte read comes out whole.
+			using (TcpClient client = new TcpClient("127.0.0.1", WELVINIAGlobal.Port))
+			{
+				byte[] text = Encoding.UTF8.GetBytes(new string('x', 1023) + "中文");
+				Thread.Sleep(300);
+				client.GetStream().Write(text, 0, text.Length);
+			}
+			WelnezaUi.Until(() => ui.UI(() => output.Text).Contains("x中文"));
 		}
 
 		[Fact]

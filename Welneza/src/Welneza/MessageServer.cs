@@ -37,11 +37,14 @@ namespace Welneza
 
                             byte[] bytes = new byte[1024];
                             int count = 0;
+                            // A decoder keeps a character split between two reads until its last byte comes.
+                            Decoder utf8 = Encoding.UTF8.GetDecoder();
+                            char[] chars = new char[Encoding.UTF8.GetMaxCharCount(bytes.Length)];
 
                             do
                             {
                                 count = ns.Read(bytes, 0, bytes.Length);
-                                sb.Append(Encoding.UTF8.GetString(bytes, 0, count));
+                                sb.Append(chars, 0, utf8.GetChars(bytes, 0, count, chars, 0));
                             }
                             while (ns.DataAvailable);
 
