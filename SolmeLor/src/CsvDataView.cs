@@ -119,12 +119,15 @@ namespace SolmeLor
                     String str = Path.Combine(Path.GetDirectoryName(FileName), Path.GetFileNameWithoutExtension(FileName) + ".xde");
                     SM.Save(str);
                 }
+                else
+                {
+                    return;
+                }
             }
             else
             {
                 Csv.SaveFile(FileName, (Encoding)null);
             }
-            // The flag is cleared even when the dialog is cancelled and nothing is written.
             Modify = false;
             if (Parent != null)
             {
@@ -145,10 +148,8 @@ namespace SolmeLor
                 Csv.SaveFile(FileName, (Encoding)null);
                 String str = Path.Combine(Path.GetDirectoryName(FileName), Path.GetFileNameWithoutExtension(FileName) + ".xde");
                 SM.Save(str);
+                Modify = false;
             }
-            // As in Save, the modified flag is cleared whether or not the user confirmed the
-            // dialog.
-            Modify = false;
         }
         /// <summary>
         /// Splits the table into files of count rows each, named after the current file with a
@@ -536,6 +537,11 @@ namespace SolmeLor
                 Array.Sort(cells, (x, y) => x.RowIndex - y.RowIndex);
                 for (int i = 0; i < cells.Length; i++)
                 {
+                    // Cells of the blank entry row have no row in the table and are skipped.
+                    if (cells[i].RowIndex >= Csv.RowAll.Count)
+                    {
+                        continue;
+                    }
                     if(dic.ContainsKey( cells[i].RowIndex))
                     {
                         rows = dic[cells[i].RowIndex];
@@ -801,8 +807,8 @@ namespace SolmeLor
         {
             if (CurrentCell != null)
             {
-                // Value must be non-null here; ToString on a null cell throws.
-                SM.OpenFile(CurrentCell.Value.ToString(),CurrentCell.ColumnIndex);
+                // An empty cell, such as one of the blank entry row, gives "" and opens nothing.
+                SM.OpenFile(Convert.ToString(CurrentCell.Value),CurrentCell.ColumnIndex);
             }
         }
         /// <summary>

@@ -191,6 +191,7 @@ namespace SolmeLor
             // Returns whichever table the provider lists first, which need not be the first sheet
             // tab.
             DataTable dt = objConn.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null);//创建数据表 
+            objConn.Dispose(); // dt holds the table names, so the connection is closed now.
             string tabName;
             foreach (DataRow dr in dt.Rows)
             {

@@ -503,8 +503,9 @@ namespace WELVINIAEditor
                                     {
                                         v = curline.Substring(m, k - m);
                                         // With no ".", the callee name is v and a is that name
-                                        // without its first character.
-                                        a = v.Substring(1);
+                                        // without its first character; a "(" right after "="
+                                        // leaves both empty.
+                                        a = k > m ? v.Substring(1) : "";
                                     }
                                     else
                                     {
@@ -648,8 +649,12 @@ namespace WELVINIAEditor
         {
             if (Lock)
                 return;
-            // The snapshot is appended without cutting off entries after UndoRedoIndex, so typing
-            // after an undo keeps the old redo snapshots in the list ahead of the new one.
+            // Typing after an undo drops the snapshots after UndoRedoIndex, so the new one follows
+            // the current state.
+            if (CanRedo())
+            {
+                UndoRedoList.RemoveRange(UndoRedoIndex + 1, UndoRedoList.Count - UndoRedoIndex - 1);
+            }
             UndoRedoList.Add(new UndoRedo(Rtf, GetScrollPos(), SelectionStart));
             // Keeps at most 100 snapshots by dropping the oldest.
             if (UndoRedoList.Count > 100)
@@ -1350,8 +1355,8 @@ namespace WELVINIAEditor
         
 		/// <summary>
 		/// The RichTextBox keeps line breaks as "\n", so they are written back as
-		/// Environment.NewLine; the file's existing encoding is kept. Modify is cleared even if the
-		/// save dialog was cancelled.
+		/// Environment.NewLine; the file's existing encoding is kept. A cancelled save dialog writes
+		/// nothing and leaves Modify set.
 		/// </summary>
 		public void Save()
 		{
@@ -1363,6 +1368,10 @@ namespace WELVINIAEditor
                 {
                     FileName = od.FileName;
                     SaveTextFile(FileName, Text.Replace("\n", Environment.NewLine));
+                }
+                else
+                {
+                    return;
                 }
             }
             else
@@ -1389,8 +1398,8 @@ namespace WELVINIAEditor
             {
                 FileName = od.FileName;
                 SaveTextFile(FileName, Text.Replace("\n", Environment.NewLine));
+                Modify = false;
             }
-            Modify = false;
 		}
 
         /// <summary>

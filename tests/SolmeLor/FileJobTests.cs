@@ -103,6 +103,9 @@ namespace WELVINIA.Tests
 				Assert.Equal(new[] { "字段1", "字段2" }, Headers(view));
 				Assert.Equal(new[] { "|x" }, Cells(view));
 				Assert.Equal("新建文档*", form.tabControl.SelectedTab.Text);
+				// A cancelled save dialog leaves the table modified.
+				Answer(() => view.Save(), Button(DialogResult.Cancel));
+				Assert.Equal("新建文档*", form.tabControl.SelectedTab.Text);
 			});
 		}
 
@@ -243,6 +246,9 @@ namespace WELVINIA.Tests
 				Answer(() => view.Attachment(), FileName(picture));
 				view.CurrentCell = view[1, 0];
 				Answer(() => view.EditFile(), FileName(picture), Button(DialogResult.Yes));
+				// The blank entry row's cell is empty: browsing it opens nothing.
+				view.CurrentCell = view[1, 1];
+				view.BrowseFile();
 
 				Assert.Equal(Path.GetFileName(picture), view.Csv.RowAll[0][0]);
 				Assert.Equal("/" + Path.GetFileName(picture), view.Csv.RowAll[0][1]);

@@ -69,6 +69,8 @@ namespace WELVINIA.Tests
 			{
 				CsvDataView view = Open(form, file);
 				view.SetModify(true);
+				Answer(() => view.SaveAs(), Button(DialogResult.Cancel));
+				Assert.True(view.Modify);
 
 				Answer(() => view.SaveAs(), FileName(other));
 

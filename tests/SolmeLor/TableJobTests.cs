@@ -135,6 +135,11 @@ namespace WELVINIA.Tests
 				Assert.True(view.PasteRow(form.RowClipboard));
 
 				Assert.Equal(new[] { "1|2|3", "2|3|6", "5|6|9" }, Cells(view));
+				// A cell of the blank entry row is left out of the copy.
+				view.ClearSelection();
+				view[0, 2].Selected = true;
+				view[0, 3].Selected = true;
+				Assert.Single(view.CopyRow().RowAll);
 			});
 		}
 

@@ -134,6 +134,15 @@ namespace WELVINIA.Tests
 			Assert.False(ui.UI(() => editor.CanUndo()));
 			ui.Click("toolStripMenuItemReDo");
 			Assert.Equal("<p>a</p>b", ui.UI(() => editor.Text).TrimEnd('\n'));
+			// Typing after an undo drops the undone snapshot: undo goes back to the text before.
+			ui.Click("toolStripMenuItemUnDo");
+			ui.UI(() =>
+			{
+				editor.Select(editor.TextLength, 0);
+				editor.SelectedText = "c";
+			});
+			ui.Click("toolStripMenuItemUnDo");
+			Assert.Equal("<p>a</p>", ui.UI(() => editor.Text).TrimEnd('\n'));
 		}
 
 		[Fact]
@@ -269,6 +278,13 @@ namespace WELVINIA.Tests
 			ui.Answer(() => closeClick.DynamicInvoke(index), "Yes");
 			Assert.DoesNotContain(editor, ui.UI(() => tabs.TabPages.Cast<TabPage>().Select(p => p.Tag).ToArray()));
 			Assert.StartsWith("b<p>a</p>", File.ReadAllText(path));
+
+			// A new document whose save dialog is cancelled stays modified.
+			ui.Click("toolStripButtonNew");
+			SyntaxEditor created = ui.UI(() => (SyntaxEditor)tabs.TabPages[tabs.TabCount - 1].Tag);
+			ui.UI(() => created.SelectedText = "c");
+			ui.Answer(() => created.Save(), "Cancel");
+			Assert.True(ui.UI(() => created.Modify));
 		}
 
 		[Fact]
@@ -296,6 +312,8 @@ namespace WELVINIA.Tests
 				Assert.Contains("$string.subBetweenOf", text);
 				send(0x102, Keys.Return);
 				Assert.Equal(text, editor.Text);
+				// A dot after a variable whose assignment starts with "(" lists nothing of a type.
+				editor.SelectedText = "\n@x=(1)\n@x.";
 			});
 		}
 	}
